@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using System.Threading.Tasks;
-using Events;
+using static Events;
 
 public class GemIndicator : Indicator
 {

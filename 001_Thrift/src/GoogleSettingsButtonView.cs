@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Norletra;
 using Norletra.Models;
-using Events;
+using static Events;
 using UnityEngine.SocialPlatforms;
 
 

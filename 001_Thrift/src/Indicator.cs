@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Threading.Tasks;
 using Barebones.MasterServer;
 using System.Collections.Generic;
-using Events;
+using static Events;
 
 public class Indicator : LoadingStateHandler
 {

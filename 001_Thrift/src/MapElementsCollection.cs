@@ -1,4 +1,4 @@
-using BuildingEvent;
+using static BuildingEvent;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,8 +7,8 @@ using System.Threading.Tasks;
 using Thrift;
 using Thrift.Protocol;
 using Thrift.Transport;
-using NetEvent;
-using Events;
+using static NetEvent;
+using static Events;
 using Garvavik.Threading.Internal;
 using Loom = global::Garvavik.Threading.Loom;
 
