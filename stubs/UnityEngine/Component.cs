@@ -30,17 +30,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public T[] GetComponents<T>() => gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
-
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObject.SendMessage(methodName, value, options);
-        }
     }
 
     /// <summary>
@@ -157,19 +149,9 @@ namespace UnityEngine
             PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            PlayerLoop.CancelInvoke(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             PlayerLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return PlayerLoop.IsInvoking(this, null);
         }
 
         public bool IsInvoking(string methodName)
@@ -196,21 +178,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName)
         {
             PlayerLoop.StopCoroutines(this, c => c.methodName == methodName);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            PlayerLoop.StopCoroutines(this, c => c.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            PlayerLoop.StopCoroutines(this, c => c == routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            PlayerLoop.StopCoroutines(this, null);
         }
 
         public static void print(object message)

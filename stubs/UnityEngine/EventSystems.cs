@@ -8,23 +8,11 @@ namespace UnityEngine.EventSystems
     /// <summary>Base of the UI components, with the engine messages as overridable methods.</summary>
     public class UIBehaviour : MonoBehaviour
     {
-        protected virtual void Awake()
-        {
-        }
-
         protected virtual void OnEnable()
         {
         }
 
         protected virtual void Start()
-        {
-        }
-
-        protected virtual void OnDisable()
-        {
-        }
-
-        protected virtual void OnDestroy()
         {
         }
 
@@ -37,7 +25,7 @@ namespace UnityEngine.EventSystems
     /// <summary>The scene's event system; current is the one last enabled.</summary>
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        public static EventSystem current { get; private set; }
 
         protected override void OnEnable()
         {

@@ -36,7 +36,7 @@ namespace UnityEngine.Networking
         public override bool isDone => task.IsCompleted;
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
@@ -103,10 +103,6 @@ namespace UnityEngine.Networking
                 isNetworkError = true;
                 error = e.Message;
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

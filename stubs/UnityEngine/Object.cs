@@ -62,13 +62,6 @@ namespace UnityEngine
             PlayerLoop.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (!obj)
-                return;
-            PlayerLoop.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -81,25 +74,15 @@ namespace UnityEngine
             return (T)Instantiate((Object)original);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Instantiate((Object)original, parent);
-        }
-
         public static Object Instantiate(Object original)
-        {
-            return Instantiate(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
         {
             if (!original)
                 throw new ArgumentException("The Object you want to instantiate is null.");
             if (original is GameObject go)
-                return Cloner.Clone(go, parent);
+                return Cloner.Clone(go);
             if (original is Component c)
             {
-                GameObject copy = Cloner.Clone(c.gameObject, parent);
+                GameObject copy = Cloner.Clone(c.gameObject);
                 return copy.GetComponents<Component>()[Array.IndexOf(c.gameObject.GetComponents<Component>(), c)];
             }
             Object asset = (Object)Activator.CreateInstance(original.GetType(), true);
@@ -117,7 +100,7 @@ namespace UnityEngine
             return (T)FindObjectOfType(typeof(T));
         }
 
-        public static Object[] FindObjectsOfType(Type type)
+        private static Object[] FindObjectsOfType(Type type)
         {
             var found = new List<Object>();
             foreach (GameObject go in PlayerLoop.SceneObjects())
@@ -146,10 +129,10 @@ namespace UnityEngine
     /// </summary>
     internal static class Cloner
     {
-        public static GameObject Clone(GameObject original, Transform parent)
+        public static GameObject Clone(GameObject original)
         {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = CopyTree(original, parent, map, true);
+            GameObject copy = CopyTree(original, null, map, true);
             foreach (var pair in map)
                 if (pair.Key is Component from && !(from is Transform))
                     CopyFields(from, (Component)pair.Value, map);

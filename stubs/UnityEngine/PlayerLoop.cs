@@ -145,14 +145,21 @@ namespace UnityEngine
                 Step(frameTime);
         }
 
-        /// <summary>Runs frames until the condition holds or the seconds of game time pass.</summary>
+        /// <summary>
+        /// Runs frames at the pace of real time, as the game would run, until the condition holds or
+        /// the seconds pass: a wait for what happens outside the loop (network replies, threads).
+        /// </summary>
         public static bool RunUntil(Func<bool> condition, float seconds)
         {
-            for (float t = 0f; t < seconds; t += frameTime)
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            for (int frame = 1; clock.Elapsed.TotalSeconds < seconds; frame++)
             {
                 if (condition())
                     return true;
                 Step(frameTime);
+                int ahead = (int)(frame * frameTime * 1000 - clock.ElapsedMilliseconds);
+                if (ahead > 0)
+                    Thread.Sleep(ahead);
             }
             return condition();
         }

@@ -47,7 +47,7 @@ namespace UnityEngine.SceneManagement
             string sceneName = _pending;
             _pending = null;
             foreach (GameObject go in PlayerLoop.SceneObjects().Where(go => go.transform.parent == null && !go.keptOnLoad))
-                Object.DestroyImmediate(go);
+                PlayerLoop.DestroyNow(go);
             activeSceneName = sceneName;
             sceneLoaded?.Invoke(new Scene { name = sceneName }, LoadSceneMode.Single);
         }

@@ -148,7 +148,6 @@ namespace UnityEngine
             {
                 rt.sizeDelta = ort.sizeDelta;
                 rt.pivot = ort.pivot;
-                rt.anchoredPosition = ort.anchoredPosition;
             }
         }
     }
@@ -160,7 +159,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get; set; }
 
         public Rect rect
         {
