@@ -110,7 +110,7 @@ namespace UnityEngine
                 if (type.IsInstanceOfType(go))
                     found.Add(go);
                 foreach (Component c in go.components)
-                    if (type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled))
+                    if (type.IsInstanceOfType(c))
                         found.Add(c);
             }
             return found.ToArray();
