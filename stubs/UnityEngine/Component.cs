@@ -60,11 +60,6 @@ namespace UnityEngine
             }
         }
 
-        internal void SetEnabledSilently(bool value)
-        {
-            _enabled = value;
-        }
-
         public bool isActiveAndEnabled => _enabled && gameObject.activeInHierarchy;
     }
 

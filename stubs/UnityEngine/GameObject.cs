@@ -68,18 +68,13 @@ namespace UnityEngine
                 Deactivate();
         }
 
-        internal void SetActiveSilently(bool value)
-        {
-            _activeSelf = value;
-        }
-
         /// <summary>Awake (once) and OnEnable for this object and its active children.</summary>
         internal void Activate()
         {
             if (!live || destroyed)
                 return;
             foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb && mb.gameObject == this && !mb.destroyed)
+                if (c is MonoBehaviour mb && !mb.destroyed)
                     mb.Wake();
             foreach (Transform child in transform.Children())
                 if (child.gameObject.activeSelf)
@@ -184,11 +179,6 @@ namespace UnityEngine
                 received |= mb.CallMessage(methodName, value);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
         }
 
         /// <summary>The active object of this name, or at this path of names.</summary>

@@ -2,7 +2,6 @@
 // one state per frame (InputDevice.Enqueue); Input, Physics.Raycast and the event-system callbacks
 // report it to the game's own input code.
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
@@ -60,12 +59,6 @@ namespace UnityEngine
         private static GameObject _pressTarget;
         internal static State current = new State();
         internal static State previous = new State();
-
-        /// <summary>The state the device holds now; queue its Next() to change it.</summary>
-        public static State last => _queue.Count > 0 ? _queue.Last() : current;
-
-        /// <summary>True once every queued state has been played.</summary>
-        public static bool idle => _queue.Count == 0;
 
         public static void Enqueue(State state)
         {

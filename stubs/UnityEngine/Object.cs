@@ -149,7 +149,7 @@ namespace UnityEngine
             var copy = new GameObject(root ? original.name + "(Clone)" : original.name, false);
             copy.tag = original.tag;
             copy.layer = original.layer;
-            copy.SetActiveSilently(original.activeSelf);
+            copy.SetActive(original.activeSelf);
             map[original] = copy;
             map[original.transform] = copy.transform;
             copy.transform.CopyFrom(original.transform);
@@ -161,7 +161,7 @@ namespace UnityEngine
                     continue;
                 Component added = copy.CreateComponent(c.GetType());
                 if (c is Behaviour b)
-                    ((Behaviour)added).SetEnabledSilently(b.enabled);
+                    ((Behaviour)added).enabled = b.enabled;
                 map[c] = added;
             }
             foreach (Transform child in original.transform.Children())

@@ -38,12 +38,10 @@ namespace UnityEngine
             return prefab;
         }
 
+        /// <summary>The component of this type, added with what it requires unless the object has one.</summary>
         private static Component Add(GameObject go, Type type)
         {
-            foreach (RequireComponent require in type.GetCustomAttributes<RequireComponent>(true))
-                if (go.GetComponent(require.m_Type) == null)
-                    Add(go, require.m_Type);
-            return go.GetComponent(type) ?? go.CreateComponent(type);
+            return go.GetComponent(type) ?? go.AddComponent(type);
         }
 
         private static Type FindType(string name)
