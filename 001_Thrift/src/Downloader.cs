@@ -3,6 +3,7 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using UberSignalR;
+using Garvavik.Threading;
 
 public class Downloader
 {

@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Thrift.Transport;
 using UberSignalR;
+using Garvavik.Threading;
 using UnityEngine;
 
 public class HTTPAsyncRequestLoader

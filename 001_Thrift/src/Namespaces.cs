@@ -14,3 +14,4 @@ namespace Renlato.Extensions { }
 namespace BuildingEvents { }
 namespace com.brimelio.ExceptionHandler { }
 namespace mqtt { }
+namespace UberSignalR { }

@@ -215,6 +215,10 @@ namespace UnityEngine
         }
     }
 
+    public class ScriptableObject : Object
+    {
+    }
+
     public class TextAsset : Object
     {
         public string text { get; }
