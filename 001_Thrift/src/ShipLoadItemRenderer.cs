@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using Thrift;
 
 /// <summary>
 /// One harbor ship cargo slot: shows stock against need, animates the filled-slot bar, and loads

@@ -1,0 +1,8 @@
+namespace Thrift
+{
+  public enum RelationType
+  {
+    NotMentionedInAnyList = 1,
+    NotFriend = 2,
+  }
+}
