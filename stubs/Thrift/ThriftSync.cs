@@ -55,6 +55,7 @@ namespace Thrift.Protocol
 		public static short ReadI16(this TProtocol p) => Run(p.ReadI16Async(none));
 		public static int ReadI32(this TProtocol p) => Run(p.ReadI32Async(none));
 		public static long ReadI64(this TProtocol p) => Run(p.ReadI64Async(none));
+		public static double ReadDouble(this TProtocol p) => Run(p.ReadDoubleAsync(none));
 		public static string ReadString(this TProtocol p) => Run(p.ReadStringAsync(none));
 
 		public static void WriteStructBegin(this TProtocol p, TStruct s) => Run(p.WriteStructBeginAsync(s, none));
@@ -70,6 +71,7 @@ namespace Thrift.Protocol
 		public static void WriteI16(this TProtocol p, short i) => Run(p.WriteI16Async(i, none));
 		public static void WriteI32(this TProtocol p, int i) => Run(p.WriteI32Async(i, none));
 		public static void WriteI64(this TProtocol p, long i) => Run(p.WriteI64Async(i, none));
+		public static void WriteDouble(this TProtocol p, double d) => Run(p.WriteDoubleAsync(d, none));
 		public static void WriteString(this TProtocol p, string s) => Run(p.WriteStringAsync(s, none));
 	}
 }
