@@ -1,0 +1,566 @@
+// Stand-in for the game's server: its HTTP API on 127.0.0.1, each answer computed from the request and the state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using Thrift;
+using Thrift.Protocol;
+using Thrift.Transport;
+using Reply = System.Collections.Generic.KeyValuePair<int, byte[]>;
+
+namespace GameServer
+{
+    /// <summary>
+    /// The game server stand-in: HTTP endpoints (form or Thrift compact bodies in, Thrift compact out,
+    /// session by the "sid" cookie) and the MQTT broker. Tests start it in-process on free ports.
+    /// </summary>
+    public class Server : IDisposable
+    {
+        /// <summary>
+        /// One request: its form or Thrift body, the player of its session, and what it publishes.
+        /// </summary>
+        private class Call
+        {
+            public byte[] body;
+            public PlayerState player;
+            public string cookie;
+            public readonly List<KeyValuePair<string, byte[]>> messages = new List<KeyValuePair<string, byte[]>>();
+            private Dictionary<string, string> _form;
+
+            public Dictionary<string, string> Form
+            {
+                get
+                {
+                    if (_form == null)
+                    {
+                        _form = new Dictionary<string, string>();
+                        foreach (string pair in System.Text.Encoding.UTF8.GetString(body).Split('&', StringSplitOptions.RemoveEmptyEntries))
+                        {
+                            string[] parts = pair.Split('=', 2);
+                            _form[WebUtility.UrlDecode(parts[0])] = parts.Length > 1 ? WebUtility.UrlDecode(parts[1]) : string.Empty;
+                        }
+                    }
+                    return _form;
+                }
+            }
+
+            public long Long(string key)
+            {
+                long value;
+                if (!Form.ContainsKey(key) || !long.TryParse(Form[key], out value))
+                    throw new BadRequest();
+                return value;
+            }
+
+            public void Publish(string topic, Thrift.TBase message)
+            {
+                messages.Add(new KeyValuePair<string, byte[]>(topic, Encode(message)));
+            }
+        }
+
+        /// <summary>
+        /// A body or form field that cannot be read: answered with 400.
+        /// </summary>
+        private class BadRequest : Exception
+        {
+        }
+
+        private static readonly byte[] StopByte = { 0 };
+        private const string TribeChange = "[TRIBE_CHANGE_NOTIFICATION]";
+        private readonly Dictionary<string, Func<Call, Reply>> _routes;
+        private HttpListener _listener;
+        private Broker _broker;
+        private State _state;
+
+        public Server()
+        {
+            _routes = new Dictionary<string, Func<Call, Reply>>
+            {
+                { "player/load", Load },
+                { "event/batch", EventBatch },
+                { "tribe/create", TribeCreate },
+                { "tribe/profileById", TribeProfile },
+                { "tribe/joinrequest", TribeJoinRequest },
+                { "tribe/accept", TribeAccept },
+                { "relation/search", RelationSearch },
+                { "relation/removeFriend", RemoveFriend },
+                { "donation/requestForDonation", DonationRequestFor },
+                { "donation/donateOneItem", Donate },
+                { "donation/update", Donate },
+                { "donation/collectById", c => Collect(c, _state.donations.GetValueOrDefault(c.Long("donationRequestId"))) },
+                { "donation/collect", c => Collect(c, Current(c.player)) },
+                { "donation/getCurrent", DonationCurrent },
+                { "coop/current", CoopCurrent },
+                { "coop/choose", CoopChoose },
+            };
+        }
+
+        public int HttpPort { get; private set; }
+        public int MqttPort { get; private set; }
+        public string BaseUrl { get { return "http://127.0.0.1:" + HttpPort + "/"; } }
+
+        /// <summary>
+        /// Where each request is logged ("POST path -> status"); null for none.
+        /// </summary>
+        public TextWriter Log { get; set; }
+
+        /// <summary>
+        /// Starts the broker and the HTTP listener; a port of 0 picks a free loopback port.
+        /// </summary>
+        public void Start(int httpPort = 0, int mqttPort = 0)
+        {
+            _state = new State(new Rules(Path.Combine(AppContext.BaseDirectory, "Resources", "Texts", "script.txt")));
+            MqttPort = mqttPort != 0 ? mqttPort : FreePort();
+            _broker = new Broker();
+            _broker.Start(MqttPort);
+            for (int attempt = 0; ; attempt++)
+            {
+                HttpPort = httpPort != 0 ? httpPort : FreePort();
+                _listener = new HttpListener();
+                _listener.Prefixes.Add(BaseUrl);
+                try
+                {
+                    _listener.Start();
+                    break;
+                }
+                catch (HttpListenerException) when (httpPort == 0 && attempt < 5)
+                {
+                    // The free port was taken in between: pick another.
+                }
+            }
+            Task.Run(Listen);
+        }
+
+        public void Stop()
+        {
+            if (_listener != null)
+                _listener.Close();
+            _listener = null;
+            if (_broker != null)
+                _broker.Dispose();
+            _broker = null;
+        }
+
+        public void Dispose()
+        {
+            Stop();
+        }
+
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private async Task Listen()
+        {
+            HttpListener listener = _listener;
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                _ = Task.Run(() => Serve(context));
+            }
+        }
+
+        private void Serve(HttpListenerContext context)
+        {
+            string path = context.Request.Url.AbsolutePath.Trim('/');
+            Call call = new Call();
+            Reply reply;
+            try
+            {
+                using (MemoryStream body = new MemoryStream())
+                {
+                    context.Request.InputStream.CopyTo(body);
+                    call.body = body.ToArray();
+                }
+                Func<Call, Reply> handler;
+                if (!_routes.TryGetValue(path, out handler))
+                {
+                    reply = Status(404);
+                }
+                else
+                {
+                    lock (_state)
+                    {
+                        Cookie cookie = context.Request.Cookies["sid"];
+                        call.player = _state.BySession(cookie == null ? null : cookie.Value);
+                        if (call.player == null && path != "player/load")
+                        {
+                            reply = Status(401);
+                        }
+                        else
+                        {
+                            if (call.player != null)
+                                call.player.lastActive = State.Now;
+                            reply = handler(call);
+                        }
+                    }
+                    foreach (KeyValuePair<string, byte[]> message in call.messages)
+                        _broker.Publish(message.Key, message.Value);
+                }
+            }
+            catch (BadRequest)
+            {
+                reply = Status(400);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("game server: " + path + ": " + e);
+                reply = Status(500);
+            }
+            if (Log != null)
+                Log.WriteLine(context.Request.HttpMethod + " " + path + " -> " + reply.Key);
+            try
+            {
+                if (call.cookie != null)
+                    context.Response.AppendHeader("Set-Cookie", "sid=" + call.cookie + "; Path=/");
+                context.Response.StatusCode = reply.Key;
+                context.Response.ContentType = "application/x-thrift";
+                context.Response.ContentLength64 = reply.Value.Length;
+                context.Response.OutputStream.Write(reply.Value, 0, reply.Value.Length);
+                context.Response.Close();
+            }
+            catch (Exception)
+            {
+                // The client went away.
+            }
+        }
+
+        private static byte[] Encode(Thrift.TBase message)
+        {
+            TMemoryBuffer buffer = new TMemoryBuffer();
+            message.Write(new TCompactProtocol(buffer));
+            return buffer.GetBuffer();
+        }
+
+        /// <summary>
+        /// Reads one struct of the body and ignores what follows it.
+        /// </summary>
+        private static T Decode<T>(byte[] body) where T : Thrift.TBase, new()
+        {
+            T message = new T();
+            try
+            {
+                message.Read(new TCompactProtocol(new TMemoryBuffer(body)));
+            }
+            catch (Exception)
+            {
+                throw new BadRequest();
+            }
+            return message;
+        }
+
+        private static Reply Ok(Thrift.TBase message)
+        {
+            return new Reply(200, Encode(message));
+        }
+
+        /// <summary>
+        /// A status with a body of one Thrift STOP byte, which decodes as an empty struct.
+        /// </summary>
+        private static Reply Status(int code)
+        {
+            return new Reply(code, StopByte);
+        }
+
+        private Reply Load(Call call)
+        {
+            string salt;
+            if (!call.Form.TryGetValue("salt", out salt) || salt.Length == 0)
+                return Status(400);
+            PlayerState player = _state.FindOrCreate(salt);
+            call.cookie = Guid.NewGuid().ToString("N");
+            _state.sessions[call.cookie] = player.id;
+            return Ok(_state.ToLoadData(player));
+        }
+
+        private Reply EventBatch(Call call)
+        {
+            NetworkEventBatch batch = Decode<NetworkEventBatch>(call.body);
+            PlayerState player = call.player;
+            bool ordersChanged = false;
+            foreach (NetworkEvent each in batch.Events.OrderBy(x => x.SequenceNumber))
+            {
+                if (each.SequenceNumber <= player.lastSeq)
+                    continue;
+                ordersChanged |= Apply(call, each);
+                player.lastSeq = each.SequenceNumber;
+            }
+            NetworkResultData result = new NetworkResultData { ServerTime = State.Now };
+            if (ordersChanged)
+                result.Orders = player.orders;
+            int rank = _state.RankOf(player);
+            if (rank != player.rank)
+                result.Rank = player.rank = rank;
+            return Ok(result);
+        }
+
+        /// <summary>
+        /// Applies one event through the rules script; true when the player's orders changed.
+        /// </summary>
+        private bool Apply(Call call, NetworkEvent each)
+        {
+            string instance;
+            if (!Rules.EventInstances.TryGetValue(each.Type, out instance))
+                return false;
+            Dictionary<string, string> arguments = new Dictionary<string, string>(each.Parameters);
+            // A load names a coop ship's order line, which says how many items a slot takes; gems
+            // sent with it bought the items that were missing.
+            long lineId;
+            int gems, buildingId;
+            long.TryParse(arguments.GetValueOrDefault("orderLineId"), out lineId);
+            int.TryParse(arguments.GetValueOrDefault("gems"), out gems);
+            int.TryParse(arguments.GetValueOrDefault("buildingId"), out buildingId);
+            HarborShipData ship = _state.coopShips.Values.FirstOrDefault(x => x.ShipOrderLines.Any(l => l.Id == lineId));
+            ShipOrderLine line = ship == null ? null : ship.ShipOrderLines.First(l => l.Id == lineId);
+            if (line != null)
+                arguments["count"] = line.ProductCount.ToString();
+            bool paid = line != null && gems > 0 && call.player.pearl >= gems;
+            if (line != null && line.AvailableSlots <= 0 || !_state.rules.Fire(call.player, instance, each.Type, arguments, paid) || line == null)
+                return false;
+            if (paid)
+            {
+                call.player.pearl -= gems;
+                call.player.ClampToZero();
+            }
+            line.AvailableSlots -= 1;
+            call.Publish("ship/" + ship.Id, new PortData { BaseData = new BuildingData { Id = buildingId }, CoopShipData = ship });
+            return false;
+        }
+
+        private Reply TribeCreate(Call call)
+        {
+            PlayerState player = call.player;
+            string name = call.Form.GetValueOrDefault("name", string.Empty).Trim();
+            int gems = (int)call.Long("gems");
+            if (name.Length == 0 || gems < 0)
+                return Status(400);
+            if (_state.tribes.Values.Any(x => string.Equals(x.name, name, StringComparison.OrdinalIgnoreCase)))
+                return Status(409);
+            Dictionary<string, string> none = new Dictionary<string, string>();
+            bool affordable = _state.rules.Check(player, "tribe", "OnCreate", none);
+            if (player.tribeId != 0 || player.pearl < gems || !affordable && gems == 0)
+                return Status(403);
+            // Gems bought what was missing: the event runs anyway and nothing goes below zero.
+            player.pearl -= gems;
+            _state.rules.Fire(player, "tribe", "OnCreate", none, true);
+            player.ClampToZero();
+            TribeState tribe = new TribeState
+            {
+                id = _state.NextId(), name = name, description = call.Form.GetValueOrDefault("description", string.Empty),
+                status = (int)(call.Form.ContainsKey("status") ? call.Long("status") : 2), createdAt = State.Now, lastChangedAt = State.Now,
+            };
+            tribe.members.Add(player.id);
+            _state.tribes[tribe.id] = tribe;
+            _state.coop.TribesInvolved.Add(new LightTribeRecord { Id = tribe.id, Score = 0 });
+            player.tribeId = tribe.id;
+            return Ok(_state.ToTribeData(tribe));
+        }
+
+        private Reply TribeProfile(Call call)
+        {
+            TribeState tribe;
+            if (!_state.tribes.TryGetValue(call.Long("tribeId"), out tribe))
+                return Status(404);
+            return Ok(_state.ToTribeData(tribe));
+        }
+
+        /// <summary>
+        /// Stores the request and tells the tribe's leader (UserMQTTNotification type 1, inbox change).
+        /// </summary>
+        private Reply TribeJoinRequest(Call call)
+        {
+            TribeState tribe;
+            if (!_state.tribes.TryGetValue(call.Long("tribeId"), out tribe))
+                return Status(404);
+            if (call.player.tribeId != 0)
+                return Status(403);
+            if (!tribe.joinRequests.Contains(call.player.id))
+                tribe.joinRequests.Add(call.player.id);
+            UserMQTTNotification notification = new UserMQTTNotification(1) { Int1 = (int)call.player.id, Str1 = call.player.name };
+            call.Publish("user/" + tribe.members[0], notification);
+            return Status(200);
+        }
+
+        /// <summary>
+        /// The leader accepts a join request (form playerId): the player becomes a member and the
+        /// tribe's chat hears that the tribe changed.
+        /// </summary>
+        private Reply TribeAccept(Call call)
+        {
+            TribeState tribe;
+            long id = call.Long("playerId");
+            if (!_state.tribes.TryGetValue(call.player.tribeId, out tribe) || tribe.members[0] != call.player.id)
+                return Status(403);
+            if (!tribe.joinRequests.Remove(id))
+                return Status(404);
+            PlayerState member = _state.players[id];
+            if (member.tribeId != 0)
+                return Status(409);
+            member.tribeId = tribe.id;
+            tribe.members.Add(id);
+            tribe.lastChangedAt = State.Now;
+            ChatMessageData change = new ChatMessageData { Id = Guid.NewGuid().ToString(), Player = call.player.Record(), Message = TribeChange, Timestamp = State.Now };
+            call.Publish("tribe/" + tribe.id, change);
+            return Ok(_state.ToTribeData(tribe));
+        }
+
+        private Reply RelationSearch(Call call)
+        {
+            string query = call.Form.GetValueOrDefault("query", string.Empty).Trim();
+            IEnumerable<PlayerState> found = query == "recentplayers"
+                ? _state.players.Values.OrderByDescending(x => x.lastActive)
+                : _state.players.Values.Where(x => query.Length > 0 && x.name.Contains(query, StringComparison.OrdinalIgnoreCase));
+            PlayerRecordList list = new PlayerRecordList { Players = found.Take(20).Select(x => x.Record()).ToList() };
+            return Ok(list);
+        }
+
+        private Reply RemoveFriend(Call call)
+        {
+            PlayerState friend;
+            if (!_state.players.TryGetValue(call.Long("friendPlayerId"), out friend))
+                return Status(404);
+            call.player.friends.Remove(friend.id);
+            friend.friends.Remove(call.player.id);
+            return Status(200);
+        }
+
+        /// <summary>
+        /// Stores a new request of the player's and shows its card in the tribe's chat.
+        /// </summary>
+        private Reply DonationRequestFor(Call call)
+        {
+            ChatMessageData asked = Decode<ChatMessageData>(call.body);
+            PlayerState player = call.player;
+            if (asked.DonationRequest == null || asked.DonationRequest.MaxValue <= 0)
+                return Status(400);
+            DonationState last = Current(player);
+            int delay = _state.rules.Get("@requestDelayTime", "tribe").AsInt;
+            if (player.tribeId == 0 || last != null && State.Now < last.request.CreatedAt + delay)
+                return Status(403);
+            DonationRequest request = new DonationRequest(asked.DonationRequest.Product, 0, asked.DonationRequest.MaxValue, State.Now, player.Record());
+            request.Id = _state.NextId();
+            request.IsCollected = false;
+            DonationState donation = new DonationState { request = request, tribeId = player.tribeId, cardId = asked.Id ?? Guid.NewGuid().ToString() };
+            _state.donations[request.Id] = donation;
+            return Ok(PublishCard(call, donation));
+        }
+
+        private ChatMessageData PublishCard(Call call, DonationState donation)
+        {
+            ChatMessageData card = new ChatMessageData
+            {
+                Id = donation.cardId, Player = donation.request.Owner, Message = string.Empty,
+                DonationRequest = donation.request, Timestamp = donation.request.CreatedAt,
+            };
+            call.Publish("tribe/" + donation.tribeId, card);
+            return card;
+        }
+
+        /// <summary>
+        /// One item from the donor to a tribe mate's request; the donor's storage loses it through the
+        /// script's tribe.OnDonate, as on the client.
+        /// </summary>
+        private Reply Donate(Call call)
+        {
+            ChatMessageData message = Decode<ChatMessageData>(call.body);
+            if (message.DonationRequest == null)
+                return Status(400);
+            DonationState donation = _state.donations.GetValueOrDefault(message.DonationRequest.Id);
+            if (donation == null)
+                return Status(404);
+            DonationRequest request = donation.request;
+            PlayerState donor = call.player;
+            if (donor.tribeId != donation.tribeId)
+                return Status(403);
+            if (request.Owner.Id == donor.id || request.IsCollected || request.CurrentValue >= request.MaxValue)
+                return Status(409);
+            string product = Rules.ProductName(request.Product);
+            Dictionary<string, string> arguments = new Dictionary<string, string> { { "product", product }, { "count", "1" } };
+            if (product != null && !_state.rules.Fire(donor, "tribe", "OnDonate", arguments))
+                return Status(403);
+            request.CurrentValue += 1;
+            donor.donationCount += 1;
+            _state.tribes[donation.tribeId].donatesNumber += 1;
+            return Ok(PublishCard(call, donation));
+        }
+
+        /// <summary>
+        /// The player's newest request that is not collected yet, or null.
+        /// </summary>
+        private DonationState Current(PlayerState player)
+        {
+            return _state.donations.Values.Where(x => x.request.Owner.Id == player.id && !x.request.IsCollected)
+                .OrderByDescending(x => x.request.Id).FirstOrDefault();
+        }
+
+        private Reply DonationCurrent(Call call)
+        {
+            DonationState donation = Current(call.player);
+            return donation == null ? Status(404) : Ok(donation.request);
+        }
+
+        private Reply Collect(Call call, DonationState donation)
+        {
+            if (donation == null)
+                return Status(404);
+            DonationRequest request = donation.request;
+            if (request.Owner.Id != call.player.id)
+                return Status(403);
+            if (request.IsCollected)
+                return Status(409);
+            request.IsCollected = true;
+            request.CollectedAt = State.Now;
+            string product = Rules.ProductName(request.Product);
+            if (product != null)
+                call.player.storage[product] = call.player.storage.GetValueOrDefault(product) + request.CurrentValue;
+            PublishCard(call, donation);
+            return Ok(request);
+        }
+
+        /// <summary>
+        /// The running coop, for a player whose tribe takes part in it.
+        /// </summary>
+        private Reply CoopCurrent(Call call)
+        {
+            return call.player.tribeId == 0 ? Status(404) : Ok(_state.coop);
+        }
+
+        /// <summary>
+        /// The player's tribe takes a proposal: a coop ship is built from its products, and the coop's
+        /// topic hears of both.
+        /// </summary>
+        private Reply CoopChoose(Call call)
+        {
+            long tribeId = call.player.tribeId;
+            CoopShipProposal proposal = _state.coop.ShipProposals.FirstOrDefault(x => x.Id == call.Long("proposalId"));
+            if (tribeId == 0 || State.Now >= _state.coop.EndTime || _state.coopShips.ContainsKey(tribeId))
+                return Status(406);
+            if (proposal == null)
+                return Status(404);
+            if (proposal.AssignedToTribeId != 0)
+                return Status(409);
+            proposal.AssignedToTribeId = (int)tribeId;
+            HarborShipData ship = _state.NewCoopShip(proposal, _state.tribes[tribeId]);
+            _state.coopShips[tribeId] = ship;
+            CoopMQTTNotification notification = new CoopMQTTNotification { NewChosenShipProposal = proposal, NewChosenShipData = ship };
+            call.Publish("coop/" + _state.coop.Id, notification);
+            return Ok(ship);
+        }
+    }
+}
