@@ -178,7 +178,7 @@ public class AllFriendListView : FriendListView, IRecyclerAware<ListEvent.ListCu
 	}
 
 	void RemoveFriendCallBack(NetworkResult result) {
-		if (result.response != NetworkResult.Response.success)
+		if (result.response != System.Net.HttpStatusCode.OK)
 			return;
 	}
 }

@@ -109,6 +109,10 @@ public class AppController : MonoBehaviour
         managers.AddComponent<NetworkManager>();
         managers.AddComponent<GameManager>();
         managers.AddComponent<Player>();
+        GameObject map = new GameObject("Map");
+        map.AddComponent<TileManager2>();
+        map.AddComponent<SceneManager>();
+        map.AddComponent<TileTouchHandler>();
         ScriptEngine.instance.player = Player.instance;
     }
 
@@ -116,6 +120,9 @@ public class AppController : MonoBehaviour
     {
         sender.LoadComplete -= Player_LoadCompleteHandler;
         ChangeState(LoadingStates.loadSavedState, 0.5f);
+        if (!MAP_VISIT)
+            NetworkManager.instance.LoadSavedEvents();
+        SceneManager.instance.LoadMap(sender.loadedData);
         ChangeState(LoadingStates.loaded, 1f);
     }
 

@@ -85,7 +85,7 @@ public class BaseProductDraggable : NorletraObject
 		} else
 			outcomeReqs = product.requirements;
 
-		GUIAnimator.Reduce(outcomeReqs, position, size:0.7f);
+		GUIAnimator.Reduce(outcomeReqs, position, 0.7f);
 	}
 	
 	internal virtual Product product {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class BaseScreen : NorletraObject, IScreen {
 
-	public enum OverlayMode {gradient, solid, none};
+	public enum OverlayMode {gradient, solid, none, inPlace};
 
 	public OverlayMode overlayMode = OverlayMode.solid;
 	internal bool opened;

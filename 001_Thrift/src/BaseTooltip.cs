@@ -25,15 +25,15 @@ public class BaseTooltip : NorletraObject
     /// </summary>
     internal virtual bool SetPosition(Vector3 position)
     {
-        this._rectTransform.SetParent(NorletraObject.GUIUtils._canvas.transform, false);
+        this._rectTransform.SetParent(GUIUtils._canvas.transform, false);
 		this._rectTransform.localScale = new Vector3(scale, scale, scale);
         // Sizes and bounds are scaled by the canvas scale so they compare with screen positions.
-        float _x = NorletraObject.GUIUtils._canvas.transform.localScale.x;
+        float _x = GUIUtils._canvas.transform.localScale.x;
         float _width = this._rectTransform.sizeDelta.x * _x;
         float _height = this._rectTransform.sizeDelta.y * _x;
         Vector2 _canvasResulation;
         _canvasResulation = new Vector2();
-        _canvasResulation = NorletraObject.GUIUtils._canvas.GetComponent<CanvasScaler>().referenceResolution * _x;
+        _canvasResulation = GUIUtils._canvas.GetComponent<CanvasScaler>().referenceResolution * _x;
 
         if (position.x >= _canvasResulation.x || position.x <= 0
             || position.y >= _canvasResulation.y || position.y <= 0)

@@ -166,7 +166,7 @@ public class Caravansary : Building
 
         // Level 0 or an unfinished state means nothing can be opened yet, even when base selection
         // succeeded.
-        if (level == 0 || state != State.finished)
+        if (level == 0 || state != State.normal)
         {
             return false;
         }

@@ -95,7 +95,7 @@ public class DiscoverFriendListView : FriendListView {
 
 		// On failure the spinner stays and the search button stays disabled until another request
 		// succeeds.
-		if(result.response != NetworkResult.Response.success)
+		if(result.response != System.Net.HttpStatusCode.OK)
 			return;
 
 		// Create a new instance Of the PlayerRecordList

@@ -34,7 +34,7 @@ public class DonationRequestManager
         NetworkResult webResult = await SendRequestWrapper.SendAsync(AppController.instance.baseURL + "donation/collectById", Toolbox.ConvertDicToKeyValueString(parameters),
             Request.RequestType.POST, Request.ContentType.PARAMETERS, true);
 
-        if (webResult.response == NetworkResult.Response.success)
+        if (webResult.response == System.Net.HttpStatusCode.OK)
         {
             Thrift.DonationRequest donationRequest = new Thrift.DonationRequest();
             // The response body is the updated DonationRequest, not a ChatMessageData.
@@ -58,7 +58,7 @@ public class DonationRequestManager
         NetworkResult webResult = await SendRequestWrapper.SendAsync(AppController.instance.baseURL + "donation/donateOneItem", data, Request.RequestType.POST, 
             Request.ContentType.PARAMETERS, true);
 
-        if (webResult.response == NetworkResult.Response.success)
+        if (webResult.response == System.Net.HttpStatusCode.OK)
         {
             // The script event gets the caller's message, not the rebuilt one; both carry the same
             // DonationRequest.
@@ -113,7 +113,7 @@ public class DonationRequestManager
         byte[] dataBuffer = buf.GetBuffer();
         NetworkResult webResult = await SendRequestWrapper.SendAsync(AppController.instance.baseURL + "donation/requestForDonation", dataBuffer, Request.RequestType.POST, Request.ContentType.PARAMETERS, true);
         
-        if (webResult.response == NetworkResult.Response.success)
+        if (webResult.response == System.Net.HttpStatusCode.OK)
         {
             Thrift.ChatMessageData result = new Thrift.ChatMessageData();
             result.Read(new Thrift.Protocol.TCompactProtocol(new Thrift.Transport.TMemoryBuffer(webResult.data)));

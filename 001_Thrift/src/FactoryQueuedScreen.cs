@@ -89,7 +89,7 @@ public class FactoryQueuedScreen : BaseFactoryScreen {
 	private void StorageListUI_CustomEventHandler(ListUI sender, ListEvent.ListCustomEventArgs args) {
 		FactorySlot collectFactorySlot = args.selectedItem as FactorySlot;
 		// Only loaded slots are collected, and only while the screen is open.
-		if(collectFactorySlot.state != FactorySlot.State.loaded || opened == false) return;
+		if(collectFactorySlot.state != FactorySlot.State.full || opened == false) return;
 
 		if(factory.Collect(args.selectedIndex) == true) {
 			// The event data carries the slot's position, used as the start point of the reward

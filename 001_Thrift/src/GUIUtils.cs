@@ -474,7 +474,10 @@ public class GUIUtils
 		availabledGreen,
 		unavailbledRed,
 		unavailbledOrange,
-		redAlert
+		redAlert,
+		red,
+		brown,
+		expensiveRed
 	}
 
 	/// <summary>
@@ -489,7 +492,10 @@ public class GUIUtils
 		{Colors.avalaibledBlue, new Color(50/255f,60/255f,90/255f,1)},
 		{Colors.unavailbledOrange, new Color(1f,46f/255f,0,1)},
 		{Colors.unavailbledRed, new Color(1f,0,0,1)},
-		{Colors.redAlert, new Color(1f,100f/255f,100/255f,1)}
+		{Colors.redAlert, new Color(1f,100f/255f,100/255f,1)},
+		{Colors.red, new Color(1f,0,0,1)},
+		{Colors.brown, new Color(110/255f,70/255f,40/255f,1)},
+		{Colors.expensiveRed, new Color(200/255f,30/255f,30/255f,1)}
 	};
 
 	// Public method To Get Color for a given color name

@@ -278,13 +278,13 @@ public class GameManager : LoadingStateHandler
 
 		// If loading never got past its start state, the game goes back to the first scene instead
 		// of the loading scene.
-		if (_appController == null || _appController.loadingState == Events.AppControllerLoadingState.start)
+		if (_appController == null || _appController.loadingState == AppController.LoadingStates.start)
 		{
-			SceneManager.LoadScene("preload");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("preload");
 		}
 		else
 		{
-			SceneManager.LoadScene("loading");
+			UnityEngine.SceneManagement.SceneManager.LoadScene("loading");
 		}
 
 		restartAttempt = false;
@@ -299,7 +299,7 @@ public class GameManager : LoadingStateHandler
         
 		// No flushing or scheduling before the saved state has loaded, because the map and
 		// managers may not be ready yet.
-		if (_appController.loadingState < Events.AppControllerLoadingState.loadSavedState) return;
+		if (_appController.loadingState < AppController.LoadingStates.loadSavedState) return;
 
 		Debug.Log("APLICATION PAUSE " + state);
 		try

@@ -33,12 +33,12 @@ public class LightHouse : MapElement
 		// On a visited map the select event still fires but no co-op screen opens.
 		if(AppController.MAP_VISIT)
 		{
-			DispatchSelectEvent();
+			DispatchSelectEvent(true, false);
 			return false;
 		}
 		if(IsLockedForTraining()) return false;
 			
-		DispatchSelectEvent();
+		DispatchSelectEvent(true, false);
 		if(!coopIsActive)
 			return false;
 

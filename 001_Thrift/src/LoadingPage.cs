@@ -169,7 +169,7 @@ public class LoadingPage : NorletraObject
     void Killed()
     {
         // The loader scene is unloaded before announcing loaderKilled.
-        SceneManager.UnloadScene("loading");
+        UnityEngine.SceneManagement.SceneManager.UnloadScene("loading");
         _appController.ChangeState(AppController.LoadingStates.loaderKilled, 0);
     }
 }

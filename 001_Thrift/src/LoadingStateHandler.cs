@@ -8,14 +8,20 @@ using UnityEngine;
 /// </summary>
 public class LoadingStateHandler : NorletraObject
 {
-    protected Camera _mainCamera { get { return Camera.main; } }
-    protected TimeManager _timeManager { get { return TimeManager.instance; } }
-    protected UserManager _userManager { get { return UserManager.instance; } }
+    public Camera _mainCamera { get { return Camera.main; } }
+    public TimeManager _timeManager { get { return TimeManager.instance; } }
+    public UserManager _userManager { get { return UserManager.instance; } }
 
-    protected virtual Task Awake()
+    /// <summary>
+    /// A handler made after loading has passed a state gets that state's call at once.
+    /// </summary>
+    protected virtual async Task Awake()
     {
         AppController.instance.StateChanged += AppController_StateChangedHandler;
-        return Task.CompletedTask;
+        if (AppController.instance.loadingState >= AppController.LoadingStates.loaded)
+            await OnMapLoaded();
+        if (AppController.instance.loadingState >= AppController.LoadingStates.loaderKilled)
+            await OnLoaderKilled();
     }
 
     protected virtual Task OnMapLoaded()

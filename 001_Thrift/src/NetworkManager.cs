@@ -88,8 +88,8 @@ public partial class NetworkManager : LoadingStateHandler
     {
         countDown = _appController.appConfig.network_batch_timeout;
         _timeManager.SecondPulse += TimeManager_ChangeHandler;
-        waitingList = new SortableEventBatch();
-        sentList = new SortableEventBatch();
+        waitingList = waitingList ?? new SortableEventBatch();
+        sentList = sentList ?? new SortableEventBatch();
         _LAST_responses = new Dictionary<string, string>();
         SendTestEventsPeriodically();
         return Task.CompletedTask;
@@ -405,7 +405,7 @@ public class Request
     public CallbackHandler NetworkCallback;
     public CallbackHandler FailureCallback;
 
-    public Request(string _url, byte[] _parameters, CallbackHandler callback, CallbackHandler failCallback, RequestType _type, ContentType contentType, bool sendReloadOnServerFailure)
+    public Request(string _url, byte[] _parameters, CallbackHandler callback, CallbackHandler failCallback, RequestType _type, ContentType contentType = ContentType.PARAMETERS, bool reloadOnServerFailure = true)
     {
         url = _url;
         content = _parameters;
@@ -413,7 +413,7 @@ public class Request
         FailureCallback = failCallback;
         requestType = _type;
         this.contentType = contentType;
-        this.sendReloadOnServerFailure = sendReloadOnServerFailure;
+        this.sendReloadOnServerFailure = reloadOnServerFailure;
         retryCounter = 0;
 
         // The delay before retrying. Every time a request fails or timeouts, we delay it and retry.

@@ -6,26 +6,26 @@ using UnityEngine;
 /// </summary>
 public class NorletraObject : MonoBehaviour
 {
-    protected Transform _transform { get { return transform; } }
-    protected AppController _appController { get { return AppController.instance; } }
-    protected ScriptEngine _scriptEngine { get { return ScriptEngine.instance; } }
-    protected Localization _localization { get { return Localization.instance; } }
-    protected Player _player { get { return Player.instance; } }
-    protected NetworkManager _networkManager { get { return NetworkManager.instance; } }
-    protected GameManager _gameManager { get { return GameManager.instance; } }
-    protected InputManager _inputManager { get { return InputManager.instance; } }
-    protected CameraPan _cameraPan { get { return FindObjectOfType<CameraPan>(); } }
-    protected Navigator _navigator { get { return Navigator.instance; } }
-    protected PopupManager _popupManager { get { return PopupManager.instance; } }
-    protected SceneManager _sceneManager { get { return SceneManager.instance; } }
-    protected TileManager2 _tileManager2 { get { return TileManager2.instance; } }
-    protected TrainingManager _trainingManager { get { return TrainingManager.instance; } }
-    protected PurchaseManager _purchaseManager { get { return PurchaseManager.instance; } }
-    protected CoopManager _coopManager { get { return CoopManager.instance; } }
-    protected SoundManager _soundManager { get { return SoundManager.instance; } }
-    protected ToastManager _toastManager { get { return ToastManager.instance; } }
-    protected ToolTipManager _tooltipManager { get { return ToolTipManager.instance; } }
-    protected ProfileKeyValueManager _profileKeyValueManager { get { return ProfileKeyValueManager.instance; } }
+    public Transform _transform { get { return transform; } }
+    public AppController _appController { get { return AppController.instance; } }
+    public ScriptEngine _scriptEngine { get { return ScriptEngine.instance; } }
+    public Localization _localization { get { return Localization.instance; } }
+    public Player _player { get { return Player.instance; } }
+    public NetworkManager _networkManager { get { return NetworkManager.instance; } }
+    public GameManager _gameManager { get { return GameManager.instance; } }
+    public InputManager _inputManager { get { return InputManager.instance; } }
+    public CameraPan _cameraPan { get { return FindObjectOfType<CameraPan>(); } }
+    public Navigator _navigator { get { return Navigator.instance; } }
+    public PopupManager _popupManager { get { return PopupManager.instance; } }
+    public SceneManager _sceneManager { get { return SceneManager.instance; } }
+    public TileManager2 _tileManager2 { get { return TileManager2.instance; } }
+    public TrainingManager _trainingManager { get { return TrainingManager.instance; } }
+    public PurchaseManager _purchaseManager { get { return PurchaseManager.instance; } }
+    public CoopManager _coopManager { get { return CoopManager.instance; } }
+    public SoundManager _soundManager { get { return SoundManager.instance; } }
+    public ToastManager _toastManager { get { return ToastManager.instance; } }
+    public ToolTipManager _tooltipManager { get { return ToolTipManager.instance; } }
+    public ProfileKeyValueManager _profileKeyValueManager { get { return ProfileKeyValueManager.instance; } }
 
     private Action<int, int, int> _countdownCallback;
     private int _countdownTotal;

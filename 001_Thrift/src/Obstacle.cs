@@ -12,7 +12,7 @@ public class Obstacle : Building
 		// Selected before destruction so the base removal works on the selected building.
 		Select();
 		bool isOk = base.DestroyBuilding();
-		_player.UpdateResourceGUI(ignoreException: false);
+		_player.UpdateResourceGUI(hasAnimation: false);
 		_player.UpdateMoneyGUI(true);
 		return isOk;
 	}

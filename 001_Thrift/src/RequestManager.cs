@@ -14,12 +14,6 @@ public class RequestManager
 
 	public event DonationRequestCollectHandler OnDonationRequestCollect;
 
-	public enum RequestEventType
-	{
-		donate,
-		collect
-	}
-
 	public void StartListeningToDonationEvents()
 	{
 		TribeChatBox.OnDonationEvent += TribeChatBox_OnDonationEvent;
@@ -30,11 +24,11 @@ public class RequestManager
 	/// </summary>
 	void TribeChatBox_OnDonationEvent(ChatEvent.DonationEventArgs args)
 	{
-		if (args.eventType == RequestEventType.collect)
+		if (args.eventType == DonationRequestManager.RequestEventType.collect)
 		{
 			SendCollectRequest();
 		}
-		if (args.eventType == RequestEventType.donate)
+		if (args.eventType == DonationRequestManager.RequestEventType.donate)
 		{
 			Donate(args.messageData);
 		}

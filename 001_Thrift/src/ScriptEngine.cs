@@ -143,8 +143,8 @@ public class ScriptEngine
     }
 
     /// <summary>
-    /// The first level above the player's at which one more of the building becomes available,
-    /// int.MaxValue when none does, and 0 for a building without a limit.
+    /// The first level above the player's at which one more of the building becomes available, or
+    /// 0 when none does or the building has no limit.
     /// </summary>
     public int GetBuildingAvailabilityLevel(Enum type)
     {
@@ -159,7 +159,7 @@ public class ScriptEngine
             if (availables[next] > now)
                 return next;
         }
-        return int.MaxValue;
+        return 0;
     }
 
     public int GetMinXpForPlayerLevel(int level)
@@ -172,9 +172,9 @@ public class ScriptEngine
     /// <summary>
     /// The buildings first unlocked at the level, each with the number then available.
     /// </summary>
-    public Dictionary<string, int> GetUnlockBuildingsInLevel(int level)
+    public Dictionary<MapElement.Type, int> GetUnlockBuildingsInLevel(int level)
     {
-        return UnlockedInLevel("building", level).ToDictionary(name => name, name => AvailablesInLevel(name, level));
+        return UnlockedInLevel("building", level).ToDictionary(name => MapElement.GetType(name), name => AvailablesInLevel(name, level));
     }
 
     public List<string> GetUnlockProductsInLevel(int level)

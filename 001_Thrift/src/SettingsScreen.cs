@@ -93,7 +93,7 @@ public class SettingsScreen : BaseScreen
         var result = await LogUploader.UploadAsync(logContent, new LogUploadMetadataModel() { PlayerId = _player.id });
 
         var data = new Dictionary<string, string>();
-        if (result.Status == LogUploadResultStatus.Success)
+        if (result.Status == UploadStatus.Success)
         {
             data.Add("logKey", result.Key);
         }

@@ -43,13 +43,13 @@ public class ShipElement : MapElement
 			return false;
 		if(AppController.MAP_VISIT)
 		{
-			DispatchSelectEvent();
+			DispatchSelectEvent(true, false);
 			return false;
 		}
 		if(IsLockedForTraining()) return false;
 
 		// Fade animation is used only for a real select, not on a visited map.
-		DispatchSelectEvent(animationFade: true);
+		DispatchSelectEvent(true, false);
 		return true;
 	}
 	protected void FireStateChangeEvent(AnimationState newState, AnimationState oldState)

@@ -7,7 +7,7 @@ public class Shop : Building
 	{
 		bool isOk = base.Select(holdSelect);
 		// Purchase screen opens only on a plain tap and only when a market is configured.
-		if(isOk && !holdSelect && _appController.appConfig.market != AppConfig.MarketType.none)
+		if(isOk && !holdSelect && _appController.appConfig.market != AppConfig.Market.Disabled)
 		{
 			_navigator.Push(Navigator.ScreenType.purchase);
 		}

@@ -82,7 +82,7 @@ public class TribeCreateView : TribeBaseView
 
 	private void RequestTribeCreation_Callback(NetworkResult result)
 	{
-		if (result.response == 200) 
+		if ((int)result.response == 200) 
 		{
 			// Resources are deducted by the OnCreate script only after the server says 200; if the
 			// check fails, nothing happens and no error is logged.
@@ -122,7 +122,7 @@ public class TribeCreateView : TribeBaseView
 				}
 			}
 		}
-		else if(result.response == 409)
+		else if((int)result.response == 409)
 		{
 			// 409 means the name is taken; any other status is ignored.
 			guideMessage.SetText(true, "tribe_screen_create_repetitive_name_field_alert");

@@ -157,7 +157,7 @@ public class TribeProfileScreen : BaseScreen
     private void TribeProfileViewCallBack(NetworkResult result)
     {
         // Any status other than 200 closes the screen while the spinner is still showing.
-        if (result.response != 200)
+        if ((int)result.response != 200)
         {
             Debug.LogWarning("Tribe profile view api faild " + result.response);
             this.Close();

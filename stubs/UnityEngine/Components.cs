@@ -95,10 +95,23 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>Plays nothing: it only holds its clip and settings and whether it is playing.</summary>
     public class AudioSource : Behaviour
     {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool isPlaying { get; private set; }
+
+        /// <summary>A clip ends at once, as nothing is heard; a looping one plays until stopped.</summary>
         public void Play()
         {
+            isPlaying = loop;
+        }
+
+        public void Stop()
+        {
+            isPlaying = false;
         }
     }
 

@@ -83,6 +83,9 @@ namespace UnityEngine
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
 
+        /// <summary>The folder the game keeps its files in: beside the preferences file.</summary>
+        public static string persistentDataPath => System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(PlayerPrefs.path));
+
         /// <summary>The URLs opened, latest last: there is no browser here.</summary>
         public static readonly List<string> openedURLs = new List<string>();
 
@@ -247,6 +250,8 @@ namespace UnityEngine
 
     public class Texture2D : Object
     {
+        public int width { get; set; }
+        public int height { get; set; }
     }
 
     public class Material : Object

@@ -146,6 +146,7 @@ namespace UnityEngine.UI
 
     public class CanvasScaler : UIBehaviour
     {
+        public Vector2 referenceResolution { get; set; } = new Vector2(Screen.width, Screen.height);
     }
 
     public abstract class LayoutGroup : UIBehaviour

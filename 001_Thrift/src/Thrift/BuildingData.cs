@@ -13,6 +13,12 @@ namespace Thrift
     private int _id;
     private int _type;
     private int _variant;
+    private int _x;
+    private int _z;
+    private int _level;
+    private int _state;
+    private int _startTime;
+    private int _finishTime;
 
     public int Id
     {
@@ -53,6 +59,84 @@ namespace Thrift
       }
     }
 
+    public int X
+    {
+      get
+      {
+        return _x;
+      }
+      set
+      {
+        __isset.x = true;
+        this._x = value;
+      }
+    }
+
+    public int Z
+    {
+      get
+      {
+        return _z;
+      }
+      set
+      {
+        __isset.z = true;
+        this._z = value;
+      }
+    }
+
+    public int Level
+    {
+      get
+      {
+        return _level;
+      }
+      set
+      {
+        __isset.level = true;
+        this._level = value;
+      }
+    }
+
+    public int State
+    {
+      get
+      {
+        return _state;
+      }
+      set
+      {
+        __isset.state = true;
+        this._state = value;
+      }
+    }
+
+    public int StartTime
+    {
+      get
+      {
+        return _startTime;
+      }
+      set
+      {
+        __isset.startTime = true;
+        this._startTime = value;
+      }
+    }
+
+    public int FinishTime
+    {
+      get
+      {
+        return _finishTime;
+      }
+      set
+      {
+        __isset.finishTime = true;
+        this._finishTime = value;
+      }
+    }
+
 
     public Isset __isset;
     [Serializable]
@@ -60,6 +144,12 @@ namespace Thrift
       public bool id;
       public bool type;
       public bool variant;
+      public bool x;
+      public bool z;
+      public bool level;
+      public bool state;
+      public bool startTime;
+      public bool finishTime;
     }
 
     public BuildingData() {
@@ -97,6 +187,48 @@ namespace Thrift
             case 102:
               if (field.Type == TType.I32) {
                 Variant = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 103:
+              if (field.Type == TType.I32) {
+                X = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 104:
+              if (field.Type == TType.I32) {
+                Z = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 105:
+              if (field.Type == TType.I32) {
+                Level = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 106:
+              if (field.Type == TType.I32) {
+                State = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 107:
+              if (field.Type == TType.I32) {
+                StartTime = iprot.ReadI32();
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 108:
+              if (field.Type == TType.I32) {
+                FinishTime = iprot.ReadI32();
               } else { 
                 TProtocolUtil.Skip(iprot, field.Type);
               }
@@ -146,6 +278,54 @@ namespace Thrift
           oprot.WriteI32(Variant);
           oprot.WriteFieldEnd();
         }
+        if (__isset.x) {
+          field.Name = "x";
+          field.Type = TType.I32;
+          field.ID = 103;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(X);
+          oprot.WriteFieldEnd();
+        }
+        if (__isset.z) {
+          field.Name = "z";
+          field.Type = TType.I32;
+          field.ID = 104;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(Z);
+          oprot.WriteFieldEnd();
+        }
+        if (__isset.level) {
+          field.Name = "level";
+          field.Type = TType.I32;
+          field.ID = 105;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(Level);
+          oprot.WriteFieldEnd();
+        }
+        if (__isset.state) {
+          field.Name = "state";
+          field.Type = TType.I32;
+          field.ID = 106;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(State);
+          oprot.WriteFieldEnd();
+        }
+        if (__isset.startTime) {
+          field.Name = "startTime";
+          field.Type = TType.I32;
+          field.ID = 107;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(StartTime);
+          oprot.WriteFieldEnd();
+        }
+        if (__isset.finishTime) {
+          field.Name = "finishTime";
+          field.Type = TType.I32;
+          field.ID = 108;
+          oprot.WriteFieldBegin(field);
+          oprot.WriteI32(FinishTime);
+          oprot.WriteFieldEnd();
+        }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -168,6 +348,30 @@ namespace Thrift
       if (__isset.variant) {
         __sb.Append(", Variant: ");
         __sb.Append(Variant);
+      }
+      if (__isset.x) {
+        __sb.Append(", X: ");
+        __sb.Append(X);
+      }
+      if (__isset.z) {
+        __sb.Append(", Z: ");
+        __sb.Append(Z);
+      }
+      if (__isset.level) {
+        __sb.Append(", Level: ");
+        __sb.Append(Level);
+      }
+      if (__isset.state) {
+        __sb.Append(", State: ");
+        __sb.Append(State);
+      }
+      if (__isset.startTime) {
+        __sb.Append(", StartTime: ");
+        __sb.Append(StartTime);
+      }
+      if (__isset.finishTime) {
+        __sb.Append(", FinishTime: ");
+        __sb.Append(FinishTime);
       }
       __sb.Append(")");
       return __sb.ToString();

@@ -37,6 +37,8 @@ namespace Thrift
     private List<string> _purchasedSingleUseBundles;
     private long _uncollectedCoopRewardPoint;
     private ProfileSettingsData _settingsData;
+    private List<BuildingData> _buildings;
+    private List<PortData> _ports;
 
     public long Id
     {
@@ -376,6 +378,32 @@ namespace Thrift
       }
     }
 
+    public List<BuildingData> Buildings
+    {
+      get
+      {
+        return _buildings;
+      }
+      set
+      {
+        __isset.buildings = true;
+        this._buildings = value;
+      }
+    }
+
+    public List<PortData> Ports
+    {
+      get
+      {
+        return _ports;
+      }
+      set
+      {
+        __isset.ports = true;
+        this._ports = value;
+      }
+    }
+
 
     public Isset __isset;
     [Serializable]
@@ -406,6 +434,8 @@ namespace Thrift
       public bool purchasedSingleUseBundles;
       public bool uncollectedCoopRewardPoint;
       public bool settingsData;
+      public bool buildings;
+      public bool ports;
     }
 
     public LoadData() {
@@ -638,6 +668,42 @@ namespace Thrift
               if (field.Type == TType.Struct) {
                 SettingsData = new ProfileSettingsData();
                 SettingsData.Read(iprot);
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 526:
+              if (field.Type == TType.List) {
+                {
+                  Buildings = new List<BuildingData>();
+                  TList _list13 = iprot.ReadListBegin();
+                  for( int _i14 = 0; _i14 < _list13.Count; ++_i14)
+                  {
+                    BuildingData _elem15;
+                    _elem15 = new BuildingData();
+                    _elem15.Read(iprot);
+                    Buildings.Add(_elem15);
+                  }
+                  iprot.ReadListEnd();
+                }
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 527:
+              if (field.Type == TType.List) {
+                {
+                  Ports = new List<PortData>();
+                  TList _list16 = iprot.ReadListBegin();
+                  for( int _i17 = 0; _i17 < _list16.Count; ++_i17)
+                  {
+                    PortData _elem18;
+                    _elem18 = new PortData();
+                    _elem18.Read(iprot);
+                    Ports.Add(_elem18);
+                  }
+                  iprot.ReadListEnd();
+                }
               } else { 
                 TProtocolUtil.Skip(iprot, field.Type);
               }
@@ -893,6 +959,36 @@ namespace Thrift
           SettingsData.Write(oprot);
           oprot.WriteFieldEnd();
         }
+        if (Buildings != null && __isset.buildings) {
+          field.Name = "buildings";
+          field.Type = TType.List;
+          field.ID = 526;
+          oprot.WriteFieldBegin(field);
+          {
+            oprot.WriteListBegin(new TList(TType.Struct, Buildings.Count));
+            foreach (BuildingData _iter19 in Buildings)
+            {
+              _iter19.Write(oprot);
+            }
+            oprot.WriteListEnd();
+          }
+          oprot.WriteFieldEnd();
+        }
+        if (Ports != null && __isset.ports) {
+          field.Name = "ports";
+          field.Type = TType.List;
+          field.ID = 527;
+          oprot.WriteFieldBegin(field);
+          {
+            oprot.WriteListBegin(new TList(TType.Struct, Ports.Count));
+            foreach (PortData _iter20 in Ports)
+            {
+              _iter20.Write(oprot);
+            }
+            oprot.WriteListEnd();
+          }
+          oprot.WriteFieldEnd();
+        }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -1007,6 +1103,14 @@ namespace Thrift
       if (SettingsData != null && __isset.settingsData) {
         __sb.Append(", SettingsData: ");
         __sb.Append(SettingsData== null ? "<null>" : SettingsData.ToString());
+      }
+      if (Buildings != null && __isset.buildings) {
+        __sb.Append(", Buildings: ");
+        __sb.Append(Buildings);
+      }
+      if (Ports != null && __isset.ports) {
+        __sb.Append(", Ports: ");
+        __sb.Append(Ports);
       }
       __sb.Append(")");
       return __sb.ToString();

@@ -70,9 +70,9 @@ namespace Renlato.LogHelpers
 			var traceId = Guid.NewGuid();
 			string response;
 
-			using (var webClient = new WebClientExtended())
+			using (var webClient = new WebClientExtended(uploadTimeout))
 			{
-				webClient.TraceId = traceId;
+				webClient.Headers.Add("TraceId", traceId.ToString());
 				webClient.Headers.Add("Content-Type", "application/base64-gzip");
 				webClient.Headers.Add("Metadata", JsonConvert.SerializeObject(metadata));
 
