@@ -8,6 +8,7 @@ using UnityEngine.UI;
 /// The host: what the engine would do around the game. It creates the GameObject with the game's
 /// AppController, runs frames and reads one command per line from standard input:
 /// wait S · tap NAME · click PATH · type PATH TEXT · key NAME · drag NAME X Z · screen · quit.
+/// Arguments: the server's URL and the broker's port, when not those of the settings file.
 /// </summary>
 public static class Program
 {
@@ -16,6 +17,8 @@ public static class Program
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         if (args.Length > 0)
             app.appConfig.serverURL = args[0].EndsWith("/") ? args[0] : args[0] + "/";
+        if (args.Length > 1)
+            app.appConfig.brokerPort = int.Parse(args[1]);
         PlayerLoop.Step(PlayerLoop.frameTime);
 
         string line;

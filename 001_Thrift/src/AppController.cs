@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 /// <summary>
 /// The program's start: a persistent singleton that reads the settings, loads the game's data,
@@ -59,6 +60,7 @@ public class AppController : MonoBehaviour
     {
         instance = this;
         DontDestroyOnLoad(gameObject);
+        gameObject.AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();
         gameObject.AddComponent<TimeManager>();
         appConfig = AppConfig.Load(Resources.Load<TextAsset>("Texts/settings").text);
     }
@@ -85,35 +87,64 @@ public class AppController : MonoBehaviour
     }
 
     /// <summary>
-    /// The assets, texts and rules, all from Resources/Texts.
+    /// The assets, texts and rules (with the tutorial's steps), all from Resources/Texts.
     /// </summary>
     private void LoadData()
     {
         assetsData = AssetsData.Load(Resources.Load<TextAsset>("Texts/assets"));
         gameObject.AddComponent<Localization>().Load(Resources.Load<TextAsset>("Texts/locale_en"), Resources.Load<TextAsset>("Texts/locale_fa"));
-        new ScriptEngine().Load(new ScriptCompiler().Compile(Resources.Load<TextAsset>("Texts/script").text));
+        string rules = Resources.Load<TextAsset>("Texts/script").text + "\n" + Resources.Load<TextAsset>("Texts/training").text;
+        new ScriptEngine().Load(new ScriptCompiler().Compile(rules));
     }
 
     /// <summary>
-    /// What the map scene holds: the camera, the UI's event system and the managers.
+    /// What the map scene holds: the camera, the UI canvas with its managers, the game's managers,
+    /// the map and the walkers. Each is added after the ones its Awake uses.
     /// </summary>
     private void CreateManagers()
     {
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
-        camera.AddComponent<CameraPan>();
+        camera.AddComponent<CameraPan>().dump = new GameObject("CameraTarget").transform;
         new GameObject("EventSystem").AddComponent<EventSystem>();
+
+        GameObject canvas = new GameObject("Canvas");
+        canvas.AddComponent<Canvas>();
+        canvas.AddComponent<CanvasScaler>();
+        canvas.AddComponent<Navigator>();
+        canvas.AddComponent<PopupManager>();
+        canvas.AddComponent<ToastManager>();
+        canvas.AddComponent<ToolTipManager>();
+
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<InputManager>();
         managers.AddComponent<NetworkManager>();
         managers.AddComponent<GameManager>();
+        managers.AddComponent<SoundManager>();
         managers.AddComponent<Player>();
+        ScriptEngine.instance.player = Player.instance;
+        managers.AddComponent<TrainingManager>().Load();
+        managers.AddComponent<PurchaseManager>();
+        managers.AddComponent<AdsManager>();
+        managers.AddComponent<AchievementLoader>();
+        managers.AddComponent<CoopManager>();
+        managers.AddComponent<UserMQTTNotificationManager>();
+        managers.AddComponent<ServerMessageManager>();
+        managers.AddComponent<CelebrationManager>();
+        managers.AddComponent<AnimatedMapElementsManager>();
+        managers.AddComponent<ExtensionAnimationManager>();
+        managers.AddComponent<HarborShipMovementManager>();
+        managers.AddComponent<CoopShipMovementManager>();
+        managers.AddComponent<LightHouseManager>();
+
         GameObject map = new GameObject("Map");
         map.AddComponent<TileManager2>();
         map.AddComponent<SceneManager>();
         map.AddComponent<TileTouchHandler>();
-        ScriptEngine.instance.player = Player.instance;
+        new GameObject("Customers").AddComponent<OrderProvider>();
+        new GameObject("Characters").AddComponent<MovingCharacterBuilder>();
+        Instantiate(Resources.Load<GameObject>("Prefabs/others/HUD")).transform.SetParent(canvas.transform, false);
     }
 
     private void Player_LoadCompleteHandler(Player sender, PlayerEvent.PlayerChangesArgs args)

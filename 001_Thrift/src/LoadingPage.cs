@@ -113,10 +113,10 @@ public class LoadingPage : NorletraObject
 
     void AppController_StateChangedHandler(AppController sender, Events.StateChangeEventArgs args)
     {
-        // Repeated progress values and states at or past loaded are ignored, so the slider
-        // advances once per distinct progress report.
+        // Repeated progress values and states past loaded are ignored, so the slider advances
+        // once per distinct progress report.
         if (progress == args.progress ||
-            args.loadingState >= AppController.LoadingStates.loaded)
+            args.loadingState > AppController.LoadingStates.loaded)
         {
             return;
         }
@@ -133,7 +133,6 @@ public class LoadingPage : NorletraObject
                     ShowStory();
                 }
                 break;
-            // Unreachable here, because the guard above returns for loaded and later states.
             case AppController.LoadingStates.loaded:
                 {
                     _appController.StateChanged -= AppController_StateChangedHandler;

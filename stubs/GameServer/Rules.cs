@@ -13,8 +13,9 @@ namespace GameServer
     public class Rules
     {
         /// <summary>
-        /// Event type → the script instance whose handler applies it. Events not listed here only
-        /// advance the player's sequence number.
+        /// Event type → the script instance whose handler applies it; null: the instance named by
+        /// the event's own "type" parameter (the building's kind). Events handled neither here nor
+        /// by the server itself only advance the player's sequence number.
         /// </summary>
         public static readonly Dictionary<string, string> EventInstances = new Dictionary<string, string>
         {
@@ -24,7 +25,22 @@ namespace GameServer
             { "OnAchievementRewardCollect", "achievement" },
             { "OnHarborLoadSlot", "harbor" },
             { "OnCoopShipLoadSlot", "harbor" },
+            { "OnProduce", null },
+            { "OnCollect", null },
+            { "OnIncreaseQueue", null },
+            { "OnIncreaseStorage", null },
         };
+
+        /// <summary>
+        /// The instance that applies the event, or null when the event is not the script's.
+        /// </summary>
+        public static string InstanceOf(string @event, Dictionary<string, string> arguments)
+        {
+            string instance;
+            if (!EventInstances.TryGetValue(@event, out instance))
+                return null;
+            return instance ?? arguments.GetValueOrDefault("type");
+        }
 
         private readonly ScriptEngine _engine;
 
@@ -87,39 +103,107 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The id of a product in the game's Resource.Type, or null when unknown.
+        /// A requirements attribute ([money: [name: "money", value: 20], ...]) as resource name → count;
+        /// empty when the instance has none.
+        /// </summary>
+        public Dictionary<string, int> Requirements(string attribute, string instance)
+        {
+            Dictionary<string, int> counts = new Dictionary<string, int>();
+            Variant value = Get(attribute, instance);
+            if (!value.IsMap)
+                return counts;
+            foreach (Variant each in value.AsMap.Values.Where(x => x.IsMap))
+            {
+                string name = each.AsMap["name"].AsString;
+                counts[name] = counts.GetValueOrDefault(name) + each.AsMap["value"].AsInt;
+            }
+            return counts;
+        }
+
+        /// <summary>
+        /// The entries of a port's @lineParams (arrivalTime, unlockLevel), in script order.
+        /// </summary>
+        public List<Dictionary<string, Variant>> LineParams(string instance)
+        {
+            Variant value = Get("@lineParams", instance);
+            return value.IsMap ? value.AsMap.Values.Select(x => x.AsMap).ToList() : new List<Dictionary<string, Variant>>();
+        }
+
+        /// <summary>
+        /// True when the instance is of the model, directly or through its parents.
+        /// </summary>
+        public bool IsA(string instance, string model)
+        {
+            return _engine.GetAllInstancesOfModel(model).Contains(instance);
+        }
+
+        /// <summary>
+        /// A player attribute that depends on an invitation phase (@invitationRedeemLevel,
+        /// @invitationGemsForInviter).
+        /// </summary>
+        public Variant Get(string name, string instance, int phase)
+        {
+            ExecutionContext context = new ExecutionContext(instance);
+            context.Arguments["phase"] = new Variant(phase);
+            return _engine.GetVariable(name, context);
+        }
+
+        /// <summary>
+        /// How many invitation phases an invited player of that level has reached: those whose
+        /// @invitationRedeemLevel it is at or above.
+        /// </summary>
+        public int InvitationPhase(int level)
+        {
+            int phase = 0;
+            while (phase < 100 && Get("@invitationRedeemLevel", "player", phase + 1).AsInt <= level)
+                phase++;
+            return phase;
+        }
+
+        public int MaxXp(PlayerState player)
+        {
+            _engine.player = player;
+            return Get("@maxXp", "player").AsInt;
+        }
+
+        /// <summary>
+        /// The gems that skip a wait of that many seconds (the script's time_to_gems).
+        /// </summary>
+        public int TimeToGems(int seconds)
+        {
+            return _engine.EvaluateFormula("time_to_gems", new KeyValuePair<string, Variant>("t", new Variant(seconds))).AsInt;
+        }
+
+        /// <summary>
+        /// The id of a product (or of money, gem, xp) in the game's Resource.Type, or null when unknown.
         /// </summary>
         public static int? ProductId(string name)
         {
-            return GameEnum.Value("Resource+Type", name);
+            Resource.Type type;
+            if (name == null || !Enum.TryParse(name, out type))
+                return null;
+            return (int)type;
         }
 
         public static string ProductName(int id)
         {
-            return GameEnum.Name("Resource+Type", id);
+            return Enum.IsDefined(typeof(Resource.Type), id) ? ((Resource.Type)id).ToString() : null;
         }
-    }
 
-    /// <summary>
-    /// The game's enums, looked up by name at run time. Resource.Type (product ids in LoadData.Storage,
-    /// OrderData.Requirements, CoopShipProposal.Products, DonationRequest.Product) and Tribe.Role live in
-    /// classes not yet in the game build; until they are, a lookup gives null and the value is left out.
-    /// </summary>
-    public static class GameEnum
-    {
-        public static int? Value(string typeName, string name)
+        /// <summary>
+        /// The id of a map element kind in the game's MapElement.Type, or null when unknown.
+        /// </summary>
+        public static int? BuildingType(string name)
         {
-            Type type = typeof(ScriptEngine).Assembly.GetType(typeName);
-            object value;
-            if (type == null || !type.IsEnum || name == null || !Enum.TryParse(type, name, out value))
+            MapElement.Type type;
+            if (name == null || !Enum.TryParse(name, out type))
                 return null;
-            return Convert.ToInt32(value);
+            return (int)type;
         }
 
-        public static string Name(string typeName, int value)
+        public static string BuildingName(int id)
         {
-            Type type = typeof(ScriptEngine).Assembly.GetType(typeName);
-            return type == null || !type.IsEnum ? null : Enum.GetName(type, value);
+            return ((MapElement.Type)id).ToString();
         }
     }
 }

@@ -5,9 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Thrift;
 using Thrift.Protocol;
+using Thrift.Protocol.Entities;
 using Thrift.Transport;
 using Reply = System.Collections.Generic.KeyValuePair<int, byte[]>;
 
@@ -15,9 +18,10 @@ namespace GameServer
 {
     /// <summary>
     /// The game server stand-in: HTTP endpoints (form or Thrift compact bodies in, Thrift compact out,
-    /// session by the "sid" cookie) and the MQTT broker. Tests start it in-process on free ports.
+    /// session by the "sid" cookie), the MQTT broker, and a clock that ends the coop. Tests start it
+    /// in-process on free ports.
     /// </summary>
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
         /// <summary>
         /// One request: its form or Thrift body, the player of its session, and what it publishes.
@@ -74,19 +78,33 @@ namespace GameServer
         private HttpListener _listener;
         private Broker _broker;
         private State _state;
+        private Timer _clock;
 
         public Server()
         {
             _routes = new Dictionary<string, Func<Call, Reply>>
             {
                 { "player/load", Load },
+                { "player/recover", Recover },
                 { "event/batch", EventBatch },
+                { "profile/updateKey", UpdateKey },
                 { "tribe/create", TribeCreate },
+                { "tribe/current", c => c.player.tribeId == 0 ? Status(404) : Ok(_state.ToTribeData(_state.tribes[c.player.tribeId])) },
                 { "tribe/profileById", TribeProfile },
                 { "tribe/joinrequest", TribeJoinRequest },
                 { "tribe/accept", TribeAccept },
+                { "tribe/kick", TribeKick },
+                { "tribe/promote", c => TribeRole(c, Tribe.Role.member, Tribe.Role.Viceroy) },
+                { "tribe/demote", c => TribeRole(c, Tribe.Role.Viceroy, Tribe.Role.member) },
                 { "relation/search", RelationSearch },
+                { "relation/friends", Friends },
+                { "relation/invitees", Invitees },
+                { "relation/addFriend", AddFriend },
                 { "relation/removeFriend", RemoveFriend },
+                { "ranking/board", RankingBoard },
+                { "harbor/pull", c => Ok(new CargoData { Success = true, Ports = _state.Ports(c.player) }) },
+                { "harbor/enroll", c => Enroll(c, false) },
+                { "harbor/skipDelayAndEnroll", c => Enroll(c, true) },
                 { "donation/requestForDonation", DonationRequestFor },
                 { "donation/donateOneItem", Donate },
                 { "donation/update", Donate },
@@ -132,10 +150,14 @@ namespace GameServer
                 }
             }
             Task.Run(Listen);
+            _clock = new Timer(_ => Tick(), null, 1000, 1000);
         }
 
         public void Stop()
         {
+            if (_clock != null)
+                _clock.Dispose();
+            _clock = null;
             if (_listener != null)
                 _listener.Close();
             _listener = null;
@@ -199,7 +221,7 @@ namespace GameServer
                     {
                         Cookie cookie = context.Request.Cookies["sid"];
                         call.player = _state.BySession(cookie == null ? null : cookie.Value);
-                        if (call.player == null && path != "player/load")
+                        if (call.player == null && path != "player/load" && path != "player/recover")
                         {
                             reply = Status(401);
                         }
@@ -289,58 +311,30 @@ namespace GameServer
             return Ok(_state.ToLoadData(player));
         }
 
-        private Reply EventBatch(Call call)
+        /// <summary>
+        /// An account by its user name (the player's name) and password (its "password" setting, set
+        /// through profile/updateKey): the body is the account's salt as UTF-8 text, which the device
+        /// then loads it by.
+        /// </summary>
+        private Reply Recover(Call call)
         {
-            NetworkEventBatch batch = Decode<NetworkEventBatch>(call.body);
-            PlayerState player = call.player;
-            bool ordersChanged = false;
-            foreach (NetworkEvent each in batch.Events.OrderBy(x => x.SequenceNumber))
-            {
-                if (each.SequenceNumber <= player.lastSeq)
-                    continue;
-                ordersChanged |= Apply(call, each);
-                player.lastSeq = each.SequenceNumber;
-            }
-            NetworkResultData result = new NetworkResultData { ServerTime = State.Now };
-            if (ordersChanged)
-                result.Orders = player.orders;
-            int rank = _state.RankOf(player);
-            if (rank != player.rank)
-                result.Rank = player.rank = rank;
-            return Ok(result);
+            string user = call.Form.GetValueOrDefault("user");
+            string pass = call.Form.GetValueOrDefault("pass");
+            PlayerState player = _state.players.Values.FirstOrDefault(x => x.name == user && !string.IsNullOrEmpty(pass) && x.settings.GetValueOrDefault("password") == pass);
+            return player == null ? Status(404) : new Reply(200, Encoding.UTF8.GetBytes(player.salt));
         }
 
         /// <summary>
-        /// Applies one event through the rules script; true when the player's orders changed.
+        /// Keeps one of the player's profile settings (form key, value); LoadData.SettingsData
+        /// carries them.
         /// </summary>
-        private bool Apply(Call call, NetworkEvent each)
+        private Reply UpdateKey(Call call)
         {
-            string instance;
-            if (!Rules.EventInstances.TryGetValue(each.Type, out instance))
-                return false;
-            Dictionary<string, string> arguments = new Dictionary<string, string>(each.Parameters);
-            // A load names a coop ship's order line, which says how many items a slot takes; gems
-            // sent with it bought the items that were missing.
-            long lineId;
-            int gems, buildingId;
-            long.TryParse(arguments.GetValueOrDefault("orderLineId"), out lineId);
-            int.TryParse(arguments.GetValueOrDefault("gems"), out gems);
-            int.TryParse(arguments.GetValueOrDefault("buildingId"), out buildingId);
-            HarborShipData ship = _state.coopShips.Values.FirstOrDefault(x => x.ShipOrderLines.Any(l => l.Id == lineId));
-            ShipOrderLine line = ship == null ? null : ship.ShipOrderLines.First(l => l.Id == lineId);
-            if (line != null)
-                arguments["count"] = line.ProductCount.ToString();
-            bool paid = line != null && gems > 0 && call.player.pearl >= gems;
-            if (line != null && line.AvailableSlots <= 0 || !_state.rules.Fire(call.player, instance, each.Type, arguments, paid) || line == null)
-                return false;
-            if (paid)
-            {
-                call.player.pearl -= gems;
-                call.player.ClampToZero();
-            }
-            line.AvailableSlots -= 1;
-            call.Publish("ship/" + ship.Id, new PortData { BaseData = new BuildingData { Id = buildingId }, CoopShipData = ship });
-            return false;
+            string key = call.Form.GetValueOrDefault("key", string.Empty);
+            if (key.Length == 0)
+                return Status(400);
+            call.player.settings[key] = call.Form.GetValueOrDefault("value", string.Empty);
+            return Status(200);
         }
 
         private Reply TribeCreate(Call call)
@@ -415,9 +409,72 @@ namespace GameServer
             member.tribeId = tribe.id;
             tribe.members.Add(id);
             tribe.lastChangedAt = State.Now;
+            PublishTribeChange(call, tribe);
+            return Ok(_state.ToTribeData(tribe));
+        }
+
+        /// <summary>
+        /// A member of a lower rank leaves the tribe (form playerId), kicked by a Viceroy or the King.
+        /// </summary>
+        private Reply TribeKick(Call call)
+        {
+            long id = call.Long("playerId");
+            TribeState tribe = TribeOf(call.player, id);
+            if (tribe == null || RoleRank(tribe.Role(call.player.id)) <= RoleRank(tribe.Role(id)))
+                return Status(403);
+            tribe.members.Remove(id);
+            tribe.viceroys.Remove(id);
+            _state.players[id].tribeId = 0;
+            return TribeChanged(call, tribe);
+        }
+
+        /// <summary>
+        /// The King makes a member (form playerId) of role from one of role to: promote to Viceroy,
+        /// demote to member.
+        /// </summary>
+        private Reply TribeRole(Call call, Tribe.Role from, Tribe.Role to)
+        {
+            long id = call.Long("playerId");
+            TribeState tribe = TribeOf(call.player, id);
+            if (tribe == null || tribe.Role(call.player.id) != Tribe.Role.King || tribe.Role(id) != from)
+                return Status(403);
+            if (to == Tribe.Role.Viceroy)
+                tribe.viceroys.Add(id);
+            else
+                tribe.viceroys.Remove(id);
+            return TribeChanged(call, tribe);
+        }
+
+        /// <summary>
+        /// The player's tribe when the other player is another member of it, else null.
+        /// </summary>
+        private TribeState TribeOf(PlayerState player, long memberId)
+        {
+            TribeState tribe;
+            if (!_state.tribes.TryGetValue(player.tribeId, out tribe) || memberId == player.id || !tribe.members.Contains(memberId))
+                return null;
+            return tribe;
+        }
+
+        private static int RoleRank(Tribe.Role role)
+        {
+            return role == Tribe.Role.King ? 2 : role == Tribe.Role.Viceroy ? 1 : 0;
+        }
+
+        /// <summary>
+        /// The tribe's chat hears that it changed; the answer is the tribe as it is now.
+        /// </summary>
+        private Reply TribeChanged(Call call, TribeState tribe)
+        {
+            tribe.lastChangedAt = State.Now;
+            PublishTribeChange(call, tribe);
+            return Ok(_state.ToTribeData(tribe));
+        }
+
+        private void PublishTribeChange(Call call, TribeState tribe)
+        {
             ChatMessageData change = new ChatMessageData { Id = Guid.NewGuid().ToString(), Player = call.player.Record(), Message = TribeChange, Timestamp = State.Now };
             call.Publish("tribe/" + tribe.id, change);
-            return Ok(_state.ToTribeData(tribe));
         }
 
         private Reply RelationSearch(Call call)
@@ -438,6 +495,100 @@ namespace GameServer
             call.player.friends.Remove(friend.id);
             friend.friends.Remove(call.player.id);
             return Status(200);
+        }
+
+        private Reply AddFriend(Call call)
+        {
+            PlayerState friend;
+            if (!_state.players.TryGetValue(call.Long("friendPlayerId"), out friend) || friend.id == call.player.id)
+                return Status(404);
+            call.player.friends.Add(friend.id);
+            friend.friends.Add(call.player.id);
+            return Status(200);
+        }
+
+        /// <summary>
+        /// The player's friends with their xp (Score), league points and orders delivered. No gifts are
+        /// kept here, so none was received.
+        /// </summary>
+        private Reply Friends(Call call)
+        {
+            List<PlayerRecord> records = call.player.friends.Select(x => _state.players[x].Record()).ToList();
+            foreach (PlayerRecord record in records)
+                record.LastGiftReceivedAt = 0;
+            return Ok(new PlayerRecordList { Players = records });
+        }
+
+        /// <summary>
+        /// The players the player invited, each with the invitation phases it reached and those the
+        /// player collected: a bare compact list of InvitedPlayerRecord.
+        /// </summary>
+        private Reply Invitees(Call call)
+        {
+            List<PlayerState> invitees = _state.players.Values.Where(x => x.invitedBy == call.player.id).ToList();
+            TMemoryBuffer buffer = new TMemoryBuffer();
+            TCompactProtocol protocol = new TCompactProtocol(buffer);
+            protocol.WriteListBegin(new TList(TType.Struct, invitees.Count));
+            foreach (PlayerState invitee in invitees)
+            {
+                InvitedPlayerRecord record = new InvitedPlayerRecord
+                {
+                    Id = invitee.id, Name = invitee.name, InvitedPlayerPhase = _state.rules.InvitationPhase(invitee.level),
+                    InvitationRewardCollectPhase = invitee.invitationRewardPhase,
+                };
+                record.Write(protocol);
+            }
+            protocol.WriteListEnd();
+            return new Reply(200, buffer.GetBuffer());
+        }
+
+        /// <summary>
+        /// A board of the players by xp, league points or likes (form board, length, nears): the first
+        /// length players, and the player with up to nears players on each side.
+        /// </summary>
+        private Reply RankingBoard(Call call)
+        {
+            Func<PlayerState, int> score;
+            switch (call.Form.GetValueOrDefault("board"))
+            {
+                case "xp": score = x => x.xp; break;
+                case "league": score = x => x.leaguePoints; break;
+                case "like": score = x => x.likes; break;
+                default: return Status(404);
+            }
+            int length = (int)call.Long("length");
+            int nears = (int)call.Long("nears");
+            List<PlayerRecord> board = _state.players.Values.OrderByDescending(score).ThenBy(x => x.id).Select((x, i) =>
+            {
+                PlayerRecord record = x.Record();
+                record.Score = score(x);
+                record.Rank = i + 1;
+                return record;
+            }).ToList();
+            int mine = board.FindIndex(x => x.Id == call.player.id);
+            int first = Math.Max(0, mine - nears);
+            return Ok(new RankingData { TopPlayers = board.Take(length).ToList(), NearPlayers = board.Skip(first).Take(mine - first + nears + 1).ToList() });
+        }
+
+        /// <summary>
+        /// A new ship for the player's harbor (form buildingId) when it has none: once NextHarborEnrollAt
+        /// has come, or before it (skip) for the gems the wait is worth (time_to_gems), which the form's
+        /// gems must cover. The answer holds the harbor's port; a refusal is a CargoData without Success.
+        /// </summary>
+        private Reply Enroll(Call call, bool skip)
+        {
+            PlayerState player = call.player;
+            BuildingData harbor = player.Building((int)call.Long("buildingId"));
+            int gems = skip ? (int)call.Long("gems") : 0;
+            if (harbor == null || harbor.Type != (int)MapElement.Type.harbor || harbor.Level == 0 || _state.HarborPort(player).HarborData != null)
+                return Ok(new CargoData { Success = false });
+            int wait = player.nextHarborEnrollAt - State.Now;
+            if (wait > 0 && (!skip || gems < _state.rules.TimeToGems(wait) || gems > player.pearl))
+                return Ok(new CargoData { Success = false });
+            if (wait > 0)
+                player.pearl -= gems;
+            player.harborShip = _state.NewHarborShip(player, State.Now);
+            return Ok(new CargoData { Success = true, Ports = new List<PortData> { _state.HarborPort(player) } });
         }
 
         /// <summary>
@@ -561,6 +712,39 @@ namespace GameServer
             CoopMQTTNotification notification = new CoopMQTTNotification { NewChosenShipProposal = proposal, NewChosenShipData = ship };
             call.Publish("coop/" + _state.coop.Id, notification);
             return Ok(ship);
+        }
+
+        /// <summary>
+        /// Each second: once the coop has ended, each tribe that took part gets its reward on the
+        /// coop's topic (913): its score, which its members may collect, and its members' levels.
+        /// </summary>
+        private void Tick()
+        {
+            Call call = new Call();
+            lock (_state)
+            {
+                if (_state.coopEnded || State.Now < _state.coop.EndTime)
+                    return;
+                _state.coopEnded = true;
+                foreach (LightTribeRecord each in _state.coop.TribesInvolved)
+                {
+                    List<PlayerState> members = _state.tribes[each.Id].members.Select(x => _state.players[x]).ToList();
+                    foreach (PlayerState member in members)
+                        member.uncollectedCoopRewardPoint = each.Score;
+                    int levels = members.Sum(x => x.level);
+                    CoopRewardData reward = new CoopRewardData(levels, levels / members.Count, (int)each.Score, (int)each.Id, _state.coop.Id);
+                    call.Publish("coop/" + _state.coop.Id, new CoopMQTTNotification { CoopReward = reward });
+                }
+            }
+            try
+            {
+                foreach (KeyValuePair<string, byte[]> message in call.messages)
+                    _broker.Publish(message.Key, message.Value);
+            }
+            catch (Exception)
+            {
+                // The server is stopping.
+            }
         }
     }
 }

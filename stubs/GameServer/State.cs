@@ -32,10 +32,34 @@ namespace GameServer
         public int lastActive { get; set; }
         public long lastSeq { get; set; }
         public long tribeId { get; set; }
+        public int leaguePoints { get; set; }
+        public int likes { get; set; }
+        public int orderCount { get; set; }
+        public long uncollectedCoopRewardPoint { get; set; }
+        /// <summary>
+        /// The player whose invitation code this one used (0: none); the inviter collects one reward
+        /// per invitation phase this player reaches.
+        /// </summary>
+        public long invitedBy { get; set; }
+        public int invitationRewardPhase { get; set; }
         public Dictionary<string, int> storage { get; set; } = new Dictionary<string, int>();
         public List<OrderData> orders { get; set; } = new List<OrderData>();
         public HashSet<long> friends { get; set; } = new HashSet<long>();
         public Dictionary<string, string> settings { get; set; } = new Dictionary<string, string>();
+        /// <summary>
+        /// The map: every building, road block and obstacle, with its tile, level, state and work times.
+        /// </summary>
+        public List<BuildingData> buildings { get; set; } = new List<BuildingData>();
+        /// <summary>
+        /// The caravansary's lines, by Position from 1; each holds its wagons (orders by Index from 1).
+        /// </summary>
+        public List<PortLineData> caravanLines { get; set; } = new List<PortLineData>();
+        /// <summary>
+        /// The harbor's own trade ship while one is enrolled, else null; the next may enroll at
+        /// nextHarborEnrollAt.
+        /// </summary>
+        public HarborShipData harborShip { get; set; }
+        public int nextHarborEnrollAt { get; set; }
 
         public Variant getVariable(string varName)
         {
@@ -45,6 +69,59 @@ namespace GameServer
         public void setVariable(string varName, Variant value)
         {
             _context.setVariable(varName, value);
+        }
+
+        public BuildingData Building(int id)
+        {
+            return buildings.FirstOrDefault(x => x.Id == id);
+        }
+
+        public BuildingData Building(MapElement.Type type)
+        {
+            return buildings.FirstOrDefault(x => x.Type == (int)type);
+        }
+
+        /// <summary>
+        /// How much of a resource (money, gem, xp, leaguePoint or a product) the player has.
+        /// </summary>
+        public int Count(string resource)
+        {
+            switch (resource)
+            {
+                case "money": return money;
+                case "gem": return pearl;
+                case "xp": return xp;
+                case "leaguePoint": return leaguePoints;
+                default: return storage.GetValueOrDefault(resource);
+            }
+        }
+
+        public void Add(string resource, int count)
+        {
+            switch (resource)
+            {
+                case "money": money += count; break;
+                case "gem": pearl += count; break;
+                case "xp": xp += count; break;
+                case "leaguePoint": leaguePoints += count; break;
+                default: storage[resource] = storage.GetValueOrDefault(resource) + count; break;
+            }
+        }
+
+        /// <summary>
+        /// Takes the resources an action needs. Gems spent (or a rewarded video) bought what was
+        /// missing: they are taken too and nothing stays below zero. False, with nothing taken, when
+        /// the player lacks something nobody paid for, or has fewer gems than spent.
+        /// </summary>
+        public bool Pay(Dictionary<string, int> needs, int gems, bool video)
+        {
+            if (gems > pearl || gems <= 0 && !video && needs.Any(x => Count(x.Key) < x.Value))
+                return false;
+            pearl -= Math.Max(0, gems);
+            foreach (KeyValuePair<string, int> each in needs)
+                Add(each.Key, -each.Value);
+            ClampToZero();
+            return true;
         }
 
         /// <summary>
@@ -65,12 +142,15 @@ namespace GameServer
             record.Score = xp;
             record.Rank = rank;
             record.DonationCount = donationCount;
+            record.LeaguePoints = leaguePoints;
+            record.OrderCount = orderCount;
             return record;
         }
     }
 
     /// <summary>
-    /// A tribe: its members (the first is its leader) and the players who asked to join.
+    /// A tribe: its members (the first is its leader, the King), its viceroys and the players who
+    /// asked to join.
     /// </summary>
     public class TribeState
     {
@@ -82,7 +162,15 @@ namespace GameServer
         public int lastChangedAt;
         public int donatesNumber;
         public List<long> members = new List<long>();
+        public HashSet<long> viceroys = new HashSet<long>();
         public List<long> joinRequests = new List<long>();
+
+        public Tribe.Role Role(long playerId)
+        {
+            if (members[0] == playerId)
+                return Tribe.Role.King;
+            return viceroys.Contains(playerId) ? Tribe.Role.Viceroy : Tribe.Role.member;
+        }
     }
 
     /// <summary>
@@ -107,7 +195,15 @@ namespace GameServer
         public readonly Dictionary<long, TribeState> tribes = new Dictionary<long, TribeState>();
         public readonly Dictionary<long, DonationState> donations = new Dictionary<long, DonationState>();
         public readonly Dictionary<long, HarborShipData> coopShips = new Dictionary<long, HarborShipData>();
+        /// <summary>
+        /// Coop ship id → the proposal it was built from.
+        /// </summary>
+        public readonly Dictionary<long, CoopShipProposal> shipProposals = new Dictionary<long, CoopShipProposal>();
         public readonly CoopData coop;
+        /// <summary>
+        /// Set once the coop's end was told (its rewards given).
+        /// </summary>
+        public bool coopEnded;
         private long _nextId = 1;
 
         public State(Rules rules)
@@ -152,6 +248,7 @@ namespace GameServer
             player.storage = rules.GetCounts("START_STORAGE");
             player.settings["push.token"] = string.Empty;
             player.settings["totalGiftsSent"] = "0";
+            player.buildings = NewMap();
             for (int i = 0; i < 3; i++)
                 player.orders.Add(NewOrder(player, i));
             players[player.id] = player;
@@ -178,6 +275,211 @@ namespace GameServer
         }
 
         /// <summary>
+        /// How long a new order waits before it is due: the production time of what it asks for.
+        /// </summary>
+        public int OrderDelay(OrderData order)
+        {
+            return ToNames(order.Requirements).Sum(x => rules.Get("@productionTime", x.Key).AsInt * x.Value);
+        }
+
+        /// <summary>
+        /// Three wagons for a caravansary line (Index from 1): each asks for some of one product unlocked
+        /// at the player's level and pays its price and order xp. Wagons of a line that has left bring
+        /// one item of another product back (their Reward).
+        /// </summary>
+        public List<OrderData> NewCargoOrders(PlayerState player, int position, bool withReward)
+        {
+            List<string> products = rules.Products(player.level);
+            List<OrderData> orders = new List<OrderData>();
+            long seed = player.id + position + player.lastSeq;
+            for (int i = 1; i <= 3 && products.Count > 0; i++)
+            {
+                string product = products[(int)((seed + i) % products.Count)];
+                int count = 2 + (int)((seed + i) % 3);
+                OrderData order = new OrderData(i, rules.Get("@price", product).AsInt * count, rules.Get("@orderXp", product).AsInt * count,
+                    ToIds(new Dictionary<string, int> { { product, count } }));
+                order.Id = NextId();
+                order.Accomplished = false;
+                if (withReward)
+                    order.Reward = ToIds(new Dictionary<string, int> { { products[(int)((seed + i + 1) % products.Count)], 1 } });
+                orders.Add(order);
+            }
+            return orders;
+        }
+
+        /// <summary>
+        /// A harbor ship for the player alone: up to three order lines of the products unlocked at its
+        /// level, three slots each; it arrives after the harbor's travel time and may be loaded for
+        /// HarborLoadingTime. Its leader board ranks the items each member loaded.
+        /// </summary>
+        public HarborShipData NewHarborShip(PlayerState player, int now)
+        {
+            PlayerRecord member = player.Record();
+            member.Score = 0;
+            member.Rank = 1;
+            RankingData board = new RankingData { TopPlayers = new List<PlayerRecord> { member }, NearPlayers = new List<PlayerRecord>() };
+            List<ShipOrderLine> lines = rules.Products(player.level).Take(3).Select((x, i) => new ShipOrderLine
+            {
+                Id = NextId(), ProductType = x, ProductCount = 2 + i, TotalSlots = 3, AvailableSlots = 3,
+            }).ToList();
+            int arrival = now + HarborTravelTime(player);
+            return new HarborShipData(NextId(), 1, board, arrival, arrival + HarborLoadingTime, lines, 1);
+        }
+
+        public const int HarborLoadingTime = 3600;
+
+        /// <summary>
+        /// The arrivalTime of the harbor's last @lineParams entry unlocked at the player's level (the
+        /// first entry before any is): how long a ship takes to come, and to come back after leaving.
+        /// </summary>
+        public int HarborTravelTime(PlayerState player)
+        {
+            List<Dictionary<string, Variant>> lines = rules.LineParams("harbor");
+            Dictionary<string, Variant> line = lines.LastOrDefault(x => x["unlockLevel"].AsInt <= player.level) ?? lines.FirstOrDefault();
+            return line == null ? 0 : line["arrivalTime"].AsInt;
+        }
+
+        /// <summary>
+        /// The player's ports: the harbor's, the tribe's coop ship at the harbor, the caravansary's.
+        /// </summary>
+        public List<PortData> Ports(PlayerState player)
+        {
+            return new[] { HarborPort(player), CoopPort(player), CaravanPort(player) }.Where(x => x != null).ToList();
+        }
+
+        /// <summary>
+        /// The harbor's port with its ship, if any. A ship past its deadline has left: the next may
+        /// enroll at once.
+        /// </summary>
+        public PortData HarborPort(PlayerState player)
+        {
+            BuildingData harbor = player.Building(MapElement.Type.harbor);
+            if (harbor == null)
+                return null;
+            if (player.harborShip != null && player.harborShip.Deadline <= Now)
+            {
+                player.nextHarborEnrollAt = player.harborShip.Deadline;
+                player.harborShip = null;
+            }
+            PortData port = new PortData { BaseData = harbor, NextHarborEnrollAt = player.nextHarborEnrollAt };
+            if (player.harborShip != null)
+                port.HarborData = player.harborShip;
+            return port;
+        }
+
+        public PortData CoopPort(PlayerState player)
+        {
+            BuildingData harbor = player.Building(MapElement.Type.harbor);
+            HarborShipData ship;
+            if (harbor == null || player.tribeId == 0 || !coopShips.TryGetValue(player.tribeId, out ship))
+                return null;
+            return new PortData { BaseData = harbor, CoopShipData = ship };
+        }
+
+        /// <summary>
+        /// The caravansary's port: a line for each of its @lineParams unlocked at the player's level
+        /// (a line unlocked since the last time starts with new wagons).
+        /// </summary>
+        public PortData CaravanPort(PlayerState player)
+        {
+            BuildingData caravansary = player.Building(MapElement.Type.caravansary);
+            if (caravansary == null)
+                return null;
+            List<Dictionary<string, Variant>> lines = rules.LineParams("caravansary");
+            for (int i = player.caravanLines.Count; i < lines.Count && lines[i]["unlockLevel"].AsInt <= player.level; i++)
+                player.caravanLines.Add(new PortLineData((int)NextId(), i + 1, NewCargoOrders(player, i + 1, false), 0));
+            return new PortData { BaseData = caravansary, Lines = player.caravanLines };
+        }
+
+        /// <summary>
+        /// Levels gained as the client gains them: one each time xp reaches the player's @maxXp.
+        /// True when the level changed.
+        /// </summary>
+        public bool LevelUp(PlayerState player)
+        {
+            int level = player.level;
+            int max;
+            while ((max = rules.MaxXp(player)) > 0 && player.xp >= max)
+                player.level += 1;
+            return player.level != level;
+        }
+
+        /// <summary>
+        /// A new player's map on the script's map.@width × @height tiles: a road row across it, with
+        /// the town hall, storage and shop (level 1), caravansary and harbor (level 0) in a row above
+        /// it and a road tile beside the town hall, where customers stop; a few obstacles further up.
+        /// Each takes the first free place from its spot on, its footprint its instance's
+        /// @tileX × @tileY (roads 1 × 1). Ids count from 1.
+        /// </summary>
+        private List<BuildingData> NewMap()
+        {
+            int width = rules.Get("@width", "map").AsInt;
+            int height = rules.Get("@height", "map").AsInt;
+            bool[,] used = new bool[width, height];
+            List<BuildingData> map = new List<BuildingData>();
+            int road = height / 4;
+            for (int x = 2; x < width - 2; x++)
+                Place(map, used, MapElement.Type.fixedBlock, x, road, 0);
+            BuildingData townHall = Place(map, used, MapElement.Type.townHall, 4, road + 1, 1);
+            Place(map, used, MapElement.Type.fixedBlock, townHall.X + Size(MapElement.Type.townHall)[0], townHall.Z, 0);
+            int next = townHall.X + Size(MapElement.Type.townHall)[0] + 2;
+            foreach (MapElement.Type type in new[] { MapElement.Type.storage, MapElement.Type.shop, MapElement.Type.caravansary, MapElement.Type.harbor })
+            {
+                int level = type == MapElement.Type.caravansary || type == MapElement.Type.harbor ? 0 : 1;
+                BuildingData building = Place(map, used, type, next, road + 1, level);
+                next = building.X + Size(type)[0] + 1;
+            }
+            Place(map, used, MapElement.Type.bush, width / 6, height / 2, 0);
+            Place(map, used, MapElement.Type.tree, width / 3, height * 5 / 8, 0);
+            Place(map, used, MapElement.Type.stone, width / 2, height / 2, 0);
+            Place(map, used, MapElement.Type.bush, width * 2 / 3, height * 3 / 4, 0);
+            Place(map, used, MapElement.Type.tree, width * 4 / 5, height * 2 / 5, 0);
+            return map;
+        }
+
+        /// <summary>
+        /// Puts an element, in use (normal), on the first free tiles at or after column x of row z
+        /// (then along the next rows); null when none are left.
+        /// </summary>
+        private BuildingData Place(List<BuildingData> map, bool[,] used, MapElement.Type type, int x, int z, int level)
+        {
+            int[] size = Size(type);
+            for (; z + size[1] <= used.GetLength(1); z++, x = 0)
+            {
+                for (; x + size[0] <= used.GetLength(0); x++)
+                {
+                    bool free = true;
+                    for (int i = 0; i < size[0] && free; i++)
+                        for (int j = 0; j < size[1] && free; j++)
+                            free = !used[x + i, z + j];
+                    if (!free)
+                        continue;
+                    for (int i = 0; i < size[0]; i++)
+                        for (int j = 0; j < size[1]; j++)
+                            used[x + i, z + j] = true;
+                    BuildingData building = new BuildingData
+                    {
+                        Id = map.Count + 1, Type = (int)type, Variant = 0, X = x, Z = z, Level = level,
+                        State = (int)XameenObject.State.normal, StartTime = 0, FinishTime = 0,
+                    };
+                    map.Add(building);
+                    return building;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// An element's footprint, {x, z} tiles: its instance's @tileX and @tileY; a road block is 1 × 1.
+        /// </summary>
+        private int[] Size(MapElement.Type type)
+        {
+            if (MapElement.IsRoadBlock(type))
+                return new[] { 1, 1 };
+            return new[] { rules.Get("@tileX", type.ToString()).AsInt, rules.Get("@tileY", type.ToString()).AsInt };
+        }
+
+        /// <summary>
         /// Product name → count, re-keyed by the game's product ids; products without one are left out.
         /// </summary>
         public static Dictionary<int, int> ToIds(Dictionary<string, int> counts)
@@ -190,6 +492,21 @@ namespace GameServer
                     ids[id.Value] = each.Value;
             }
             return ids;
+        }
+
+        /// <summary>
+        /// Product id → count, re-keyed by the names of the game's Resource.Type.
+        /// </summary>
+        public static Dictionary<string, int> ToNames(Dictionary<int, int> counts)
+        {
+            Dictionary<string, int> names = new Dictionary<string, int>();
+            foreach (KeyValuePair<int, int> each in counts ?? new Dictionary<int, int>())
+            {
+                string name = Rules.ProductName(each.Key);
+                if (name != null)
+                    names[name] = each.Value;
+            }
+            return names;
         }
 
         /// <summary>
@@ -214,11 +531,12 @@ namespace GameServer
             {
                 Id = player.id, Name = player.name, Pearl = player.pearl, Money = player.money, Level = player.level,
                 Xp = player.xp, Rank = player.rank, CountryCode = string.Empty, DailyRewardIteration = player.dailyRewardIteration,
-                DailyRewardLastCollected = 0, LikesReceivedTotal = 0, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
-                LeaguePoints = 0, CurrentLeague = 0, CurrentEventName = string.Empty, PromotionGroup = 0,
+                DailyRewardLastCollected = 0, LikesReceivedTotal = player.likes, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
+                LeaguePoints = player.leaguePoints, CurrentLeague = 0, CurrentEventName = string.Empty, PromotionGroup = 0,
                 UsedInvitationCode = false, InvitationCode = (int)(100000 + player.id), RemovedExtension = 0,
                 Storage = ToIds(player.storage), Orders = player.orders, LastSequenceNumber = player.lastSeq,
-                PurchasedSingleUseBundles = new List<string>(), UncollectedCoopRewardPoint = 0,
+                PurchasedSingleUseBundles = new List<string>(), UncollectedCoopRewardPoint = player.uncollectedCoopRewardPoint,
+                Buildings = player.buildings, Ports = Ports(player),
             };
             List<KeyValue> settings = player.settings.Select(x => new KeyValue { Key = x.Key, Value = x.Value }).ToList();
             data.SettingsData = new ProfileSettingsData { IsFilled = true, Count = settings.Count, SettingsData = settings };
@@ -230,7 +548,7 @@ namespace GameServer
             List<PlayerRecord> members = tribe.members.Select(x => players[x]).Select(x =>
             {
                 PlayerRecord record = x.Record();
-                record.TribeRole = x.id == tribe.members[0] ? GameEnum.Value("Tribe+Role", "King") ?? 1 : GameEnum.Value("Tribe+Role", "member") ?? 0;
+                record.TribeRole = (int)tribe.Role(x.id);
                 return record;
             }).ToList();
             long score = members.Sum(x => (long)x.Score);
@@ -251,7 +569,9 @@ namespace GameServer
             {
                 Id = NextId(), ProductType = x.Key, ProductCount = 2, TotalSlots = x.Value / 2, AvailableSlots = x.Value / 2,
             }).ToList();
-            return new HarborShipData(NextId(), tribe.members.Count, board, Now, coop.EndTime, lines, 0);
+            HarborShipData ship = new HarborShipData(NextId(), tribe.members.Count, board, Now, coop.EndTime, lines, 0);
+            shipProposals[ship.Id] = proposal;
+            return ship;
         }
     }
 }

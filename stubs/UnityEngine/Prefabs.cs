@@ -1,9 +1,20 @@
 // Stand-in for the Unity engine: prefabs. A prefab is one line of Resources/Prefabs/prefabs.txt:
-//   <path under Prefabs/> <ComponentType> ... [<ComponentType>.<member>=<value> ...]
-// where a value is a number, a word, true/false, an enum name, or @<path> for another prefab.
+//   <path under Prefabs/> <ComponentType> ... [<ComponentType>.<member>[.<member>...]=<value> ...]
+// The component types are those of the root object; <child>/<ComponentType> puts one on a child of
+// that name. A member path walks serialized fields into the children they reference (a field the line
+// leaves empty gets its blank child first) and sets the last member. A value is
+//   a number, a word, true/false or an enum name; x;y;... for a Vector2/3 or Color (its fields in order);
+//   @<path>  another prefab itself, as a field holding a prefab that the code instantiates (a template);
+//   .        the root object of this prefab, or its component of the member's type;
+//   nothing  (<member>=) a reference left empty on purpose, or an empty array;
+//   a,b,...  for an array or List: its elements, where each @<path> is a child made from that prefab
+//            (a part of the view) and . is the root.
 // A serialized reference (public or [SerializeField], of a GameObject or component type) that the
-// line leaves empty gets a blank child object carrying that component, as the prefab would have held.
+// line leaves empty gets a blank child object carrying that component, as the prefab would have held;
+// a [HideInInspector] one, which no prefab sets, stays empty; an empty array or List field gets an
+// empty one. Lines starting with # are comments.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -15,6 +26,7 @@ namespace UnityEngine
     internal static class Prefabs
     {
         private const int fillDepth = 4;
+        private const BindingFlags members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         private static readonly Dictionary<string, Type> _types = new Dictionary<string, Type>();
 
         public static GameObject Load(string path)
@@ -30,12 +42,31 @@ namespace UnityEngine
             var prefab = new GameObject(Path.GetFileName(key), false);
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
             foreach (string word in words.Where(w => !w.Contains('=')))
-                Add(prefab, FindType(word));
+            {
+                string[] names = word.Split('/');
+                GameObject holder = prefab;
+                foreach (string name in names.Take(names.Length - 1))
+                {
+                    Transform child = holder.transform.Children().FirstOrDefault(c => c.name == name);
+                    if (child == null)
+                        (child = new GameObject(name, false).transform).SetParent(holder.transform, false);
+                    holder = child.gameObject;
+                }
+                Add(holder, FindType(names.Last()) ?? throw new ArgumentException("prefabs.txt: no component type " + names.Last()));
+            }
+            var leftEmpty = new HashSet<(Component, string)>();
             foreach (string word in words.Where(w => w.Contains('=')))
-                SetValue(prefab, word);
-            foreach (Component c in prefab.components.ToArray())
-                Fill(c, 0);
+                SetValue(prefab, word, leftEmpty);
+            var filled = new HashSet<Component>();
+            foreach (Component c in Parts(prefab).ToArray())
+                Fill(c, 0, filled, leftEmpty);
             return prefab;
+        }
+
+        /// <summary>The components of the object and of the children the line named.</summary>
+        private static IEnumerable<Component> Parts(GameObject go)
+        {
+            return go.components.Concat(go.transform.Children().SelectMany(c => Parts(c.gameObject)));
         }
 
         /// <summary>The component of this type, added with what it requires unless the object has one.</summary>
@@ -50,79 +81,165 @@ namespace UnityEngine
             {
                 type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
                     .FirstOrDefault(t => (t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t));
-                _types[name] = type ?? throw new ArgumentException("prefabs.txt: no component type " + name);
+                if (type != null)
+                    _types[name] = type;
             }
             return type;
         }
 
-        private static void SetValue(GameObject prefab, string word)
+        /// <summary>Sets <c>Type.member[.member...]=value</c>; the type is the shortest leading part that names a component type.</summary>
+        private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty)
         {
             string target = word.Substring(0, word.IndexOf('='));
             string text = word.Substring(word.IndexOf('=') + 1);
-            int dot = target.LastIndexOf('.');
-            Component component = prefab.GetComponent(FindType(target.Substring(0, dot)));
-            string memberName = target.Substring(dot + 1);
-            for (Type t = component.GetType(); t != null; t = t.BaseType)
+            string[] parts = target.Split('.');
+            int typeParts = 1;
+            while (typeParts < parts.Length && FindType(string.Join(".", parts.Take(typeParts))) == null)
+                typeParts++;
+            Type rootType = FindType(string.Join(".", parts.Take(typeParts)));
+            object holder = rootType == null ? null : prefab.GetComponent(rootType);
+            if (holder == null || typeParts == parts.Length)
+                throw new ArgumentException("prefabs.txt: no component for " + target);
+
+            for (int i = typeParts; ; i++)
             {
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-                FieldInfo field = t.GetField(memberName, flags);
-                PropertyInfo property = field == null ? t.GetProperty(memberName, flags) : null;
-                if (field == null && property == null)
-                    continue;
-                Type type = field?.FieldType ?? property.PropertyType;
-                object value = Parse(text, type);
-                if (field != null)
-                    field.SetValue(component, value);
-                else
-                    property.SetValue(component, value);
-                return;
+                MemberInfo member = FindMember(holder.GetType(), parts[i]) ?? throw new ArgumentException("prefabs.txt: no member " + target);
+                Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
+                if (i == parts.Length - 1)
+                {
+                    SetMember(holder, member, Parse(text, type, prefab, holder as Component));
+                    if (text.Length == 0 && holder is Component component)
+                        leftEmpty.Add((component, member.Name));
+                    return;
+                }
+                object next = GetMember(holder, member);
+                if (next == null && member is FieldInfo field && holder is Component owner)
+                    next = BlankChild(owner, field);
+                holder = next ?? throw new ArgumentException("prefabs.txt: nothing at " + target);
             }
-            throw new ArgumentException("prefabs.txt: no member " + target);
         }
 
-        private static object Parse(string text, Type type)
+        private static MemberInfo FindMember(Type type, string name)
         {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                MemberInfo member = (MemberInfo)t.GetField(name, members) ?? t.GetProperty(name, members);
+                if (member != null)
+                    return member;
+            }
+            return null;
+        }
+
+        private static object GetMember(object holder, MemberInfo member)
+        {
+            return member is FieldInfo f ? f.GetValue(holder) : ((PropertyInfo)member).GetValue(holder);
+        }
+
+        private static void SetMember(object holder, MemberInfo member, object value)
+        {
+            if (member is FieldInfo f)
+                f.SetValue(holder, value);
+            else
+                ((PropertyInfo)member).SetValue(holder, value);
+        }
+
+        private static object Parse(string text, Type type, GameObject prefab, Component holder)
+        {
+            Type element = type.IsArray ? type.GetElementType()
+                : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element == null)
+                return ParseOne(text, type, prefab);
+            object[] values = text.Split(',', StringSplitOptions.RemoveEmptyEntries)
+                .Select(item => item.StartsWith("@") ? Part(item.Substring(1), element, holder) : ParseOne(item, element, prefab)).ToArray();
+            IList list = type.IsArray ? Array.CreateInstance(element, values.Length) : (IList)Activator.CreateInstance(type);
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (type.IsArray)
+                    list[i] = values[i];
+                else
+                    list.Add(values[i]);
+            }
+            return list;
+        }
+
+        private static object ParseOne(string text, Type type, GameObject prefab)
+        {
+            if (text.Length == 0)
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (text == ".")
+                return type == typeof(GameObject) ? prefab : (object)prefab.GetComponent(type);
             if (text.StartsWith("@"))
             {
-                GameObject other = Resources.Load<GameObject>("Prefabs/" + text.Substring(1));
+                GameObject other = Resources.Load<GameObject>("Prefabs/" + text.Substring(1))
+                    ?? throw new ArgumentException("prefabs.txt: no prefab " + text);
                 return type == typeof(GameObject) ? other : (object)other.GetComponent(type);
             }
             if (type.IsEnum)
                 return Enum.Parse(type, text);
+            if (type.IsValueType && !type.IsPrimitive && text.Contains(';'))
+            {
+                object value = Activator.CreateInstance(type);
+                FieldInfo[] fields = type.GetFields(BindingFlags.Instance | BindingFlags.Public);
+                string[] numbers = text.Split(';');
+                for (int i = 0; i < numbers.Length; i++)
+                    fields[i].SetValue(value, float.Parse(numbers[i], CultureInfo.InvariantCulture));
+                return value;
+            }
             return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>Gives each empty serialized reference a blank child carrying the component.</summary>
-        private static void Fill(Component component, int depth)
+        /// <summary>A child of the holder made from the prefab at that path: a part of the view.</summary>
+        private static object Part(string path, Type type, Component holder)
         {
-            if (depth >= fillDepth)
+            GameObject part = Load("Prefabs/" + path) ?? throw new ArgumentException("prefabs.txt: no prefab @" + path);
+            part.transform.SetParent(holder.transform, false);
+            return type == typeof(GameObject) ? part : (object)part.GetComponent(type);
+        }
+
+        /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry.</summary>
+        private static object BlankChild(Component owner, FieldInfo f)
+        {
+            Type type = f.FieldType;
+            if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
+                || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
+                return null;
+            var child = new GameObject(f.Name, false);
+            child.transform.SetParent(owner.transform, false);
+            object value = type == typeof(GameObject) ? child
+                : typeof(Transform).IsAssignableFrom(type) ? child.transform : (object)Add(child, type);
+            f.SetValue(owner, value);
+            return value;
+        }
+
+        /// <summary>
+        /// Gives each empty serialized reference a blank child carrying the component, and fills the
+        /// children that the line's member paths reached in the same way.
+        /// </summary>
+        private static void Fill(Component component, int depth, HashSet<Component> filled, HashSet<(Component, string)> leftEmpty)
+        {
+            if (depth >= fillDepth || !filled.Add(component))
                 return;
             for (Type t = component.GetType(); t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                foreach (FieldInfo f in t.GetFields(members))
                 {
-                    if (!Cloner.Serialized(f) || f.GetValue(component) != null)
+                    if (!Cloner.Serialized(f) || leftEmpty.Contains((component, f.Name)))
                         continue;
                     Type type = f.FieldType;
-                    if (type.IsArray && typeof(Object).IsAssignableFrom(type.GetElementType()))
-                        f.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-                        f.SetValue(component, Activator.CreateInstance(type));
-                    else if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract
-                        && type != typeof(Component) && type != typeof(Behaviour) && type != typeof(MonoBehaviour)))
+                    object value = f.GetValue(component);
+                    if (value == null)
                     {
-                        var child = new GameObject(f.Name, false);
-                        child.transform.SetParent(component.transform, false);
-                        if (type == typeof(GameObject))
-                        {
-                            f.SetValue(component, child);
-                            continue;
-                        }
-                        Component added = typeof(Transform).IsAssignableFrom(type) ? child.transform : Add(child, type);
-                        f.SetValue(component, added);
-                        foreach (Component c in child.components.ToArray())
-                            Fill(c, depth + 1);
+                        if (type.IsArray)
+                            f.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
+                        else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+                            f.SetValue(component, Activator.CreateInstance(type));
+                        else if (!f.IsDefined(typeof(HideInInspector)))
+                            value = BlankChild(component, f);
                     }
+                    GameObject child = value as GameObject ?? (value as Component)?.gameObject;
+                    if (child != null && child.transform.parent == component.transform)
+                        foreach (Component c in child.components.ToArray())
+                            Fill(c, depth + 1, filled, leftEmpty);
                 }
             }
         }

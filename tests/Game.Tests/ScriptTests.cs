@@ -1,6 +1,9 @@
 using System.Collections.Generic;
 using Xunit;
 
+// The game runs on one engine stand-in and its statics, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 /// <summary>
 /// The rules language: ScriptCompiler's tree run by ScriptEngine.
 /// </summary>

@@ -16,6 +16,13 @@ namespace Garvavik.Threading
 			if (helperObject || !MainThreadWatchdog.CheckIfMainThread())
 				return;
 
+			// The start may already have put the helper in place, as a scene would.
+			MainThreadDispatchHelper existing = UnityEngine.Object.FindObjectOfType<MainThreadDispatchHelper>();
+			if (existing)
+			{
+				helperObject = existing.gameObject;
+				return;
+			}
 			helperObject = new GameObject("Loom");
 			helperObject.AddComponent<MainThreadDispatchHelper>();
 			UnityEngine.Object.DontDestroyOnLoad(helperObject);
