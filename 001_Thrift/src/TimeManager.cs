@@ -17,37 +17,16 @@ public class TimeManager : MonoBehaviour
     public event Events.TimeChangeHandler SecondPulse;
 
     /// <summary>
-    /// The manager of the running game. The start adds it to its kept object; if nothing has yet,
-    /// the first use creates one on its own object that survives scene loads.
+    /// The manager of the running game, which the start adds to its kept object.
     /// </summary>
     public static TimeManager instance
     {
         get
         {
             if (_instance == null)
-            {
                 _instance = FindObjectOfType<TimeManager>();
-            }
-            if (_instance == null)
-            {
-                GameObject go = new GameObject("TimeManager");
-                DontDestroyOnLoad(go);
-                _instance = go.AddComponent<TimeManager>();
-            }
             return _instance;
         }
-    }
-
-    private void Awake()
-    {
-        // A second manager would beat a second pulse, so only the first one stays.
-        if (_instance != null && _instance != this)
-        {
-            Debug.LogWarning("TimeManager: a second instance is removed.");
-            Destroy(this);
-            return;
-        }
-        _instance = this;
     }
 
     private void OnEnable()
