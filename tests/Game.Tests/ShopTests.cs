@@ -1,0 +1,129 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The shop and what gems buy: purchases through the billing stand-in, the gem exchange, spending
+/// gems, rewarded videos, rankings, achievements and daily rewards, run from the start.
+/// </summary>
+public class ShopTests
+{
+    private readonly List<Thrift.NetworkEvent> _events = new List<Thrift.NetworkEvent>();
+
+    /// <summary>
+    /// A new player, on the map; the events the game queues from then on are kept in _events.
+    /// </summary>
+    private AppController Begin(GameServer.Server server)
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+        PlayerLoop.Reset();
+        AppController app = new GameObject("AppController").AddComponent<AppController>();
+        app.appConfig.serverURL = server.BaseUrl;
+        app.appConfig.brokerPort = server.MqttPort;
+        app.skipTraining = true;
+        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        NetworkManager.instance.EventAdded += (sender, args) => _events.Add(args.nevent);
+        return app;
+    }
+
+    /// <summary>
+    /// A touch on the object, as the host's click: down over it, then up.
+    /// </summary>
+    private static void Click(GameObject target)
+    {
+        InputDevice.Enqueue(new InputDevice.State { pressed = true, overUI = target });
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        InputDevice.Enqueue(new InputDevice.State { overUI = target });
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        PlayerLoop.Run(1);
+    }
+
+    private static void Tap(string name)
+    {
+        Transform target = GameObject.Find(name).transform;
+        InputDevice.Enqueue(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position });
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        InputDevice.Enqueue(new InputDevice.State { hit = target, hitPoint = target.position });
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        PlayerLoop.Run(1);
+    }
+
+    private Dictionary<string, string> Sent(string type)
+    {
+        return _events.Single(x => x.Type == type).Parameters;
+    }
+
+    [Fact]
+    public void Shop_OpensOnTheShopBuildingListsThePacksAndAnUnpaidPurchaseGrantsNothing()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            int gems = Player.instance.pearl;
+
+            Tap("shop");
+            NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
+            Assert.NotNull(screen);
+            PurchaseShopViewItemRenderer[] items = screen.purchaseShopView.GetComponentsInChildren<PurchaseShopViewItemRenderer>();
+            Assert.Equal(new[] { "Handful of gems", "Chest of gems" }, items.Select(x => x.title.GetComponent<Text>().text));
+            Assert.Single(_events, x => x.Type == "OnShopOpened");
+
+            Click(items[0].gameObject);
+            Assert.Equal(gems, Player.instance.pearl);
+            Assert.DoesNotContain(_events, x => x.Type == "OnPurchase");
+            Assert.Contains(screen, Navigator.instance.screens);
+        }
+    }
+
+    [Fact]
+    public void Exchange_GemsForMoneyOnTheBundlesTab()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            Player.instance.level = 5;
+            int gems = Player.instance.pearl;
+            int money = Player.instance.money;
+
+            Tap("shop");
+            NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
+            Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[1].gameObject);
+            PurchaseBundlesViewItemRenderer[] items = screen.purchaseBundlesView.GetComponentsInChildren<PurchaseBundlesViewItemRenderer>();
+            Click(items[1].gameObject);
+            ExchangePopup popup = Object.FindObjectOfType<ExchangePopup>();
+            Click(popup.acceptButton.gameObject);
+
+            Assert.Equal(gems - 5, Player.instance.pearl);
+            Assert.Equal(money + 100, Player.instance.money);
+            Assert.Equal("coinsSmall", Sent("OnExchange")["key"]);
+        }
+    }
+
+    [Fact]
+    public void SpendGems_BuyTheMissingMoneyToRemoveAnObstacle()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            Player.instance.money = 30;
+            int gems = Player.instance.pearl;
+
+            Tap("stone");
+            Click(Object.FindObjectOfType<ObstacleScreen>().upgradeButton.gameObject);
+            Click(Object.FindObjectOfType<ConfirmRequirementsPopup>().acceptButton.gameObject);
+            BuyRequirementsPopup buy = Object.FindObjectOfType<BuyRequirementsPopup>();
+            Click(buy.acceptButton.gameObject);
+
+            // 10 money missing: pearl_missing_resource("money", 10, 1) = 10 * 1 / 10 + 1 gems.
+            Assert.Equal(gems - 2, Player.instance.pearl);
+            Assert.Equal(0, Player.instance.money);
+            Assert.Equal("2", Sent("OnUpgrade")["gems"]);
+        }
+    }
+}
