@@ -77,7 +77,9 @@ public class AchievementLoader : LoadingStateHandler
 
     private void Player_ChangeHandler(Player sender, PlayerEvent.PlayerChangesArgs args)
     {
-        UpdateProgress();
+        // The player tells of a money change before it keeps the new value, so the progress is
+        // read once the change has landed.
+        Invoke(nameof(UpdateProgress), 0f);
     }
 
     private void Player_PopulationGUIUpdateHandler(Player sender, PlayerEvent.PlayerGUIUpdateArgs args)

@@ -38,6 +38,7 @@ public class AllRankingsScreen : BaseScreen
         {
             _popupManager.Add(PopupManager.PopupType.rankingHelp, selectedTabType.ToString());
         });
+        allLeagues.onClick.AddListener(ShowAllRankings);
         if (_player != null && _player.tribe != null)
         {
             _player.tribe.DataChanged += Tribe_DataChangedHandler;

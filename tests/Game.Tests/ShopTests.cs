@@ -16,13 +16,14 @@ public class ShopTests
     /// <summary>
     /// A new player, on the map; the events the game queues from then on are kept in _events.
     /// </summary>
-    private AppController Begin(GameServer.Server server)
+    private AppController Begin(GameServer.Server server, AppConfig.Connection connection = AppConfig.Connection.LIVE)
     {
         PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
         PlayerLoop.Reset();
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         app.appConfig.serverURL = server.BaseUrl;
         app.appConfig.brokerPort = server.MqttPort;
+        app.appConfig.connection = connection;
         app.skipTraining = true;
         Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
         NetworkManager.instance.EventAdded += (sender, args) => _events.Add(args.nevent);
@@ -124,6 +125,83 @@ public class ShopTests
             Assert.Equal(gems - 2, Player.instance.pearl);
             Assert.Equal(0, Player.instance.money);
             Assert.Equal("2", Sent("OnUpgrade")["gems"]);
+        }
+    }
+
+    /// <summary>
+    /// On the turk connection the player removes the stone with 10 money missing: the popup that
+    /// sells the money offers a rewarded video in place of the 2 gems.
+    /// </summary>
+    private BuyRequirementsPopup OpenBuyMissingMoney()
+    {
+        Player.instance.money = 30;
+        Tap("stone");
+        Click(Object.FindObjectOfType<ObstacleScreen>().upgradeButton.gameObject);
+        Click(Object.FindObjectOfType<ConfirmRequirementsPopup>().acceptButton.gameObject);
+        return Object.FindObjectOfType<BuyRequirementsPopup>();
+    }
+
+    [Fact]
+    public void RewardedVideo_PaysForTheMissingMoneyInPlaceOfGems()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server, AppConfig.Connection.turk);
+            int gems = Player.instance.pearl;
+
+            BuyRequirementsPopup buy = OpenBuyMissingMoney();
+            Assert.True(buy.tapsellButton.gameObject.activeSelf);
+            Click(buy.tapsellButton.gameObject);
+
+            Assert.Equal(gems, Player.instance.pearl);
+            Assert.Equal(0, Player.instance.money);
+            Assert.Equal("0", Sent("OnUpgrade")["gems"]);
+            Assert.Equal(1, UserPrefs.GetInt(UserPrefs.prefKey.todays_displayed_ads_count));
+        }
+    }
+
+    [Fact]
+    public void Rankings_OpenFromThePlayersPanelAndLoadTheBoards()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+
+            Click(GameObject.Find("rankingButton"));
+            AllRankingsScreen screen = Object.FindObjectOfType<AllRankingsScreen>();
+            Assert.NotNull(screen);
+            Assert.Single(_events, x => x.Type == "OnLeaderboardOpened");
+            Assert.True(PlayerLoop.RunUntil(() => screen.GetComponentsInChildren<RankingItemRenderer>().Length > 0, 10));
+
+            Click(screen.GetComponentsInChildren<RankingsTabButtonItemRenderer>()[1].gameObject);
+            Click(screen.allLeagues.gameObject);
+            Assert.Equal(4, Object.FindObjectOfType<BoardLeaguesPopup>().GetComponentsInChildren<BoardLeaguesItemRenderer>().Length);
+        }
+    }
+
+    [Fact]
+    public void Achievements_ATierReachedIsToastedAndItsRewardCollectedAtTheTownHall()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            int gems = Player.instance.pearl;
+
+            Player.instance.money = 1000;
+            Assert.True(PlayerLoop.RunUntil(() => Object.FindObjectOfType<AchievementToast>() != null, 5));
+
+            Tap("townHall");
+            AchievementItemRenderer moneyMaker = Object.FindObjectOfType<AchievementPopup>().GetComponentsInChildren<AchievementItemRenderer>()[1];
+            Button collect = moneyMaker.GetComponentsInChildren<Button>().Single(x => x.gameObject.activeInHierarchy);
+            Click(collect.gameObject);
+
+            Assert.Equal(gems + 3, Player.instance.pearl);
+            Assert.Equal("achievement_money_maker", Sent("OnAchievementRewardCollect")["type"]);
+            Assert.Equal("1", Sent("OnAchievementRewardCollect")["phase"]);
+            Assert.Equal(1, ProfileKeyValueManager.instance.GetAchievementState("achievement_money_maker"));
         }
     }
 }
