@@ -99,6 +99,13 @@ namespace GameServer
                 case "OnInviteRewardCollect":
                     CollectInviteReward(player, _state.players.GetValueOrDefault(Long(arguments, "relationId")));
                     return Changes.None;
+                case "OnDailyRewardCollect":
+                    // One a day, a day after the last, as the client anchors it.
+                    if (now < player.dailyRewardLastCollected + 86400)
+                        return Changes.None;
+                    player.dailyRewardLastCollected += 86400;
+                    _state.rules.Fire(player, "player", type, arguments);
+                    return Changes.None;
                 case "OnPurchase":
                     // Billing answers unpaid here: a purchase is never granted.
                     return Changes.None;

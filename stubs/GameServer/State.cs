@@ -28,6 +28,10 @@ namespace GameServer
         public int level { get; set; }
         public int rank { get; set; }
         public int dailyRewardIteration { get; set; }
+        /// <summary>
+        /// When the last daily reward was collected; the next may be collected a day later.
+        /// </summary>
+        public int dailyRewardLastCollected { get; set; }
         public int donationCount { get; set; }
         public int lastActive { get; set; }
         public long lastSeq { get; set; }
@@ -241,7 +245,9 @@ namespace GameServer
             PlayerState player = players.Values.FirstOrDefault(x => x.salt == salt);
             if (player != null)
                 return player;
-            player = new PlayerState { id = NextId(), salt = salt, level = 1, lastActive = Now };
+            // The first daily reward (day 1) may be collected at once.
+            player = new PlayerState { id = NextId(), salt = salt, level = 1, lastActive = Now, dailyRewardIteration = 1,
+                dailyRewardLastCollected = Now - 86400 };
             player.name = "player" + player.id;
             player.money = rules.Get("START_MONEY").AsInt;
             player.pearl = rules.Get("START_PEARL").AsInt;
@@ -531,7 +537,7 @@ namespace GameServer
             {
                 Id = player.id, Name = player.name, Pearl = player.pearl, Money = player.money, Level = player.level,
                 Xp = player.xp, Rank = player.rank, CountryCode = string.Empty, DailyRewardIteration = player.dailyRewardIteration,
-                DailyRewardLastCollected = 0, LikesReceivedTotal = player.likes, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
+                DailyRewardLastCollected = player.dailyRewardLastCollected, LikesReceivedTotal = player.likes, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
                 LeaguePoints = player.leaguePoints, CurrentLeague = 0, CurrentEventName = string.Empty, PromotionGroup = 0,
                 UsedInvitationCode = false, InvitationCode = (int)(100000 + player.id), RemovedExtension = 0,
                 Storage = ToIds(player.storage), Orders = player.orders, LastSequenceNumber = player.lastSeq,

@@ -13,17 +13,23 @@ public class ShopTests
 {
     private readonly List<Thrift.NetworkEvent> _events = new List<Thrift.NetworkEvent>();
 
+    public ShopTests()
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+    }
+
     /// <summary>
-    /// A new player, on the map; the events the game queues from then on are kept in _events.
+    /// The game started on this device's player (a new one at first), on the map; the events it
+    /// queues from then on are kept in _events.
     /// </summary>
     private AppController Begin(GameServer.Server server, AppConfig.Connection connection = AppConfig.Connection.LIVE)
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
         PlayerLoop.Reset();
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         app.appConfig.serverURL = server.BaseUrl;
         app.appConfig.brokerPort = server.MqttPort;
         app.appConfig.connection = connection;
+        app.appConfig.network_batch_timeout = 1;
         app.skipTraining = true;
         Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
         NetworkManager.instance.EventAdded += (sender, args) => _events.Add(args.nevent);
@@ -112,14 +118,9 @@ public class ShopTests
         {
             server.Start();
             Begin(server);
-            Player.instance.money = 30;
             int gems = Player.instance.pearl;
 
-            Tap("stone");
-            Click(Object.FindObjectOfType<ObstacleScreen>().upgradeButton.gameObject);
-            Click(Object.FindObjectOfType<ConfirmRequirementsPopup>().acceptButton.gameObject);
-            BuyRequirementsPopup buy = Object.FindObjectOfType<BuyRequirementsPopup>();
-            Click(buy.acceptButton.gameObject);
+            Click(OpenBuyMissingMoney().acceptButton.gameObject);
 
             // 10 money missing: pearl_missing_resource("money", 10, 1) = 10 * 1 / 10 + 1 gems.
             Assert.Equal(gems - 2, Player.instance.pearl);
@@ -202,6 +203,51 @@ public class ShopTests
             Assert.Equal("achievement_money_maker", Sent("OnAchievementRewardCollect")["type"]);
             Assert.Equal("1", Sent("OnAchievementRewardCollect")["phase"]);
             Assert.Equal(1, ProfileKeyValueManager.instance.GetAchievementState("achievement_money_maker"));
+
+            // The server keeps the tier collected and gave the same reward.
+            Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 10));
+            Begin(server);
+            Assert.Equal(gems + 3, Player.instance.pearl);
+            Assert.Equal("achievement_money_maker_2",
+                AchievementLoader.instance.achievementsDataList[AchievementData.Type.achievement_money_maker].collectableCurrentKey);
+        }
+    }
+
+    private static DailyRewardsItemRenderer_new[] OpenDailyRewards()
+    {
+        Tap("shop");
+        NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
+        Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[2].gameObject);
+        return screen.purchaseDailyrewardsView.GetComponentsInChildren<DailyRewardsItemRenderer_new>();
+    }
+
+    [Fact]
+    public void DailyRewards_TodaysRewardIsCollectedOnce()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            int money = Player.instance.money;
+
+            DailyRewardsItemRenderer_new[] days = OpenDailyRewards();
+            Assert.True(days[0].collectRewardButton.activeSelf);
+            Click(days[0].collectRewardButton);
+
+            Assert.Equal(money + 20, Player.instance.money);
+            Assert.Single(_events, x => x.Type == "OnDailyRewardCollect");
+            Assert.Empty(Navigator.instance.screens);
+
+            days = OpenDailyRewards();
+            Assert.DoesNotContain(days, x => x.collectRewardButton.activeSelf);
+            Click(days[1].gameObject);
+            Assert.Equal(money + 20, Player.instance.money);
+
+            // The server gave the same reward and keeps the day: after a restart it is still taken.
+            Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 10));
+            Begin(server);
+            Assert.Equal(money + 20, Player.instance.money);
+            Assert.DoesNotContain(OpenDailyRewards(), x => x.collectRewardButton.activeSelf);
         }
     }
 }
