@@ -91,6 +91,7 @@ public class PurchaseBundlesView : XameenObject
 				popup.OnAccept += ConfirmExchangePopup_AcceptHandler;
 				break;
 			
+			case StorePack.Type.iap:
 			case StorePack.Type.purchase:
 				// The store closes after a successful purchase everywhere except the App Store
 				// build, where the screen stays open.

@@ -130,13 +130,13 @@ public class ShopTests
     }
 
     /// <summary>
-    /// On the turk connection the player removes the stone with 10 money missing: the popup that
-    /// sells the money offers a rewarded video in place of the 2 gems.
+    /// The player removes an obstacle (the stone costs 40 money, a tree 20) with 10 money missing:
+    /// the popup sells the money for 2 gems, or on the turk connection for a rewarded video.
     /// </summary>
-    private BuyRequirementsPopup OpenBuyMissingMoney()
+    private static BuyRequirementsPopup OpenBuyMissingMoney(string obstacle = "stone", int money = 30)
     {
-        Player.instance.money = 30;
-        Tap("stone");
+        Player.instance.money = money;
+        Tap(obstacle);
         Click(Object.FindObjectOfType<ObstacleScreen>().upgradeButton.gameObject);
         Click(Object.FindObjectOfType<ConfirmRequirementsPopup>().acceptButton.gameObject);
         return Object.FindObjectOfType<BuyRequirementsPopup>();
@@ -248,6 +248,112 @@ public class ShopTests
             Begin(server);
             Assert.Equal(money + 20, Player.instance.money);
             Assert.DoesNotContain(OpenDailyRewards(), x => x.collectRewardButton.activeSelf);
+        }
+    }
+
+    private static bool Alerted(string key)
+    {
+        string text = Localization.instance.GetString(key);
+        return Object.FindObjectsOfType<Text>().Any(x => x.gameObject.activeInHierarchy && x.text == text);
+    }
+
+    private static T[] OpenShopTab<T>(int tab) where T : Component
+    {
+        Tap("shop");
+        NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
+        Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[tab].gameObject);
+        return screen.GetComponentsInChildren<T>();
+    }
+
+    [Fact]
+    public void Purchase_GrantsOnlyAPaidReplyToItsOwnRequestAndASingleUseBundleOnce()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            Player.instance.level = 5;
+            int gems = Player.instance.pearl;
+            int money = Player.instance.money;
+
+            // Gems are no real-money pack: the billing is not asked.
+            Assert.False(PurchaseManager.instance.Purchase(PurchaseManager.instance.packs.Single(x => x.key == "coinsSmall")));
+
+            // Paid: 250 gems and the 0.2 bonus, reported with the store's token; the shop closes.
+            UnityIAPManager.instance.PayNextPurchase();
+            Click(OpenShopTab<PurchaseShopViewItemRenderer>(0)[1].gameObject);
+            Assert.Equal(gems + 300, Player.instance.pearl);
+            Assert.Equal("gemsLarge", Sent("OnPurchase")["key"]);
+            Assert.NotEmpty(Sent("OnPurchase")["purchaseToken"]);
+            Assert.Empty(Navigator.instance.screens);
+
+            // The next one is unpaid again.
+            Click(OpenShopTab<PurchaseShopViewItemRenderer>(0)[1].gameObject);
+            Assert.Equal(gems + 300, Player.instance.pearl);
+            Navigator.instance.PopAll();
+
+            Click(OpenShopTab<BundleItemRenderer>(1)[0].transform.parent.gameObject);
+            Assert.Equal(money, Player.instance.money);
+            Navigator.instance.PopAll();
+            UnityIAPManager.instance.PayNextPurchase();
+            Click(OpenShopTab<BundleItemRenderer>(1)[0].transform.parent.gameObject);
+            Assert.Equal(money + 500, Player.instance.money);
+            Assert.Equal(gems + 330, Player.instance.pearl);
+            Assert.DoesNotContain(OpenShopTab<BundleItemRenderer>(1), x => x.gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
+    public void NotEnoughGems_AnExchangeIsRefusedAndBuyingWhatIsMissingGoesToTheShop()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server);
+            Player.instance.level = 5;
+            Player.instance.pearl = 4;
+            int money = Player.instance.money;
+
+            Click(OpenShopTab<ExchangeItemRenderer>(1)[0].transform.parent.gameObject);
+            Assert.Null(Object.FindObjectOfType<ExchangePopup>());
+            Assert.True(Alerted("not_enough_resource"));
+            Assert.Equal(4, Player.instance.pearl);
+            Assert.Equal(money, Player.instance.money);
+            Navigator.instance.PopAll();
+
+            Player.instance.pearl = 1;
+            Click(OpenBuyMissingMoney().acceptButton.gameObject);
+            Assert.NotNull(Object.FindObjectOfType<NewPurchaseScreen>());
+            Assert.Empty(PopupManager.instance.openPopups);
+            Assert.Equal(1, Player.instance.pearl);
+            Assert.Equal(30, Player.instance.money);
+            Assert.DoesNotContain(_events, x => x.Type == "OnUpgrade" || x.Type == "OnExchange");
+        }
+    }
+
+    [Fact]
+    public void RewardedVideos_AreOfferedForAFewGemsAndUpToTheDailyLimit()
+    {
+        using (GameServer.Server server = new GameServer.Server())
+        {
+            server.Start();
+            Begin(server, AppConfig.Connection.turk);
+            string today = System.DateTime.UtcNow.ToString("yyyy-MM-dd");
+
+            // Three watched yesterday do not count today.
+            UserPrefs.SetString(UserPrefs.prefKey.last_date_with_a_reward_video_ad_impresssion, "2000-01-01");
+            UserPrefs.SetInt(UserPrefs.prefKey.todays_displayed_ads_count, 3);
+            Assert.True(AdsManager.Instance.CanShowRewardVideoAd(2));
+            // More than @gemsToReplaceByVideo gems are not.
+            Assert.False(AdsManager.Instance.CanShowRewardVideoAd(3));
+
+            // Two watched today: the third is the last.
+            UserPrefs.SetString(UserPrefs.prefKey.last_date_with_a_reward_video_ad_impresssion, today);
+            UserPrefs.SetInt(UserPrefs.prefKey.todays_displayed_ads_count, 2);
+            Click(OpenBuyMissingMoney().tapsellButton.gameObject);
+            Assert.Equal(3, UserPrefs.GetInt(UserPrefs.prefKey.todays_displayed_ads_count));
+            Assert.False(OpenBuyMissingMoney("tree", 10).tapsellButton.gameObject.activeSelf);
+            Assert.False(AdsManager.Instance.CanWatchAnyMoreRewardVideosToday().Result);
         }
     }
 }
