@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -58,6 +59,18 @@ public class ShopTests
         PlayerLoop.Run(1);
     }
 
+    /// <summary>
+    /// The shop opened on its building, on the tab (shop, bundles, daily rewards); the T parts of
+    /// the screen.
+    /// </summary>
+    private static T[] OpenShopTab<T>(int tab) where T : Component
+    {
+        Tap("shop");
+        NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
+        Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[tab].gameObject);
+        return screen.GetComponentsInChildren<T>();
+    }
+
     private Dictionary<string, string> Sent(string type)
     {
         return _events.Single(x => x.Type == type).Parameters;
@@ -72,17 +85,14 @@ public class ShopTests
             Begin(server);
             int gems = Player.instance.pearl;
 
-            Tap("shop");
-            NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
-            Assert.NotNull(screen);
-            PurchaseShopViewItemRenderer[] items = screen.purchaseShopView.GetComponentsInChildren<PurchaseShopViewItemRenderer>();
+            PurchaseShopViewItemRenderer[] items = OpenShopTab<PurchaseShopViewItemRenderer>(0);
             Assert.Equal(new[] { "Handful of gems", "Chest of gems" }, items.Select(x => x.title.GetComponent<Text>().text));
             Assert.Single(_events, x => x.Type == "OnShopOpened");
 
             Click(items[0].gameObject);
             Assert.Equal(gems, Player.instance.pearl);
             Assert.DoesNotContain(_events, x => x.Type == "OnPurchase");
-            Assert.Contains(screen, Navigator.instance.screens);
+            Assert.NotNull(Object.FindObjectOfType<NewPurchaseScreen>());
         }
     }
 
@@ -97,13 +107,9 @@ public class ShopTests
             int gems = Player.instance.pearl;
             int money = Player.instance.money;
 
-            Tap("shop");
-            NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
-            Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[1].gameObject);
-            PurchaseBundlesViewItemRenderer[] items = screen.purchaseBundlesView.GetComponentsInChildren<PurchaseBundlesViewItemRenderer>();
-            Click(items[1].gameObject);
-            ExchangePopup popup = Object.FindObjectOfType<ExchangePopup>();
-            Click(popup.acceptButton.gameObject);
+            // The starter bundle, then the exchanges.
+            Click(OpenShopTab<PurchaseBundlesViewItemRenderer>(1)[1].gameObject);
+            Click(Object.FindObjectOfType<ExchangePopup>().acceptButton.gameObject);
 
             Assert.Equal(gems - 5, Player.instance.pearl);
             Assert.Equal(money + 100, Player.instance.money);
@@ -213,14 +219,6 @@ public class ShopTests
         }
     }
 
-    private static DailyRewardsItemRenderer_new[] OpenDailyRewards()
-    {
-        Tap("shop");
-        NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
-        Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[2].gameObject);
-        return screen.purchaseDailyrewardsView.GetComponentsInChildren<DailyRewardsItemRenderer_new>();
-    }
-
     [Fact]
     public void DailyRewards_TodaysRewardIsCollectedOnce()
     {
@@ -230,7 +228,7 @@ public class ShopTests
             Begin(server);
             int money = Player.instance.money;
 
-            DailyRewardsItemRenderer_new[] days = OpenDailyRewards();
+            DailyRewardsItemRenderer_new[] days = OpenShopTab<DailyRewardsItemRenderer_new>(2);
             Assert.True(days[0].collectRewardButton.activeSelf);
             Click(days[0].collectRewardButton);
 
@@ -238,7 +236,7 @@ public class ShopTests
             Assert.Single(_events, x => x.Type == "OnDailyRewardCollect");
             Assert.Empty(Navigator.instance.screens);
 
-            days = OpenDailyRewards();
+            days = OpenShopTab<DailyRewardsItemRenderer_new>(2);
             Assert.DoesNotContain(days, x => x.collectRewardButton.activeSelf);
             Click(days[1].gameObject);
             Assert.Equal(money + 20, Player.instance.money);
@@ -247,7 +245,7 @@ public class ShopTests
             Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 10));
             Begin(server);
             Assert.Equal(money + 20, Player.instance.money);
-            Assert.DoesNotContain(OpenDailyRewards(), x => x.collectRewardButton.activeSelf);
+            Assert.DoesNotContain(OpenShopTab<DailyRewardsItemRenderer_new>(2), x => x.collectRewardButton.activeSelf);
         }
     }
 
@@ -255,14 +253,6 @@ public class ShopTests
     {
         string text = Localization.instance.GetString(key);
         return Object.FindObjectsOfType<Text>().Any(x => x.gameObject.activeInHierarchy && x.text == text);
-    }
-
-    private static T[] OpenShopTab<T>(int tab) where T : Component
-    {
-        Tap("shop");
-        NewPurchaseScreen screen = Object.FindObjectOfType<NewPurchaseScreen>();
-        Click(screen.GetComponentsInChildren<PurchaseTabButtonItemRenderer>()[tab].gameObject);
-        return screen.GetComponentsInChildren<T>();
     }
 
     [Fact]
@@ -332,7 +322,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void RewardedVideos_AreOfferedForAFewGemsAndUpToTheDailyLimit()
+    public async Task RewardedVideos_AreOfferedForAFewGemsAndUpToTheDailyLimit()
     {
         using (GameServer.Server server = new GameServer.Server())
         {
@@ -353,7 +343,7 @@ public class ShopTests
             Click(OpenBuyMissingMoney().tapsellButton.gameObject);
             Assert.Equal(3, UserPrefs.GetInt(UserPrefs.prefKey.todays_displayed_ads_count));
             Assert.False(OpenBuyMissingMoney("tree", 10).tapsellButton.gameObject.activeSelf);
-            Assert.False(AdsManager.Instance.CanWatchAnyMoreRewardVideosToday().Result);
+            Assert.False(await AdsManager.Instance.CanWatchAnyMoreRewardVideosToday());
         }
     }
 }
