@@ -137,6 +137,10 @@ public class Building : MapElement, IContext
         isStationary = holdSelect;
         DispatchSelectEvent(true, isStationary);
 
+        // A building picked up is the one the edit mode screen moves, turns and removes.
+        if (holdSelect && state != State.preview)
+            _navigator.Push(Navigator.ScreenType.editmode, new ScreenArgs(this));
+
         if (state == State.opening && !holdSelect)
         {
             Open();
