@@ -19,7 +19,7 @@ public class TileTouchHandler : LoadingStateHandler
     protected TileData tileTouchBegan;
     protected int reservedTouchId;
     private Vector3 reservedPosition;
-    private Vector3 reservedElementPosition;
+    private static Vector3 reservedElementPosition;
     private BuildingEvent.MoveEventArgs moveArgs;
     /// <summary>
     /// World-space distance the raycast point may drift from the touch start before the touch
