@@ -128,6 +128,14 @@ public class Building : MapElement, IContext
         if (IsLockedForTraining())
             return false;
 
+        // A building the player's level has not unlocked only tells the level it unlocks at.
+        if (locked)
+        {
+            LogManager.instance.Alert("locked_building_with_name", LogManager.Type.info, GUIUtils.GetColor(GUIUtils.Colors.availabledWhite),
+                LogManager.AlertPosition.middle, _localization.GetString(typeString), unlockLevel.ToString());
+            return false;
+        }
+
         bool wasSelected = selected;
         MapElement previous = _sceneManager.mapElements.selectedMapElement;
         if (previous != null && previous != this)
