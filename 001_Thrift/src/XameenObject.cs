@@ -10,9 +10,10 @@ public class XameenObject : NorletraObject
         underConstruction,
         opening,
         normal,
-        ready,
-        idle,
-        active,
-        trusted
+        // Other names the code gives a building in use (opened and not at work on a construction).
+        ready = normal,
+        idle = normal,
+        active = normal,
+        trusted = normal
     }
 }
