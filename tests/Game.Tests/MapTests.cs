@@ -13,7 +13,10 @@ public class MapTests
 {
     private static void Begin(GameServer.Server server)
     {
-        // What a test before left in the statics of the map's input, as a new process has it.
+        // A game before is left as the game's restart leaves it: its pooled views dropped; and the
+        // map's input as a new process has it.
+        if (GameManager.instance != null)
+            ((System.Delegate)typeof(GameManager).GetField("OnGameRestarted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.instance))?.DynamicInvoke();
         Building.EDIT_MODE = false;
         TileTouchHandler.PREVIEWED_ELEMENT = null;
         TileTouchHandler.ClearDisplacedElement();
@@ -299,6 +302,30 @@ public class MapTests
             Tap(house);
             Assert.Equal(2, house.level);
             Assert.Equal(20, Player.instance.population);
+        }
+    }
+
+    [Fact]
+    public void ResidencyScreen_StepsToTheNextHouseInUse()
+    {
+        using (GameServer.Server server = Serve())
+        {
+            Player.instance.level = 3;
+            Building first = Preview(MenuData.Category.residential, MapElement.Type.house);
+            Drag(first, 30, 4, false);
+            Click(Shown<ConstructionScreen>().acceptButton);
+            Building second = Preview(MenuData.Category.residential, MapElement.Type.house);
+            Drag(second, 33, 4, false);
+            Click(Shown<ConstructionScreen>().acceptButton);
+            PlayerLoop.Run(21);
+            Tap(first);
+            Tap(second);
+
+            Tap(first);
+            Shown<ResidencyScreen>();
+            Click(GameObject.Find("nextButton").GetComponent<Button>());
+            Assert.True(second.selected);
+            Assert.False(first.selected);
         }
     }
 
