@@ -104,7 +104,8 @@ public class MapTests
     {
         MenuBuildingData item = MenuData.instance[(int)category].Cast<MenuBuildingData>().First(x => x.rules.type == type);
         Assert.True(item.availabled);
-        SceneManager.instance.CreateBuilding(item, category == MenuData.Category.decoration);
+        SceneManager.BuildingFamily family = SceneManager.instance.GetBuildingFamily((int)type);
+        SceneManager.instance.CreateBuilding(item, family == SceneManager.BuildingFamily.decorative || family == SceneManager.BuildingFamily.block);
         PlayerLoop.Run(1);
         return (Building)TileTouchHandler.PREVIEWED_ELEMENT;
     }
