@@ -128,6 +128,14 @@ public class Building : MapElement, IContext
         if (IsLockedForTraining())
             return false;
 
+        // A building the player's level has not unlocked only tells the level it unlocks at.
+        if (locked)
+        {
+            LogManager.instance.Alert("locked_building_with_name", LogManager.Type.info, GUIUtils.GetColor(GUIUtils.Colors.availabledWhite),
+                LogManager.AlertPosition.middle, _localization.GetString(typeString), unlockLevel.ToString());
+            return false;
+        }
+
         bool wasSelected = selected;
         MapElement previous = _sceneManager.mapElements.selectedMapElement;
         if (previous != null && previous != this)
@@ -136,6 +144,10 @@ public class Building : MapElement, IContext
         selected = true;
         isStationary = holdSelect;
         DispatchSelectEvent(true, isStationary);
+
+        // A building picked up is the one the edit mode screen moves, turns and removes.
+        if (holdSelect && state != State.preview)
+            _navigator.Push(Navigator.ScreenType.editmode, new ScreenArgs(this));
 
         if (state == State.opening && !holdSelect)
         {
