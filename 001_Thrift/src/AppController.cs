@@ -58,6 +58,7 @@ public class AppController : MonoBehaviour
 
     private void Awake()
     {
+        Renlato.LogHelpers.Logger.Init();
         instance = this;
         DontDestroyOnLoad(gameObject);
         gameObject.AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();

@@ -27,29 +27,45 @@ namespace UnityEngine
         UpperRight
     }
 
+    public enum LogType
+    {
+        Error,
+        Assert,
+        Warning,
+        Log,
+        Exception
+    }
+
     /// <summary>
-    /// Log output: messages go to standard error, so standard output stays the host's screen.
+    /// Log output: messages go to standard error, so standard output stays the host's screen, and to
+    /// Application.logMessageReceivedThreaded.
     /// </summary>
     public static class Debug
     {
         public static void Log(object message)
         {
-            Console.Error.WriteLine(message);
+            Write("", message + "", "", LogType.Log);
         }
 
         public static void LogWarning(object message)
         {
-            Console.Error.WriteLine("Warning: " + message);
+            Write("Warning: ", message + "", "", LogType.Warning);
         }
 
         public static void LogError(object message)
         {
-            Console.Error.WriteLine("Error: " + message);
+            Write("Error: ", message + "", "", LogType.Error);
         }
 
         public static void LogException(Exception exception)
         {
-            Console.Error.WriteLine("Exception: " + exception);
+            Write("Exception: ", exception.ToString(), exception.StackTrace ?? "", LogType.Exception);
+        }
+
+        private static void Write(string prefix, string message, string stackTrace, LogType type)
+        {
+            Console.Error.WriteLine(prefix + message);
+            Application.LogMessageReceived(message, stackTrace, type);
         }
     }
 
@@ -79,6 +95,16 @@ namespace UnityEngine
 
     public static class Application
     {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        /// <summary>Each message written through Debug, on the thread that wrote it.</summary>
+        public static event LogCallback logMessageReceivedThreaded;
+
+        internal static void LogMessageReceived(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+        }
+
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
