@@ -14,11 +14,9 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        if (args.Length > 0)
-            app.appConfig.serverURL = args[0].EndsWith("/") ? args[0] : args[0] + "/";
-        if (args.Length > 1)
-            app.appConfig.brokerPort = int.Parse(args[1]);
+        Start(args);
+        // The scene the game reloads (a restart, a visit) holds the start object again.
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Start(args);
         PlayerLoop.Step(PlayerLoop.frameTime);
 
         string line;
@@ -38,6 +36,15 @@ public static class Program
             }
         }
         return 0;
+    }
+
+    private static void Start(string[] args)
+    {
+        AppController app = new GameObject("AppController").AddComponent<AppController>();
+        if (args.Length > 0)
+            app.appConfig.serverURL = args[0].EndsWith("/") ? args[0] : args[0] + "/";
+        if (args.Length > 1)
+            app.appConfig.brokerPort = int.Parse(args[1]);
     }
 
     private static bool Run(string[] words)

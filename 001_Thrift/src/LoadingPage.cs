@@ -167,8 +167,9 @@ public class LoadingPage : NorletraObject
 
     void Killed()
     {
-        // The loader scene is unloaded before announcing loaderKilled.
-        UnityEngine.SceneManagement.SceneManager.UnloadScene("loading");
+        // The loader is removed before announcing loaderKilled: the loading page is all the loading
+        // scene holds here, as the map's objects are made in the active scene too.
+        Destroy(gameObject);
         _appController.ChangeState(AppController.LoadingStates.loaderKilled, 0);
     }
 }
