@@ -10,7 +10,8 @@
 //   a,b,...  for an array or List: its elements, where each @<path> is a child made from that prefab
 //            (a part of the view) and . is the root.
 // A serialized reference (public or [SerializeField], of a GameObject or component type) that the
-// line leaves empty gets a blank child object carrying that component, as the prefab would have held;
+// line leaves empty gets a blank child object carrying that component, as the prefab would have held
+// (the child of the field's name when the line made one: <field>/<ComponentType> gives it components);
 // a [HideInInspector] one, which no prefab sets, stays empty; an empty array or List field gets an
 // empty one. Lines starting with # are comments.
 using System;
@@ -196,14 +197,14 @@ namespace UnityEngine
             return type == typeof(GameObject) ? part : (object)part.GetComponent(type);
         }
 
-        /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry.</summary>
+        /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry. A child of the field's name that the line made is taken instead.</summary>
         private static object BlankChild(Component owner, FieldInfo f)
         {
             Type type = f.FieldType;
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
                 return null;
-            var child = new GameObject(f.Name, false);
+            var child = owner.transform.Children().FirstOrDefault(c => c.name == f.Name)?.gameObject ?? new GameObject(f.Name, false);
             child.transform.SetParent(owner.transform, false);
             object value = type == typeof(GameObject) ? child
                 : typeof(Transform).IsAssignableFrom(type) ? child.transform : (object)Add(child, type);
