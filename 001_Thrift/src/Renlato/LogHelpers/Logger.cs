@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 
@@ -19,29 +20,43 @@ namespace Renlato.LogHelpers
             Fatal
         }
 
+        private static readonly StringBuilder _pending = new StringBuilder();
+        private static Timer _timer;
+
         /// <summary>
         /// Starts writing the engine's log messages to the log file; a second call changes nothing.
+        /// LogFileWriter spaces its writes 100 ms apart, so the lines of each second go to it in one
+        /// write, from a timer that runs whether or not frames do.
         /// </summary>
         public static void Init()
         {
             Application.logMessageReceivedThreaded -= Application_LogMessageReceivedHandler;
             Application.logMessageReceivedThreaded += Application_LogMessageReceivedHandler;
+            if (_timer == null)
+            {
+                _timer = new Timer(state => Flush(), null, 1000, 1000);
+            }
         }
 
         private static void Application_LogMessageReceivedHandler(string condition, string stackTrace, LogType type)
         {
-            string line = FormattableString.Invariant($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{ToLevel(type)}] {condition}");
-
-            // Written off the main loop, so the writes go on while no frame runs (paused, reloading).
-            SynchronizationContext context = SynchronizationContext.Current;
-            SynchronizationContext.SetSynchronizationContext(null);
-            try
+            lock (_pending)
             {
-                LogFileWriter.WriteLog(line);
+                _pending.AppendLine(FormattableString.Invariant($"{DateTime.Now:yyyy-MM-dd HH:mm:ss.fff} [{ToLevel(type)}] {condition}"));
             }
-            finally
+        }
+
+        private static void Flush()
+        {
+            string lines;
+            lock (_pending)
             {
-                SynchronizationContext.SetSynchronizationContext(context);
+                lines = _pending.ToString().TrimEnd();
+                _pending.Clear();
+            }
+            if (lines.Length > 0)
+            {
+                LogFileWriter.WriteLog(lines);
             }
         }
 
