@@ -72,6 +72,8 @@ public class AppController : MonoBehaviour
         LoadData();
         MAP_VISIT = UserManager.instance.isMapVisitMode;
         CreateManagers();
+        LocalNotificationManager.Init();
+        PushNotificationManager.instance();
         Instantiate(Resources.Load<GameObject>("Prefabs/others/LoadingPage"));
 
         ChangeState(LoadingStates.loadingUser, 0.25f);
