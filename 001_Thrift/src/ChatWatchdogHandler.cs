@@ -143,7 +143,17 @@ public class ChatWatchdogHandler
         _mqttManager.OnShipDataReceived += MqttManager_OnShipDataReceivedHandler;
         _mqttManager.OnCoopDataReceived += MqttManager_OnCoopDataReceivedHandler;
         _mqttManager.OnGeneralNotificationReceived += MqttManager_OnGeneralNotificationReceivedHandler;
+        // The connection is the running game's: it ends with it, and the game that follows (another
+        // player, a visited city) connects with its own player and settings.
+        AppController.instance.OnDestroyEnd += AppController_OnDestroyEndHandler;
         _ = _mqttManager.Connect();
+    }
+
+    private void AppController_OnDestroyEndHandler(GameObject sender)
+    {
+        MQTTManager mqttManager = _mqttManager;
+        _mqttManager = null;
+        _ = mqttManager.RequestToDisconnectAsync();
     }
 
     // The connection events and general notifications come on the client's threads; chat, ship and
