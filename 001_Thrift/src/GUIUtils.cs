@@ -153,7 +153,8 @@ public class GUIUtils
 			
 		}
 
-		foreach(KeyValuePair<string,string> pair in parameters)
+		// A copy is walked, as a modal link adds its screen to the parameters.
+		foreach(KeyValuePair<string,string> pair in new Dictionary<string, string>(parameters))
 		{
 			switch(pair.Key)
 			{
