@@ -43,6 +43,9 @@ namespace GameServer
                 player.lastSeq = each.SequenceNumber;
             }
             NetworkResultData result = new NetworkResultData { ServerTime = State.Now };
+            // One message of the player's inbox a reply, oldest first.
+            if (player.inbox.Count > 0)
+                result.ServerMessage = player.inbox.Dequeue();
             if ((changes & Changes.Orders) != 0)
                 result.Orders = player.orders;
             if ((changes & Changes.Ports) != 0)

@@ -113,6 +113,7 @@ namespace GameServer
                 { "donation/getCurrent", DonationCurrent },
                 { "coop/current", CoopCurrent },
                 { "coop/choose", CoopChoose },
+                { "v1/upload", UploadLog },
             };
         }
 
@@ -221,7 +222,7 @@ namespace GameServer
                     {
                         Cookie cookie = context.Request.Cookies["sid"];
                         call.player = _state.BySession(cookie == null ? null : cookie.Value);
-                        if (call.player == null && path != "player/load" && path != "player/recover")
+                        if (call.player == null && path != "player/load" && path != "player/recover" && path != "v1/upload")
                         {
                             reply = Status(401);
                         }
@@ -308,7 +309,28 @@ namespace GameServer
             PlayerState player = _state.FindOrCreate(salt);
             call.cookie = Guid.NewGuid().ToString("N");
             _state.sessions[call.cookie] = player.id;
-            return Ok(_state.ToLoadData(player));
+            string visit;
+            if (!call.Form.TryGetValue("visit", out visit))
+                return Ok(_state.ToLoadData(player));
+            // A visit (form visit: the city owner's name) answers the owner's city, and the owner
+            // is told who came with a link to visit back (inbox message 16, map visit).
+            PlayerState owner = _state.players.Values.FirstOrDefault(x => x.name == visit);
+            if (owner == null)
+                return Status(404);
+            owner.inbox.Enqueue(new InboxMessage(_state.NextId(), player.id, player.name, 16, "renlato://?mapvisit=" + Uri.EscapeDataString(player.name),
+                string.Empty, player.name + " visited your city.", State.Now, State.Now + 7 * 24 * 3600));
+            return Ok(_state.ToLoadData(owner));
+        }
+
+        /// <summary>
+        /// A bug report's compressed log files (the body, from any device): kept under a new key,
+        /// which is the answer, as UTF-8 text.
+        /// </summary>
+        private Reply UploadLog(Call call)
+        {
+            string key = Guid.NewGuid().ToString("N");
+            _state.logs[key] = call.body;
+            return new Reply(200, Encoding.UTF8.GetBytes(key));
         }
 
         /// <summary>

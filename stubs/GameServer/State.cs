@@ -47,6 +47,10 @@ namespace GameServer
         public HashSet<long> friends { get; set; } = new HashSet<long>();
         public Dictionary<string, string> settings { get; set; } = new Dictionary<string, string>();
         /// <summary>
+        /// Server messages not handed to the player yet; event batch replies carry them.
+        /// </summary>
+        public Queue<InboxMessage> inbox { get; set; } = new Queue<InboxMessage>();
+        /// <summary>
         /// The map: every building, road block and obstacle, with its tile, level, state and work times.
         /// </summary>
         public List<BuildingData> buildings { get; set; } = new List<BuildingData>();
@@ -195,6 +199,10 @@ namespace GameServer
         public readonly Dictionary<long, TribeState> tribes = new Dictionary<long, TribeState>();
         public readonly Dictionary<long, DonationState> donations = new Dictionary<long, DonationState>();
         public readonly Dictionary<long, HarborShipData> coopShips = new Dictionary<long, HarborShipData>();
+        /// <summary>
+        /// Uploaded log files by their key.
+        /// </summary>
+        public readonly Dictionary<string, byte[]> logs = new Dictionary<string, byte[]>();
         /// <summary>
         /// Coop ship id → the proposal it was built from.
         /// </summary>
