@@ -1,0 +1,343 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using Thrift.Protocol;
+using Thrift.Transport;
+using UnityEngine;
+using Scene = UnityEngine.SceneManagement.Scene;
+using LoadSceneMode = UnityEngine.SceneManagement.LoadSceneMode;
+using Scenes = UnityEngine.SceneManagement.SceneManager;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Settings, account recovery, the bug report, notifications, server messages, links and visits.
+/// </summary>
+public class SettingsTests
+{
+    /// <summary>
+    /// A device running the game against a server stand-in; when the game reloads its scene, the
+    /// scene's start object comes again, as in the engine.
+    /// </summary>
+    private sealed class Device : IDisposable
+    {
+        public readonly GameServer.Server server = new GameServer.Server();
+        private readonly StringWriter _answered = new StringWriter();
+        private int _starts;
+
+        public Device(int httpPort = 0)
+        {
+            PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+            server.Log = TextWriter.Synchronized(_answered);
+            server.Start(httpPort);
+            PlayerLoop.Reset();
+            Scenes.sceneLoaded += SceneLoaded;
+            SceneLoaded(default(Scene), LoadSceneMode.Single);
+            Assert.True(Loaded(null));
+        }
+
+        private void SceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            _starts++;
+            AppController app = new GameObject("AppController").AddComponent<AppController>();
+            app.appConfig.serverURL = server.BaseUrl;
+            app.appConfig.brokerPort = server.MqttPort;
+            app.skipTraining = true;
+        }
+
+        /// <summary>
+        /// Runs until a game other than the old one has loaded and the server has answered what
+        /// each start asks for last (the tribe and the coop).
+        /// </summary>
+        public bool Loaded(AppController old)
+        {
+            return PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != old
+                && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled
+                && _answered.ToString().Split("tribe/current").Length > _starts && _answered.ToString().Split("coop/current").Length > _starts, 30);
+        }
+
+        public void Dispose()
+        {
+            Scenes.sceneLoaded -= SceneLoaded;
+            PlayerLoop.Reset();
+            server.Dispose();
+        }
+    }
+
+    private static void Click(string path)
+    {
+        GameObject button = GameObject.Find(path);
+        Assert.True(button != null, "no " + path);
+        Click(button);
+    }
+
+    private static void Click(GameObject button)
+    {
+        InputDevice.Enqueue(new InputDevice.State { pressed = true, overUI = button });
+        InputDevice.Enqueue(new InputDevice.State { overUI = button });
+        PlayerLoop.Run(0.5f);
+    }
+
+    /// <summary>
+    /// Opens the settings screen from the HUD on a tab: 0 contact us, 1 settings, 2 profile.
+    /// </summary>
+    private static SettingsScreen OpenSettings(int tab)
+    {
+        Click("SettingsButton");
+        SettingsScreen settings = UnityEngine.Object.FindObjectOfType<SettingsScreen>();
+        Click(settings.GetComponentsInChildren<SettingsTabButtonItemRenderer>()[tab].gameObject);
+        return settings;
+    }
+
+    /// <summary>
+    /// Another device's form request to the server stand-in, on that client's session.
+    /// </summary>
+    private static byte[] Post(HttpClient client, GameServer.Server server, string path, string form)
+    {
+        HttpResponseMessage response = client.PostAsync(server.BaseUrl + path, new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+        Assert.True(response.IsSuccessStatusCode, path);
+        return response.Content.ReadAsByteArrayAsync().Result;
+    }
+
+    /// <summary>
+    /// Another player, who loads (or visits) a city on the server stand-in from another device:
+    /// that player's name.
+    /// </summary>
+    private static string Other(HttpClient client, GameServer.Server server, string visit = null)
+    {
+        Thrift.LoadData data = new Thrift.LoadData();
+        data.Read(new TCompactProtocol(new TMemoryBuffer(Post(client, server, "player/load", "salt=other" + (visit == null ? "" : "&visit=" + visit)))));
+        return visit == null ? data.Name : null;
+    }
+
+    [Fact]
+    public void Settings_SwitchTheLanguageAndTheSoundsKeptOverTheReloadAndOpenTheLinks()
+    {
+        using (Device device = new Device())
+        {
+            Click("SettingsButton");
+            Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
+            Click("sfxButton");
+            Click("languageButton");
+            AppController old = AppController.instance;
+            Click("simpleConfirmPopup(Clone)/acceptButton");
+            Assert.True(device.Loaded(old));
+            Assert.Equal(Localization.Locales.fa_IR, Localization.instance.locale);
+            Assert.Equal(0, SoundManager.instance.sfxSoundsEnabled);
+            Assert.Equal(1, SoundManager.instance.backgroundMusicEnabled);
+
+            Click("SettingsButton");
+            SettingsScreen settings = UnityEngine.Object.FindObjectOfType<SettingsScreen>();
+            settings.NavigateToConfigURLsWithLanguagePart("faq");
+            Assert.Equal(AppController.instance.appConfig.siteURL + "faq?l=fa", Application.openedURLs.Last());
+        }
+    }
+
+    [Fact]
+    public void AccountRecovery_RestoresTheAccountOfTheRightUserAndPasswordOnlyOnAnotherDevice()
+    {
+        using (Device device = new Device())
+        {
+            long id = Player.instance.id;
+            string name = Player.instance.playerName;
+            ProfileKeyValueManager.instance.updateKey("password", "secret");
+            PlayerLoop.RunUntil(() => false, 1);
+
+            // Another device: a new player, until the account is recovered.
+            PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+            AppController old = AppController.instance;
+            GameManager.instance.Reload();
+            Assert.True(device.Loaded(old));
+            Assert.NotEqual(id, Player.instance.id);
+
+            OpenSettings(2);
+            Click("_button");
+            GameObject.Find("userField").GetComponent<InputField>().text = name;
+            GameObject.Find("passField").GetComponent<InputField>().text = "wrong";
+            Click("userPassPopup(Clone)/acceptButton");
+            PlayerLoop.RunUntil(() => false, 1);
+            Assert.Equal(Localization.instance.GetString("recovery_failed"), GameObject.Find("LogManager/middle").GetComponent<Text>().text);
+            Assert.NotEqual(id, Player.instance.id);
+
+            GameObject.Find("passField").GetComponent<InputField>().text = "secret";
+            old = AppController.instance;
+            Click("userPassPopup(Clone)/acceptButton");
+            Assert.True(device.Loaded(old));
+            Assert.Equal(id, Player.instance.id);
+        }
+    }
+
+    [Fact]
+    public void BugReport_UploadsTheWrittenLogsAndOpensTheReportWithTheKeyOrWithTheFailure()
+    {
+        // The server stands in for the rules script's log host (LOG_HOST) too.
+        using (Device device = new Device(8080))
+        {
+            string file = Path.Combine(Renlato.LogHelpers.LoggerConfig.LogFilePath, Renlato.LogHelpers.LoggerConfig.CurrentLogFileName);
+            string loaded = "[Info] OK NetworkResult, URL: " + device.server.BaseUrl + "player/load";
+            Assert.True(PlayerLoop.RunUntil(() => File.Exists(file) && File.ReadAllText(file).Contains(loaded), 20));
+            SettingsScreen settings = OpenSettings(0);
+            settings.BugReport();
+            Assert.True(PlayerLoop.RunUntil(() => settings.BugReportButton.interactable, 20));
+            string url = Application.openedURLs.Last();
+            Assert.StartsWith(AppController.instance.appConfig.GetBugReportURL() + "?logKey=", url);
+            Assert.EndsWith("&logUploadStatus=Success", url);
+            string archive = Directory.GetFiles(Renlato.LogHelpers.LoggerConfig.LogFilePath, "*.gz").Single();
+            using (GZipStream log = new GZipStream(File.OpenRead(archive), CompressionMode.Decompress))
+                Assert.Contains(loaded, new StreamReader(log).ReadToEnd());
+
+            device.server.Stop();
+            settings.BugReport();
+            Assert.True(PlayerLoop.RunUntil(() => settings.BugReportButton.interactable, 20));
+            Assert.StartsWith(AppController.instance.appConfig.GetBugReportURL() + "?pid=", Application.openedURLs.Last());
+            Assert.EndsWith("&logUploadStatus=UploadFailed", Application.openedURLs.Last());
+        }
+    }
+
+    [Fact]
+    public void Notifications_PausingSchedulesTheRemindersAndAJoinRequestReachesTheLeadersListeners()
+    {
+        using (Device device = new Device())
+        {
+            Assert.NotNull(GameObject.Find("PushNotificationManager"));
+            AndroidJavaObject.calls.Clear();
+            PlayerLoop.Pause(true);
+            IEnumerable<string> delays = AndroidJavaObject.calls.Where(c => c.Contains(".send(")).Select(c => c.Split(", ").Last());
+            Assert.Equal(new[] { "86400)", "259200)", "604800)" }, delays);
+            PlayerLoop.Pause(false);
+            Assert.EndsWith(".removeAll()", AndroidJavaObject.calls.Last());
+
+            // A while later, with the player's topic subscribed, another player asks to join the
+            // player's tribe.
+            PlayerLoop.RunUntil(() => false, 2);
+            List<int> received = new List<int>();
+            ChatEvent.UsreGeneralNotificationReceived listener = (sender, args) => received.Add(args.data.Type);
+            UserMQTTNotificationManager.GeneralNotificationReceived += listener;
+            using (HttpClient leader = new HttpClient())
+            using (HttpClient joiner = new HttpClient())
+            {
+                Post(leader, device.server, "player/load", "salt=" + UserPrefs.GetString(UserPrefs.prefKey.salt));
+                Thrift.TribeData tribe = new Thrift.TribeData();
+                tribe.Read(new TCompactProtocol(new TMemoryBuffer(Post(leader, device.server, "tribe/create", "name=Tribe&gems=20"))));
+                Post(joiner, device.server, "player/load", "salt=joiner");
+                Post(joiner, device.server, "tribe/joinrequest", "tribeId=" + tribe.Id);
+            }
+            Assert.True(PlayerLoop.RunUntil(() => received.Count > 0, 10));
+            UserMQTTNotificationManager.GeneralNotificationReceived -= listener;
+            Assert.Equal(new[] { (int)UserMQTTNotificationManager.UserMQTTNotifType.inboxChange }, received);
+        }
+    }
+
+    [Fact]
+    public void ServerMessage_AVisitorsMessageInTheEventReplyOpensThePopupAndItsLinkVisitsTheVisitor()
+    {
+        using (Device device = new Device())
+        using (HttpClient other = new HttpClient())
+        {
+            string visitor = Other(other, device.server);
+            Other(other, device.server, Player.instance.playerName);
+            NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
+            Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 10));
+            ServerMessagePopup popup = (ServerMessagePopup)PopupManager.instance.openPopups[0];
+            Assert.Equal(visitor, popup.messageRenderer.senderText.GetComponent<Text>().text);
+
+            AppController old = AppController.instance;
+            popup.ButtonAction();
+            Assert.True(device.Loaded(old));
+            Assert.True(AppController.MAP_VISIT);
+            Assert.Equal(visitor, Player.instance.playerName);
+        }
+    }
+
+    [Fact]
+    public void Visit_ShowsTheOtherCityWithItsOwnersPanelAndComesBack()
+    {
+        using (Device device = new Device())
+        using (HttpClient other = new HttpClient())
+        {
+            string owner = Other(other, device.server);
+            long id = Player.instance.id;
+            AppController old = AppController.instance;
+            GameManager.instance.VisitMap(owner, true);
+            Assert.True(device.Loaded(old));
+            Assert.True(AppController.MAP_VISIT);
+            Assert.Equal(owner, GameObject.Find("CityOwnerPanel/playerName").GetComponent<Text>().text);
+            Assert.Null(GameObject.Find("SettingsButton"));
+
+            old = AppController.instance;
+            GameManager.instance.Reload();
+            Assert.True(device.Loaded(old));
+            Assert.False(AppController.MAP_VISIT);
+            Assert.Equal(id, Player.instance.id);
+            Assert.Null(GameObject.Find("CityOwnerPanel"));
+            Assert.NotNull(GameObject.Find("SettingsButton"));
+        }
+    }
+
+    [Fact]
+    public void ServerMessage_WaitsUntilTheOpenScreenCloses()
+    {
+        using (Device device = new Device())
+        using (HttpClient other = new HttpClient())
+        {
+            Other(other, device.server);
+            Other(other, device.server, Player.instance.playerName);
+            Click("SettingsButton");
+            NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
+            PlayerLoop.RunUntil(() => false, 2);
+            Assert.Empty(PopupManager.instance.openPopups);
+
+            Navigator.instance.Pop();
+            Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 5));
+            Assert.IsType<ServerMessagePopup>(PopupManager.instance.openPopups[0]);
+        }
+    }
+
+    [Fact]
+    public void Links_OpenTheirScreenOrPopupButNotALockedBuildingsAndOthersGoToTheBrowser()
+    {
+        using (Device device = new Device())
+        {
+            GUIUtils.OpenURL("renlato://?modal=settings");
+            PlayerLoop.Run(0.5f);
+            Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
+            Navigator.instance.PopAll();
+
+            GUIUtils.OpenURL("renlato://?popup=simpleConfirm&title=app_name");
+            SimpleConfirmPopup popup = (SimpleConfirmPopup)PopupManager.instance.openPopups.Single();
+            Assert.Equal(Localization.instance.GetString("app_name"), popup.titleText.GetComponent<Text>().text);
+
+            GUIUtils.OpenURL("renlato://?screen=harbor");
+            PlayerLoop.Run(0.5f);
+            Assert.Empty(Navigator.instance.screens);
+            Building harbor = (Building)SceneManager.instance.mapElements.Find(x => x.typeString == "harbor");
+            Assert.Equal(Localization.instance.GetString("locked_building_with_name", Localization.instance.GetString("harbor"), harbor.unlockLevel.ToString()),
+                GameObject.Find("LogManager/top").GetComponent<Text>().text);
+
+            GUIUtils.OpenURL("http://127.0.0.1/news");
+            Assert.Equal("http://127.0.0.1/news", Application.openedURLs.Last());
+        }
+    }
+
+    [Fact]
+    public void UserNotifications_AMapLikeReachesTheListenersAndAnUnreadableOneIsDropped()
+    {
+        using (Device device = new Device())
+        {
+            List<int> received = new List<int>();
+            ChatEvent.UsreGeneralNotificationReceived listener = (sender, args) => received.Add(args.data.Type);
+            UserMQTTNotificationManager.GeneralNotificationReceived += listener;
+            UserMQTTNotificationManager manager = UnityEngine.Object.FindObjectOfType<UserMQTTNotificationManager>();
+            TMemoryBuffer buffer = new TMemoryBuffer();
+            new Thrift.UserMQTTNotification((int)UserMQTTNotificationManager.UserMQTTNotifType.mapLike).Write(new TCompactProtocol(buffer));
+            manager.OnUserGeneralNotificationReceived(new MQTTnet.MqttApplicationMessage { Payload = buffer.GetBuffer() });
+            manager.OnUserGeneralNotificationReceived(new MQTTnet.MqttApplicationMessage { Payload = new byte[] { 0x2a, 0x2a } });
+            UserMQTTNotificationManager.GeneralNotificationReceived -= listener;
+            Assert.Equal(new[] { (int)UserMQTTNotificationManager.UserMQTTNotifType.mapLike }, received);
+        }
+    }
+}
