@@ -104,14 +104,13 @@ public class SettingsTests
     }
 
     /// <summary>
-    /// Another player, who loads (or visits) a city on the server stand-in from another device:
-    /// that player's name.
+    /// Another player, on another device: that player's name.
     /// </summary>
-    private static string Other(HttpClient client, GameServer.Server server, string visit = null)
+    private static string Other(HttpClient client, GameServer.Server server)
     {
         Thrift.LoadData data = new Thrift.LoadData();
-        data.Read(new TCompactProtocol(new TMemoryBuffer(Post(client, server, "player/load", "salt=other" + (visit == null ? "" : "&visit=" + visit)))));
-        return visit == null ? data.Name : null;
+        data.Read(new TCompactProtocol(new TMemoryBuffer(Post(client, server, "player/load", "salt=other"))));
+        return data.Name;
     }
 
     [Fact]
@@ -130,15 +129,13 @@ public class SettingsTests
             Assert.Equal(0, SoundManager.instance.sfxSoundsEnabled);
             Assert.Equal(1, SoundManager.instance.backgroundMusicEnabled);
 
-            Click("SettingsButton");
-            SettingsScreen settings = UnityEngine.Object.FindObjectOfType<SettingsScreen>();
-            settings.NavigateToConfigURLsWithLanguagePart("faq");
+            OpenSettings(0).NavigateToConfigURLsWithLanguagePart("faq");
             Assert.Equal(AppController.instance.appConfig.siteURL + "faq?l=fa", Application.openedURLs.Last());
         }
     }
 
     [Fact]
-    public void AccountRecovery_RestoresTheAccountOfTheRightUserAndPasswordOnlyOnAnotherDevice()
+    public void AccountRecovery_OnAnotherDeviceRestoresTheAccountOfTheRightUserAndPasswordOnly()
     {
         using (Device device = new Device())
         {
@@ -239,7 +236,7 @@ public class SettingsTests
         using (HttpClient other = new HttpClient())
         {
             string visitor = Other(other, device.server);
-            Other(other, device.server, Player.instance.playerName);
+            Post(other, device.server, "player/load", "salt=other&visit=" + Player.instance.playerName);
             NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
             Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 10));
             ServerMessagePopup popup = (ServerMessagePopup)PopupManager.instance.openPopups[0];
@@ -284,8 +281,7 @@ public class SettingsTests
         using (Device device = new Device())
         using (HttpClient other = new HttpClient())
         {
-            Other(other, device.server);
-            Other(other, device.server, Player.instance.playerName);
+            Post(other, device.server, "player/load", "salt=other&visit=" + Player.instance.playerName);
             Click("SettingsButton");
             NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
             PlayerLoop.RunUntil(() => false, 2);
