@@ -58,6 +58,7 @@ public class AppController : MonoBehaviour
 
     private void Awake()
     {
+        Renlato.LogHelpers.Logger.Init();
         instance = this;
         DontDestroyOnLoad(gameObject);
         gameObject.AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();
@@ -71,6 +72,8 @@ public class AppController : MonoBehaviour
         LoadData();
         MAP_VISIT = UserManager.instance.isMapVisitMode;
         CreateManagers();
+        LocalNotificationManager.Init();
+        PushNotificationManager.instance();
         Instantiate(Resources.Load<GameObject>("Prefabs/others/LoadingPage"));
 
         ChangeState(LoadingStates.loadingUser, 0.25f);
