@@ -1,0 +1,252 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// The tutorial of a new player and the level-ups, with training on (no skipTraining), against the
+/// server stand-in.
+/// </summary>
+public class TutorialTests
+{
+    private static void Begin(GameServer.Server server)
+    {
+        PlayerLoop.Reset();
+        AppController app = new GameObject("AppController").AddComponent<AppController>();
+        app.appConfig.serverURL = server.BaseUrl;
+        app.appConfig.brokerPort = server.MqttPort;
+        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        // In real time, so that the requests of the start are answered before the test goes on.
+        PlayerLoop.RunUntil(() => false, 1);
+    }
+
+    private static GameServer.Server NewPlayer()
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+        GameServer.Server server = new GameServer.Server();
+        server.Start();
+        return server;
+    }
+
+    private static void Press(InputDevice.State state)
+    {
+        InputDevice.Enqueue(state);
+        PlayerLoop.Step(PlayerLoop.frameTime);
+    }
+
+    private static void Tap(string name)
+    {
+        Transform target = GameObject.Find(name).transform;
+        Vector3 screen = Camera.main.WorldToScreenPoint(target.position);
+        Press(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position, position = screen });
+        Press(new InputDevice.State { hit = target, hitPoint = target.position, position = screen });
+        PlayerLoop.Run(1);
+    }
+
+    private static void Click(string name)
+    {
+        GameObject button = GameObject.Find(name);
+        Press(new InputDevice.State { pressed = true, overUI = button });
+        Press(new InputDevice.State { overUI = button });
+        PlayerLoop.Run(1);
+    }
+
+    private static void Key(KeyCode key)
+    {
+        Press(new InputDevice.State { key = key });
+        Press(new InputDevice.State());
+    }
+
+    private static string Step
+    {
+        get { return TrainingManager.instance.GetCurrentStepKey(); }
+    }
+
+    /// <summary>
+    /// The map objects showing a training arrow (a customer's is on its order balloon).
+    /// </summary>
+    private static string[] Arrows()
+    {
+        return Object.FindObjectsOfType<TrainingFocusListener>().Where(l => l.arrowExists)
+            .Select(l => l.GetComponent<MapElement>() ? l.name : l.transform.parent.name).ToArray();
+    }
+
+    private static string[] Screens()
+    {
+        return Navigator.instance.screens.Select(s => s.name).ToArray();
+    }
+
+    /// <summary>
+    /// How many popups of that type are open (a request of an earlier test may open another one).
+    /// </summary>
+    private static int Open<T>()
+    {
+        return PopupManager.instance.openPopups.OfType<T>().Count();
+    }
+
+    private static string MentorTitle()
+    {
+        return Object.FindObjectOfType<SimpleMentorPopup>().titleText.GetComponent<Text>().text;
+    }
+
+    [Fact]
+    public void Tutorial_LeadsANewPlayerStepByStepAndItsEndUnlocksInput()
+    {
+        using (GameServer.Server server = NewPlayer())
+        {
+            Begin(server);
+            Assert.True(TrainingManager.instance.locked);
+            Assert.Equal("Welcome!", MentorTitle());
+
+            Click("okButton");
+            Assert.Equal(new[] { "storage" }, Arrows());
+            Tap("storage");
+            Assert.Equal(new[] { "farmer" }, Arrows());
+            Tap("farmer");
+            Assert.Equal("fill_order_dialog", Step);
+            Click("okButton");
+            Assert.Equal("Time to build", MentorTitle());
+            Click("okButton");
+
+            // The farm step leaves the player free: the build menu opens (a plain screen: it has no
+            // class in the source), the farm is picked as MenuSubView picks one and placed under an
+            // arrow; accepting builds it.
+            Assert.False(TrainingManager.instance.locked);
+            Click("Menu");
+            Assert.Contains("menuScreen(Clone)", Screens());
+            MenuBuildingData farm = MenuData.instance[(int)MenuData.Category.agricultural].Cast<MenuBuildingData>().First(b => b.rules.type == MapElement.Type.farm);
+            SceneManager.instance.CreateBuilding(farm, false);
+            PlayerLoop.Run(1);
+            Assert.Equal(new[] { "farm" }, Arrows());
+            int money = Player.instance.money;
+            Click("acceptButton");
+            Assert.Equal(money - 20, Player.instance.money);
+            Assert.Equal(Building.State.underConstruction, GameObject.Find("farm").GetComponent<Building>().state);
+            Assert.Equal("collect_farm_dialog", Step);
+            Click("okButton");
+
+            Assert.False(TrainingManager.instance.locked);
+            Assert.Equal("finished", UserPrefs.GetString(UserPrefs.prefKey.tute_step));
+            Assert.True(GameObject.Find("Menu").GetComponent<Button>().enabled);
+
+            Begin(server);
+            Assert.Equal(string.Empty, Step);
+            Assert.Equal(0, Open<SimpleMentorPopup>());
+        }
+    }
+
+    [Fact]
+    public void Levelup_XpOfAnOrderPastTheMaximumShowsTheNextLevelThenTheLevelsTrainingAndTheHudFollows()
+    {
+        using (GameServer.Server server = NewPlayer())
+        {
+            Begin(server);
+            UserPrefs.SetString(UserPrefs.prefKey.tute_step, "finished");
+            Begin(server);
+            Assert.Equal("200", GameObject.Find("Money/indicatorText").GetComponent<Text>().text);
+            Assert.Equal("20", GameObject.Find("Gems/indicatorText").GetComponent<Text>().text);
+            Assert.Equal("1", GameObject.Find("Level/indicatorText").GetComponent<Text>().text);
+            Assert.False(MenuData.instance[(int)MenuData.Category.residential].Cast<MenuBuildingData>().First(b => b.rules.type == MapElement.Type.house).availabled);
+
+            // As the order screen would (it has no class in the source): deliver a feasible order
+            // and fly its money and xp to the HUD.
+            Player.instance.xp = Player.instance.maxXp - 1;
+            int levelupsEnded = 0;
+            TrainingManager.instance.OnLevelupEnds += () => levelupsEnded++;
+            Order order = Object.FindObjectsOfType<CustomerCharacter>().First(c => c.order.feasible).order;
+            Assert.True(order.Deliver());
+            GUIAnimator.Achieve(Resource.Type.money, order.money, Vector3.zero, 1.5f, 0f, false);
+            GUIAnimator.Achieve(Resource.Type.xp, order.xp, Vector3.zero, 1.5f, 0f, false);
+            PlayerLoop.Run(4);
+
+            Assert.Equal(2, Player.instance.level);
+            NextLevelInfoPopup popup = PopupManager.instance.openPopups.OfType<NextLevelInfoPopup>().Single();
+            Assert.Contains(popup.buildingList.data.Cast<BuildingsRules>(), b => b.type == MapElement.Type.tradeCenter);
+            Assert.Equal((200 + order.money).ToString(), GameObject.Find("Money/indicatorText").GetComponent<Text>().text);
+            Assert.Equal("2", GameObject.Find("Level/indicatorText").GetComponent<Text>().text);
+
+            Click("okButton");
+            Assert.Equal(1, levelupsEnded);
+            Assert.Equal("Houses unlocked", MentorTitle());
+            Assert.True(MenuData.instance[(int)MenuData.Category.residential].Cast<MenuBuildingData>().First(b => b.rules.type == MapElement.Type.house).availabled);
+            Click("okButton");
+            Assert.Equal(0, Open<SimpleMentorPopup>());
+            Assert.False(TrainingManager.instance.locked);
+        }
+    }
+
+    [Fact]
+    public void LockedStep_RefusesOtherTapsButtonsAndTheBackKey()
+    {
+        using (GameServer.Server server = NewPlayer())
+        {
+            Begin(server);
+            Click("okButton");
+            Tap("shop");
+            Tap("rancher");
+            Click("Menu");
+            Key(KeyCode.Escape);
+            Assert.Empty(Screens());
+            Assert.Equal(0, Open<SimpleConfirmPopup>());
+            Assert.Equal("point_storage", Step);
+
+            Tap("storage");
+            Key(KeyCode.Escape);
+            Assert.Equal(new[] { "storageScreen(Clone)" }, Screens());
+            Tap("rancher");
+            Assert.Equal("point_delivery_first", Step);
+            Tap("farmer");
+            Assert.Equal("fill_order_dialog", Step);
+        }
+    }
+
+    [Fact]
+    public void Restart_ResumesTheStepOrTheStepItsLoadSkipNames()
+    {
+        using (GameServer.Server server = NewPlayer())
+        {
+            Begin(server);
+            Click("okButton");
+            Begin(server);
+            Assert.Equal("point_storage", Step);
+            Assert.True(TrainingManager.instance.locked);
+            Assert.Equal(0, Open<SimpleMentorPopup>());
+            Assert.Equal(new[] { "storage" }, Arrows());
+
+            Tap("storage");
+            Tap("farmer");
+            Assert.Equal("fill_order_dialog", Step);
+            Begin(server);
+            Assert.Equal("point_delivery_first", Step);
+            Assert.Equal(new[] { "farmer" }, Arrows());
+        }
+    }
+
+    [Fact]
+    public void Levelups_TwoLevelsAtOnceShowOneAtATimeWithTheLevelsTrainingBetween()
+    {
+        using (GameServer.Server server = NewPlayer())
+        {
+            Begin(server);
+            UserPrefs.SetString(UserPrefs.prefKey.tute_step, "finished");
+            Begin(server);
+            int levelupsEnded = 0;
+            TrainingManager.instance.OnLevelupEnds += () => levelupsEnded++;
+
+            Player.instance.xp += 160;
+            PlayerLoop.Run(1);
+            Assert.Equal(3, Player.instance.level);
+            Assert.Equal(1, Open<NextLevelInfoPopup>());
+            Click("okButton");
+            Assert.Equal("Houses unlocked", MentorTitle());
+            Assert.Equal(0, Open<NextLevelInfoPopup>());
+            Click("okButton");
+            Assert.Equal(1, levelupsEnded);
+            Assert.Equal(1, Open<NextLevelInfoPopup>());
+            Click("okButton");
+            Assert.Equal(2, levelupsEnded);
+            Assert.Equal(0, Open<NextLevelInfoPopup>() + Open<SimpleMentorPopup>());
+        }
+    }
+}
