@@ -171,6 +171,15 @@ namespace GameServer
             Stop();
         }
 
+        /// <summary>
+        /// Changes the kept state under its lock, as an operator would (a test gives a player levels).
+        /// </summary>
+        public void Change(Action<State> change)
+        {
+            lock (_state)
+                change(_state);
+        }
+
         private static int FreePort()
         {
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
