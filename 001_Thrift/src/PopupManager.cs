@@ -27,6 +27,7 @@ public class PopupManager : NorletraObject
         nextLevelInfo,
         noInternetConnection,
         playerProfile,
+        port,
         rankingHelp,
         serverMessage,
         simpleConfirm,
