@@ -89,7 +89,7 @@ public class HarborShip : Ship
 		}
 		// Navigation reacts only to a state change while this harbor is selected and idle, so
 		// background refreshes never open screens.
-		if (this.oldState != this.state && this.harbor.selected && this.harbor.state == Building.State.idle)
+		if (this.oldState != this.state && this.harbor.selected && this.harbor.state == Building.State.normal)
 		{
 			if (this.state == Ship.State.haveShipLoading || this.state == Ship.State.enrolledShipComing)
 			{
