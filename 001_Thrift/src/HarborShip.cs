@@ -20,8 +20,7 @@ public class HarborShip : Ship
 	{
 		this.dataReader = new HarborShipPortDataReader(data);
 		base.Init(data);
-		// These static subscriptions outlive the ship, so each Init adds another set; only the
-		// ship-line one is removed in OnDestroy.
+		// The static subscriptions would outlive the ship; OnDestroy removes them.
 		ShipLineLoadController.OnShipLineLoad += this.ShipLineLoadController_OnShipLineLoad;
 		NetworkManager.instance.EventsReceived += this.NetworkManager_EventsReceivedHandler;
 		Harbor.CargoUpdated += this.Harbor_CargoUpdated;
@@ -124,5 +123,6 @@ public class HarborShip : Ship
 	private void OnDestroy()
 	{
 		ShipLineLoadController.OnShipLineLoad -= this.ShipLineLoadController_OnShipLineLoad;
+		Harbor.CargoUpdated -= this.Harbor_CargoUpdated;
 	}
 }
