@@ -277,6 +277,9 @@ namespace GameServer
             line = ship == null ? null : ship.ShipOrderLines.FirstOrDefault(x => x.Id == lineId);
             if (line == null || !FillSlot(player, "OnCoopShipLoadSlot", line, arguments))
                 return Changes.None;
+            PlayerRecord loader = ship.LeaderBoard.TopPlayers.FirstOrDefault(x => x.Id == player.id);
+            if (loader != null)
+                loader.Score += line.ProductCount;
             call.Publish("ship/" + ship.Id, new PortData { BaseData = new BuildingData { Id = Int(arguments, "buildingId") }, CoopShipData = ship });
             if (ship.ShipOrderLines.All(x => x.AvailableSlots <= 0))
                 AccomplishCoopShip(call, player.tribeId, ship);

@@ -560,11 +560,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The coop ship of a chosen proposal: one order line per product, two items a slot.
+        /// The coop ship of a chosen proposal: one order line per product, two items a slot. Its leader
+        /// board ranks the items each member of the tribe loaded.
         /// </summary>
         public HarborShipData NewCoopShip(CoopShipProposal proposal, TribeState tribe)
         {
-            RankingData board = new RankingData { TopPlayers = new List<PlayerRecord>(), NearPlayers = new List<PlayerRecord>() };
+            List<PlayerRecord> members = tribe.members.Select(x => players[x].Record()).ToList();
+            members.ForEach(x => x.Score = 0);
+            RankingData board = new RankingData { TopPlayers = members, NearPlayers = new List<PlayerRecord>() };
             List<ShipOrderLine> lines = _proposalProducts[proposal.Id].Select(x => new ShipOrderLine
             {
                 Id = NextId(), ProductType = x.Key, ProductCount = 2, TotalSlots = x.Value / 2, AvailableSlots = x.Value / 2,
