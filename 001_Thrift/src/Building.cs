@@ -425,7 +425,7 @@ public class Building : MapElement, IContext
     {
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("buildingId", id.ToString());
-        parameters.Add("type", typeString);
+        parameters.Add("building", typeString);
         _networkManager.AddEvent("OnOpen", parameters);
 
         SetState(State.normal);
