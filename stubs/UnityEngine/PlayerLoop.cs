@@ -71,7 +71,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<PendingInvoke> _invokes = new List<PendingInvoke>();
         private static readonly List<(Object, float)> _destroys = new List<(Object, float)>();
-        private static readonly LoopContext _context = new LoopContext();
+        private static LoopContext _context = new LoopContext();
         private static Thread mainThread;
 
         /// <summary>Frame length used by Run.</summary>
@@ -167,6 +167,8 @@ namespace UnityEngine
         /// <summary>Destroys every object and forgets all timers, as on a fresh start.</summary>
         public static void Reset()
         {
+            // A new context: what the tasks of the earlier run post from now on is dropped with the old one.
+            _context = new LoopContext();
             BindToCurrentThread();
             foreach (GameObject go in SceneObjects())
                 if (go.transform.parent == null)
