@@ -32,9 +32,14 @@ namespace UnityEngine.SceneManagement
             _pending = sceneName;
         }
 
-        /// <summary>Destroys the objects of that scene at the end of the frame.</summary>
+        /// <summary>
+        /// Destroys the objects of that scene at the end of the frame. The active scene is the only one
+        /// loaded (scenes load singly), and the engine does not unload the last loaded scene.
+        /// </summary>
         public static bool UnloadScene(string sceneName)
         {
+            if (sceneName == activeSceneName)
+                return false;
             foreach (GameObject go in PlayerLoop.SceneObjects().Where(go => go.transform.parent == null && go.sceneName == sceneName))
                 Object.Destroy(go);
             return true;
