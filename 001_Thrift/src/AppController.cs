@@ -26,6 +26,8 @@ public class AppController : MonoBehaviour
     /// </summary>
     public static bool MAP_VISIT;
 
+    private static AppController _last;
+
     public static bool isCreated
     {
         get { return instance != null; }
@@ -63,6 +65,22 @@ public class AppController : MonoBehaviour
         gameObject.AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();
         gameObject.AddComponent<TimeManager>();
         appConfig = AppConfig.Load(Resources.Load<TextAsset>("Texts/settings").text);
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded -= SceneLoadedHandler;
+        UnityEngine.SceneManagement.SceneManager.sceneLoaded += SceneLoadedHandler;
+    }
+
+    /// <summary>
+    /// The loading scene holds the start object: loading it after GameManager has destroyed this one
+    /// (a reload) starts the game anew with the same settings.
+    /// </summary>
+    private static void SceneLoadedHandler(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode)
+    {
+        if (instance != null)
+            return;
+        AppController next = new GameObject(_last.name).AddComponent<AppController>();
+        next.appConfig = _last.appConfig;
+        next.skipTraining = _last.skipTraining;
+        next.moderatorMode = _last.moderatorMode;
     }
 
     private Task Start()
@@ -162,6 +180,9 @@ public class AppController : MonoBehaviour
         if (OnDestroyEnd != null)
             OnDestroyEnd(gameObject);
         if (instance == this)
+        {
             instance = null;
+            _last = this;
+        }
     }
 }
