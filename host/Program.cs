@@ -15,8 +15,6 @@ public static class Program
     public static int Main(string[] args)
     {
         Start(args);
-        // The scene the game reloads (a restart, a visit) holds the start object again.
-        UnityEngine.SceneManagement.SceneManager.sceneLoaded += (scene, mode) => Start(args);
         PlayerLoop.Step(PlayerLoop.frameTime);
 
         string line;

@@ -36,17 +36,20 @@ public class SettingsTests
             server.Start(httpPort);
             PlayerLoop.Reset();
             Scenes.sceneLoaded += SceneLoaded;
-            SceneLoaded(default(Scene), LoadSceneMode.Single);
-            Assert.True(Loaded(null));
-        }
-
-        private void SceneLoaded(Scene scene, LoadSceneMode mode)
-        {
             _starts++;
             AppController app = new GameObject("AppController").AddComponent<AppController>();
             app.appConfig.serverURL = server.BaseUrl;
             app.appConfig.brokerPort = server.MqttPort;
             app.skipTraining = true;
+            Assert.True(Loaded(null));
+        }
+
+        /// <summary>
+        /// A reload: the game creates its start object again.
+        /// </summary>
+        private void SceneLoaded(Scene scene, LoadSceneMode mode)
+        {
+            _starts++;
         }
 
         /// <summary>
