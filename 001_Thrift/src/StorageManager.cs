@@ -27,5 +27,7 @@ public class StorageManager
             capacity += storage.capacity;
         }
         Player.instance.storageMaxCapacity = capacity;
+        // The storage indicator shows the capacity.
+        Player.instance.UpdateResourceGUI(false);
     }
 }

@@ -104,8 +104,6 @@ namespace GameServer
                     return Changes.None;
                 case "OnProduce":
                 case "OnCollect":
-                case "OnIncreaseQueue":
-                case "OnIncreaseStorage":
                     FirePaid(player, Rules.InstanceOf(type, arguments), type, arguments);
                     return Changes.None;
                 default:
