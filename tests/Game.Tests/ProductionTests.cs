@@ -1,0 +1,314 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Production, storage, selling and customer orders, from the start against the server stand-in.
+/// The storage and order screens have no class (a plain screen opens): the tests do what their
+/// buttons would, through SystemSellPopup and Order.
+/// </summary>
+public class ProductionTests
+{
+    private static AppController Begin(GameServer.Server server)
+    {
+        PlayerLoop.Reset();
+        AppController app = new GameObject("AppController").AddComponent<AppController>();
+        app.appConfig.serverURL = server.BaseUrl;
+        app.appConfig.brokerPort = server.MqttPort;
+        app.appConfig.network_batch_timeout = 1;
+        app.skipTraining = true;
+        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        return app;
+    }
+
+    private static GameServer.Server StartServer()
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+        GameServer.Server server = new GameServer.Server();
+        server.Start();
+        return server;
+    }
+
+    /// <summary>
+    /// Waits until the events sent so far are answered, then starts again from the server's data.
+    /// </summary>
+    private static void Restart(GameServer.Server server)
+    {
+        Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 10));
+        PlayerLoop.RunUntil(() => false, 1.5f);
+        Begin(server);
+    }
+
+    private static void Frames(params InputDevice.State[] states)
+    {
+        foreach (InputDevice.State state in states)
+        {
+            InputDevice.Enqueue(state);
+            PlayerLoop.Step(PlayerLoop.frameTime);
+        }
+        PlayerLoop.Step(PlayerLoop.frameTime);
+    }
+
+    private static InputDevice.State On(Transform target, bool pressed)
+    {
+        return new InputDevice.State { pressed = pressed, hit = target, hitPoint = target.position, position = Camera.main.WorldToScreenPoint(target.position) };
+    }
+
+    private static void Tap(Transform target)
+    {
+        Frames(On(target, true), On(target, false));
+    }
+
+    /// <summary>
+    /// Presses the screen's product item and drags it onto the factory.
+    /// </summary>
+    private static void DragProductOnto(string item, Factory2 factory)
+    {
+        GameObject product = GameObject.Find(item).GetComponentInChildren<BaseItemRenderer>().gameObject;
+        Vector3 below = Camera.main.WorldToScreenPoint(factory.transform.position) - new Vector3(0, 100, 0);
+        Frames(new InputDevice.State { pressed = true, overUI = product, position = below }, new InputDevice.State { pressed = true, position = below + new Vector3(0, 50, 0) },
+            On(factory.transform, true), On(factory.transform, false));
+    }
+
+    /// <summary>
+    /// A farm built as the build menu does, opened by a tap once built, then deselected.
+    /// </summary>
+    private static Factory2 BuildFarm()
+    {
+        MenuBuildingData farm = Enumerable.Range(0, 5).SelectMany(i => MenuData.instance[i].Cast<MenuBuildingData>()).First(x => x.rules.name == "farm");
+        SceneManager.instance.CreateBuilding(farm, false);
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        Object.FindObjectOfType<ConstructionScreen>().acceptButton.onClick.Invoke();
+        Factory2 built = SceneManager.instance.mapElements.GetAll<Factory2>(MapElement.Type.farm).Single();
+        Assert.True(PlayerLoop.RunUntil(() => built.state == Building.State.opening, 10));
+        Tap(built.transform);
+        built.DeSelect();
+        Assert.Equal(Building.State.normal, built.state);
+        return built;
+    }
+
+    private static T Popup<T>(PopupManager.PopupType type) where T : BasePopup
+    {
+        return (T)PopupManager.instance.openPopups.Last(p => p.name.StartsWith(type + "Popup"));
+    }
+
+    [Fact]
+    public void Factory_ProducesWhatIsDraggedOntoItAndTheNextDragCollectsItIntoTheWarehouse()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Factory2 farm = BuildFarm();
+            int wheat = Player.instance.GetResourceCount(Resource.Type.wheat);
+
+            Tap(farm.transform);
+            Assert.Equal(Navigator.ScreenType.factorySingle, Navigator.instance.GetLastScreenType());
+            DragProductOnto("item_0", farm);
+            Assert.Equal(FactoryProduct.State.busy, farm.workingState);
+            Assert.Equal("wheat", farm.producer.name);
+
+            Assert.True(PlayerLoop.RunUntil(() => farm.workingState == FactoryProduct.State.ready, 15));
+            farm.DeSelect();
+            Tap(farm.transform);
+            DragProductOnto("item_0", farm);
+            Assert.Equal(FactoryProduct.State.wait, farm.workingState);
+            Assert.Equal(wheat + 1, Player.instance.GetResourceCount(Resource.Type.wheat));
+            Assert.Equal(1, Player.instance.xp);
+
+            Restart(server);
+            Assert.Equal(wheat + 1, Player.instance.GetResourceCount(Resource.Type.wheat));
+            Assert.Equal(1, Player.instance.xp);
+        }
+    }
+
+    [Fact]
+    public void Storage_SellsTheChosenAmountToTheDealerForHalfItsPrice()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            UnityEngine.UI.Text hud = Object.FindObjectOfType<StorageIndicator>().GetComponentInChildren<UnityEngine.UI.Text>();
+            Assert.Equal("6/100", hud.text);
+            Storage storage = SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single();
+            Tap(storage.transform);
+            Assert.Equal(Navigator.ScreenType.storage, Navigator.instance.GetLastScreenType());
+
+            int money = Player.instance.money;
+            SystemSellPopup popup = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("wheat", 1) } });
+            PlayerLoop.Step(PlayerLoop.frameTime);
+            Assert.Equal("2", popup.countText.GetComponent<UnityEngine.UI.Text>().text);
+            popup.Increase();
+            popup.acceptButton.onClick.Invoke();
+            PlayerLoop.Step(PlayerLoop.frameTime);
+            Assert.Equal(1, Player.instance.GetResourceCount(Resource.Type.wheat));
+            Assert.Equal(money + 6, Player.instance.money);
+            Assert.Equal("3/100", hud.text);
+            Assert.Empty(PopupManager.instance.openPopups);
+
+            Restart(server);
+            Assert.Equal(1, Player.instance.GetResourceCount(Resource.Type.wheat));
+            Assert.Equal(money + 6, Player.instance.money);
+        }
+    }
+
+    [Fact]
+    public void Customer_ServedFromStorageLeavesAndTheServersNextOrderBringsANewOne()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            List<CustomerCharacter> customers = Object.FindObjectsOfType<CustomerCharacter>().ToList();
+            Assert.Equal(Player.instance.currentOrders, customers.Select(c => c.order).OrderBy(o => o.index));
+            Assert.True(PlayerLoop.RunUntil(() => customers.All(c => c.charState == Character.CharState.standing), 10));
+
+            CustomerCharacter customer = customers.First(c => c.order.feasible);
+            Order order = customer.order;
+            Tap(customer.transform);
+            Assert.Equal(Navigator.ScreenType.order, Navigator.instance.GetLastScreenType());
+            int money = Player.instance.money, xp = Player.instance.xp, sum = Player.instance.storage.sum;
+            Assert.True(order.Deliver());
+            customer.Satisfy();
+            Assert.Equal(money + order.money, Player.instance.money);
+            Assert.Equal(xp + order.xp, Player.instance.xp);
+            Assert.Equal(sum - order.requirements.Sum(r => r.count), Player.instance.storage.sum);
+
+            Assert.True(PlayerLoop.RunUntil(() => !customer, 20));
+            Assert.True(PlayerLoop.RunUntil(() => Player.instance.currentOrders[order.index] != order, 10));
+            Order next = Player.instance.currentOrders[order.index];
+            Assert.Equal(next, Object.FindObjectsOfType<CustomerCharacter>().Single(c => c.order.index == order.index).order);
+
+            Restart(server);
+            Assert.Equal(money + order.money, Player.instance.money);
+            Assert.Equal(next.id, Player.instance.currentOrders[order.index].id);
+        }
+    }
+
+    private static bool Alerted(string key)
+    {
+        string text = Localization.instance.GetString(key);
+        return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void Factory_LineAndStorageHoldTheirSlotsAndABoughtSlotMore_AFullWarehouseRefusesTheProduct()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Factory2 farm = BuildFarm();
+            Product wheat = farm.availableProducts[0];
+            Assert.True(farm.Produce(wheat));
+            Assert.False(farm.Produce(wheat));
+
+            farm.IncreaseQueue();
+            PlayerLoop.Step(PlayerLoop.frameTime);
+            Popup<ConsumeGemPopup>(PopupManager.PopupType.consumeGem).acceptButton.onClick.Invoke();
+            Assert.Equal(15, Player.instance.pearl);
+            Tap(farm.transform);
+            Assert.Equal(Navigator.ScreenType.factoryQueued, Navigator.instance.GetLastScreenType());
+            DragProductOnto("item_0", farm);
+            Assert.Equal(new[] { FactorySlot.State.full, FactorySlot.State.full, FactorySlot.State.locked }, farm.productLine.Select(x => x.state));
+
+            // The second product finishes with the factory's one storage slot taken: it waits in the line.
+            Assert.True(PlayerLoop.RunUntil(() => farm.productLine[0].state == FactorySlot.State.full && farm.productLine[0].product.state == FactoryProduct.State.ready, 25));
+            Assert.True(Alerted("factory_free_storage_not_found"));
+            Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
+
+            Player.instance.AddResource(new Requirement("wheat", Player.instance.storageMaxCapacity - Player.instance.storage.sum));
+            Assert.False(farm.Collect(0));
+            Assert.True(Alerted("warehouse_full"));
+            Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
+
+            Player.instance.RemoveResource(new Requirement("wheat", 1));
+            Assert.True(farm.Collect(0));
+            Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
+            Assert.Equal(FactorySlot.State.free, farm.productLine[0].state);
+
+            Restart(server);
+            Assert.Equal(15, Player.instance.pearl);
+        }
+    }
+
+    [Fact]
+    public void Factory_MissingRequirementsAreOfferedForGemsAndProducedOnceBought()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Factory2 farm = BuildFarm();
+            Product sesame = farm.availableProducts[1];
+            Player.instance.money = 1;
+            Assert.False(farm.Produce(sesame));
+            Assert.Null(farm.producer);
+
+            PlayerLoop.Step(PlayerLoop.frameTime);
+            BuyRequirementsPopup popup = Popup<BuyRequirementsPopup>(PopupManager.PopupType.buyRequirements);
+            Assert.Equal("money:1", string.Join(",", popup.list.data.Cast<Requirement>().Select(r => r.product.name + ":" + r.count)));
+            popup.acceptButton.onClick.Invoke();
+            Assert.Equal("sesame", farm.producer.name);
+            Assert.Equal(0, Player.instance.money);
+            Assert.Equal(19, Player.instance.pearl);
+        }
+    }
+
+    [Fact]
+    public void SellPopup_KeepsTheAmountWithinTheStockAndSellsNothingWithoutStock()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Storage storage = SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single();
+            SystemSellPopup sesame = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("sesame", 1) } });
+            UnityEngine.UI.Text count = sesame.countText.GetComponent<UnityEngine.UI.Text>();
+            sesame.Decrease();
+            Assert.Equal("1", count.text);
+            sesame.Increase();
+            sesame.Increase();
+            Assert.Equal("2", count.text);
+            PopupManager.instance.RemoveAll();
+
+            int money = Player.instance.money;
+            SystemSellPopup bread = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("bread", 1) } });
+            bread.Increase();
+            bread.acceptButton.onClick.Invoke();
+            Assert.Equal(money, Player.instance.money);
+            Assert.Contains(bread, PopupManager.instance.openPopups);
+            Assert.True(NetworkManager.instance.IsPendingEventsBatchListEmpty());
+        }
+    }
+
+    [Fact]
+    public void Order_ThatCannotBeMetChangesNothing_ARefusedOneIsFollowedByTheServersNextForTheSameCustomer()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            CustomerCharacter customer = Object.FindObjectsOfType<CustomerCharacter>().First();
+            Order order = customer.order;
+            foreach (Requirement requirement in order.requirements)
+                Player.instance.RemoveResource(new Requirement(requirement.product.name, Player.instance.GetResourceCount(requirement.product.type)));
+            int money = Player.instance.money, sum = Player.instance.storage.sum;
+            Assert.False(order.Deliver());
+            Assert.Equal(money, Player.instance.money);
+            Assert.Equal(sum, Player.instance.storage.sum);
+            Assert.True(NetworkManager.instance.IsPendingEventsBatchListEmpty());
+
+            long id = order.id;
+            order.Delete();
+            Assert.Equal(Order.OrderDeliveryState.deleted, order.orderDeliveryState);
+            Assert.True(PlayerLoop.RunUntil(() => order.id != id, 10));
+            Assert.Same(order, Player.instance.currentOrders[order.index]);
+            Assert.Equal(Order.OrderDeliveryState.waiting, order.orderDeliveryState);
+            Assert.True(customer);
+
+            Tap(customer.transform);
+            Assert.NotEqual(Navigator.ScreenType.order, Navigator.instance.GetLastScreenType());
+            Assert.Contains(Object.FindObjectsOfType<OrderProgressbar>(), bar => bar.gameObject.activeInHierarchy);
+        }
+    }
+}
