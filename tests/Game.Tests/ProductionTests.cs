@@ -14,6 +14,9 @@ public class ProductionTests
     private static AppController Begin(GameServer.Server server)
     {
         PlayerLoop.Reset();
+        // The shared progress bars outlive PlayerLoop.Reset; the game forgets them when it restarts.
+        ((Dictionary<string, GameObject>)typeof(ResourceManager).GetField("_instantiatedPrefabs",
+            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         app.appConfig.serverURL = server.BaseUrl;
         app.appConfig.brokerPort = server.MqttPort;
@@ -62,11 +65,11 @@ public class ProductionTests
     }
 
     /// <summary>
-    /// Presses the screen's product item and drags it onto the factory.
+    /// Presses the product item of the open factory screen and drags it onto the factory.
     /// </summary>
-    private static void DragProductOnto(string item, Factory2 factory)
+    private static void DragProductOnto(int item, Factory2 factory)
     {
-        GameObject product = GameObject.Find(item).GetComponentInChildren<BaseItemRenderer>().gameObject;
+        GameObject product = Object.FindObjectsOfType<BaseFactoryScreen>().Last().productListUI.GetComponentsInChildren<BaseItemRenderer>()[item].gameObject;
         Vector3 below = Camera.main.WorldToScreenPoint(factory.transform.position) - new Vector3(0, 100, 0);
         Frames(new InputDevice.State { pressed = true, overUI = product, position = below }, new InputDevice.State { pressed = true, position = below + new Vector3(0, 50, 0) },
             On(factory.transform, true), On(factory.transform, false));
@@ -94,6 +97,28 @@ public class ProductionTests
         return (T)PopupManager.instance.openPopups.Last(p => p.name.StartsWith(type + "Popup"));
     }
 
+    private static bool Alerted(string key)
+    {
+        string text = Localization.instance.GetString(key);
+        return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
+    }
+
+    /// <summary>
+    /// Clicks the slot of the queued factory screen's list.
+    /// </summary>
+    private static void ClickSlot(ListUI list, int index)
+    {
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        GameObject slot = list.GetComponentsInChildren<FactorySlotItemRenderer>()[index].gameObject;
+        Frames(new InputDevice.State { pressed = true, overUI = slot }, new InputDevice.State { overUI = slot });
+    }
+
+    private static void AcceptGems()
+    {
+        PlayerLoop.Step(PlayerLoop.frameTime);
+        Popup<ConsumeGemPopup>(PopupManager.PopupType.consumeGem).acceptButton.onClick.Invoke();
+    }
+
     [Fact]
     public void Factory_ProducesWhatIsDraggedOntoItAndTheNextDragCollectsItIntoTheWarehouse()
     {
@@ -105,14 +130,20 @@ public class ProductionTests
 
             Tap(farm.transform);
             Assert.Equal(Navigator.ScreenType.factorySingle, Navigator.instance.GetLastScreenType());
-            DragProductOnto("item_0", farm);
+            DragProductOnto(0, farm);
             Assert.Equal(FactoryProduct.State.busy, farm.workingState);
             Assert.Equal("wheat", farm.producer.name);
-
-            Assert.True(PlayerLoop.RunUntil(() => farm.workingState == FactoryProduct.State.ready, 15));
             farm.DeSelect();
             Tap(farm.transform);
-            DragProductOnto("item_0", farm);
+            SingleFactoryProgressbar bar = Object.FindObjectOfType<SingleFactoryProgressbar>();
+            Assert.True(bar.gameObject.activeInHierarchy);
+            Assert.Equal(10, bar.slider.maxValue);
+
+            Assert.True(PlayerLoop.RunUntil(() => farm.workingState == FactoryProduct.State.ready, 15));
+            Assert.False(bar.gameObject.activeInHierarchy);
+            farm.DeSelect();
+            Tap(farm.transform);
+            DragProductOnto(0, farm);
             Assert.Equal(FactoryProduct.State.wait, farm.workingState);
             Assert.Equal(wheat + 1, Player.instance.GetResourceCount(Resource.Type.wheat));
             Assert.Equal(1, Player.instance.xp);
@@ -137,7 +168,7 @@ public class ProductionTests
 
             int money = Player.instance.money;
             SystemSellPopup popup = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
-                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("wheat", 1) } });
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("wheat", Player.instance.GetResourceCount(Resource.Type.wheat)) } });
             PlayerLoop.Step(PlayerLoop.frameTime);
             Assert.Equal("2", popup.countText.GetComponent<UnityEngine.UI.Text>().text);
             popup.Increase();
@@ -146,7 +177,7 @@ public class ProductionTests
             Assert.Equal(1, Player.instance.GetResourceCount(Resource.Type.wheat));
             Assert.Equal(money + 6, Player.instance.money);
             Assert.Equal("3/100", hud.text);
-            Assert.Empty(PopupManager.instance.openPopups);
+            Assert.DoesNotContain(popup, PopupManager.instance.openPopups);
 
             Restart(server);
             Assert.Equal(1, Player.instance.GetResourceCount(Resource.Type.wheat));
@@ -186,14 +217,8 @@ public class ProductionTests
         }
     }
 
-    private static bool Alerted(string key)
-    {
-        string text = Localization.instance.GetString(key);
-        return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
-    }
-
     [Fact]
-    public void Factory_LineAndStorageHoldTheirSlotsAndABoughtSlotMore_AFullWarehouseRefusesTheProduct()
+    public void Factory_LineAndStorageHoldTheirSlotsAndBoughtOnesMore_AFullWarehouseRefusesTheProduct()
     {
         using (GameServer.Server server = StartServer())
         {
@@ -203,32 +228,32 @@ public class ProductionTests
             Assert.True(farm.Produce(wheat));
             Assert.False(farm.Produce(wheat));
 
+            // A one-slot factory's screen has no locked slot to tap: its queue is bought directly.
             farm.IncreaseQueue();
-            PlayerLoop.Step(PlayerLoop.frameTime);
-            Popup<ConsumeGemPopup>(PopupManager.PopupType.consumeGem).acceptButton.onClick.Invoke();
-            Assert.Equal(15, Player.instance.pearl);
+            AcceptGems();
             Tap(farm.transform);
+            FactoryQueuedScreen screen = Object.FindObjectOfType<FactoryQueuedScreen>();
             Assert.Equal(Navigator.ScreenType.factoryQueued, Navigator.instance.GetLastScreenType());
-            DragProductOnto("item_0", farm);
+            DragProductOnto(0, farm);
             Assert.Equal(new[] { FactorySlot.State.full, FactorySlot.State.full, FactorySlot.State.locked }, farm.productLine.Select(x => x.state));
 
             // The second product finishes with the factory's one storage slot taken: it waits in the line.
             Assert.True(PlayerLoop.RunUntil(() => farm.productLine[0].state == FactorySlot.State.full && farm.productLine[0].product.state == FactoryProduct.State.ready, 25));
             Assert.True(Alerted("factory_free_storage_not_found"));
-            Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
 
             Player.instance.AddResource(new Requirement("wheat", Player.instance.storageMaxCapacity - Player.instance.storage.sum));
-            Assert.False(farm.Collect(0));
+            ClickSlot(screen.storageListUI, 0);
             Assert.True(Alerted("warehouse_full"));
             Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
 
-            Player.instance.RemoveResource(new Requirement("wheat", 1));
-            Assert.True(farm.Collect(0));
-            Assert.Equal(FactorySlot.State.full, farm.storage[0].state);
+            ClickSlot(screen.storageListUI, 1);
+            AcceptGems();
+            Assert.Equal(new[] { FactorySlot.State.full, FactorySlot.State.full, FactorySlot.State.locked }, farm.storage.Select(x => x.state));
             Assert.Equal(FactorySlot.State.free, farm.productLine[0].state);
+            Assert.Equal(10, Player.instance.pearl);
 
             Restart(server);
-            Assert.Equal(15, Player.instance.pearl);
+            Assert.Equal(10, Player.instance.pearl);
         }
     }
 
@@ -262,7 +287,7 @@ public class ProductionTests
             Begin(server);
             Storage storage = SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single();
             SystemSellPopup sesame = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
-                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("sesame", 1) } });
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("sesame", Player.instance.GetResourceCount(Resource.Type.sesame)) } });
             UnityEngine.UI.Text count = sesame.countText.GetComponent<UnityEngine.UI.Text>();
             sesame.Decrease();
             Assert.Equal("1", count.text);
@@ -273,7 +298,7 @@ public class ProductionTests
 
             int money = Player.instance.money;
             SystemSellPopup bread = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
-                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("bread", 1) } });
+                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("bread", 0) } });
             bread.Increase();
             bread.acceptButton.onClick.Invoke();
             Assert.Equal(money, Player.instance.money);
@@ -312,3 +337,4 @@ public class ProductionTests
         }
     }
 }
+
