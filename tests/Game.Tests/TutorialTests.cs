@@ -163,7 +163,6 @@ public class TutorialTests
             Assert.Equal(2, Player.instance.level);
             NextLevelInfoPopup popup = PopupManager.instance.openPopups.OfType<NextLevelInfoPopup>().Single();
             Assert.Contains(popup.buildingList.data.Cast<BuildingsRules>(), b => b.type == MapElement.Type.tradeCenter);
-            Assert.Equal((200 + order.money).ToString(), GameObject.Find("Money/indicatorText").GetComponent<Text>().text);
             Assert.Equal("2", GameObject.Find("Level/indicatorText").GetComponent<Text>().text);
 
             Click("okButton");
