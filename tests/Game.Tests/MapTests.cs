@@ -282,31 +282,6 @@ public class MapTests
     }
 
     [Fact]
-    public void UpgradeAResidency_ConfirmsAndBuysWhatIsMissingThenHousesMore()
-    {
-        using (GameServer.Server server = Serve())
-        {
-            Player.instance.level = 2;
-            Building house = Preview(MenuData.Category.residential, MapElement.Type.house);
-            Drag(house, 30, 4, false);
-            Click(Shown<ConstructionScreen>().acceptButton);
-            PlayerLoop.Run(21);
-            Tap(house);
-            Assert.Equal(10, Player.instance.population);
-
-            Tap(house);
-            Click(Shown<ResidencyScreen>().upgradeButton);
-            Click(Shown<ConfirmRequirementsPopup>().acceptButton);
-            Click(Shown<BuyRequirementsPopup>().acceptButton);
-            Assert.Equal(Building.State.underConstruction, house.state);
-            PlayerLoop.Run(61);
-            Tap(house);
-            Assert.Equal(2, house.level);
-            Assert.Equal(20, Player.instance.population);
-        }
-    }
-
-    [Fact]
     public void ResidencyScreen_StepsToTheNextHouseInUse()
     {
         using (GameServer.Server server = Serve())

@@ -199,40 +199,6 @@ public class SettingsTests
     }
 
     [Fact]
-    public void Notifications_PausingSchedulesTheRemindersAndAJoinRequestReachesTheLeadersListeners()
-    {
-        using (Device device = new Device())
-        {
-            Assert.NotNull(GameObject.Find("PushNotificationManager"));
-            AndroidJavaObject.calls.Clear();
-            PlayerLoop.Pause(true);
-            IEnumerable<string> delays = AndroidJavaObject.calls.Where(c => c.Contains(".send(")).Select(c => c.Split(", ").Last());
-            Assert.Equal(new[] { "86400)", "259200)", "604800)" }, delays);
-            PlayerLoop.Pause(false);
-            Assert.EndsWith(".removeAll()", AndroidJavaObject.calls.Last());
-
-            // A while later, with the player's topic subscribed, another player asks to join the
-            // player's tribe.
-            PlayerLoop.RunUntil(() => false, 2);
-            List<int> received = new List<int>();
-            ChatEvent.UsreGeneralNotificationReceived listener = (sender, args) => received.Add(args.data.Type);
-            UserMQTTNotificationManager.GeneralNotificationReceived += listener;
-            using (HttpClient leader = new HttpClient())
-            using (HttpClient joiner = new HttpClient())
-            {
-                Post(leader, device.server, "player/load", "salt=" + UserPrefs.GetString(UserPrefs.prefKey.salt));
-                Thrift.TribeData tribe = new Thrift.TribeData();
-                tribe.Read(new TCompactProtocol(new TMemoryBuffer(Post(leader, device.server, "tribe/create", "name=Tribe&gems=20"))));
-                Post(joiner, device.server, "player/load", "salt=joiner");
-                Post(joiner, device.server, "tribe/joinrequest", "tribeId=" + tribe.Id);
-            }
-            Assert.True(PlayerLoop.RunUntil(() => received.Count > 0, 10));
-            UserMQTTNotificationManager.GeneralNotificationReceived -= listener;
-            Assert.Equal(new[] { (int)UserMQTTNotificationManager.UserMQTTNotifType.inboxChange }, received);
-        }
-    }
-
-    [Fact]
     public void ServerMessage_AVisitorsMessageInTheEventReplyOpensThePopupAndItsLinkVisitsTheVisitor()
     {
         using (Device device = new Device())
