@@ -234,7 +234,7 @@ public class Factory2 : Building
 	/// gems: what the popup's args say was spent, none when a rewarded video paid (its worth goes
 	/// as videoGemsGained); cgem: the gems the player has left.
 	/// </summary>
-	private void AddGemParameters(Dictionary<string, string> parameters, BaseConfirmPopup.BasePopupArgs args)
+	internal static void AddGemParameters(Dictionary<string, string> parameters, BaseConfirmPopup.BasePopupArgs args)
 	{
 		int gems = args != null && args.data != null ? (int)args.data : 0;
 		object videoGemsGained;
@@ -248,7 +248,7 @@ public class Factory2 : Building
 			}
 		}
 		parameters.Add("gems", gems.ToString());
-		parameters.Add("cgem", _player.pearl.ToString());
+		parameters.Add("cgem", Player.instance.pearl.ToString());
 	}
 
 	private Dictionary<string, object> GemPopupData(int gems)

@@ -144,19 +144,7 @@ public class Order
         parameters.Add("orderId", id.ToString());
         parameters.Add("index", index.ToString());
         // Gems bought what was missing, unless a rewarded video paid for it.
-        int gems = args != null && args.data != null ? (int)args.data : 0;
-        object videoGemsGained;
-        if (args != null && args.payload != null && args.payload.TryGetValue("videoGemsGained", out videoGemsGained))
-        {
-            args.payload.Remove("videoGemsGained");
-            if ((int)videoGemsGained > 0)
-            {
-                parameters.Add("videoGemsGained", videoGemsGained.ToString());
-                gems = 0;
-            }
-        }
-        parameters.Add("gems", gems.ToString());
-        parameters.Add("cgem", player.pearl.ToString());
+        Factory2.AddGemParameters(parameters, args);
         NetworkManager.instance.AddEvent("OnOrderDeliver", parameters);
 
         SetState(OrderDeliveryState.filled, args);
