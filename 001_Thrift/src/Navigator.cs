@@ -30,6 +30,7 @@ public class Navigator : NorletraObject
         residency,
         settings,
         storage,
+        tradeCenter,
         tribe
     }
 

@@ -4,8 +4,8 @@ using Thrift;
 /// <summary>
 /// The player's profile settings, a list of key-value pairs the server keeps: read from the loaded
 /// player (LoadData.SettingsData) and written back one key at a time with a POST to
-/// "profile/updateKey" (form: key, value). It holds the push token, the gifts sent and, under each
-/// achievement's type name, how many of its tiers were collected.
+/// "profile/updateKey" (form: key, value). It holds the push token, the gifts sent, under each
+/// achievement's type name how many of its tiers were collected, and the trade center's offers taken.
 /// </summary>
 public class ProfileKeyValueManager
 {
@@ -53,6 +53,15 @@ public class ProfileKeyValueManager
         parameters.Add("value", value);
         SendRequestWrapper.Send(AppController.instance.baseURL + UpdateKeyPath, Toolbox.ConvertDicToKeyValueStringWithEscape(parameters),
             null, Request.RequestType.POST);
+    }
+
+    /// <summary>
+    /// The value kept under the key; null when there is none.
+    /// </summary>
+    public string GetValue(string key)
+    {
+        string value;
+        return _values.TryGetValue(key, out value) ? value : null;
     }
 
     public bool AchievementExists(string achievementType)

@@ -21,6 +21,7 @@ namespace GameServer
         {
             { "OnSystemSell", "storage" },
             { "OnExchange", "store" },
+            { "OnOfferCollect", "tradeCenter" },
             { "OnDailyRewardCollect", "player" },
             { "OnAchievementRewardCollect", "achievement" },
             { "OnHarborLoadSlot", "harbor" },

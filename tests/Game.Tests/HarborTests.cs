@@ -395,4 +395,58 @@ public class HarborTests
             Until(server, p => p.Building(MapElement.Type.tradeCenter).Level == 1);
         }
     }
+
+    /// <summary>
+    /// The trade center built and in use.
+    /// </summary>
+    private static void WithTradeCenter(State s, PlayerState player)
+    {
+        player.buildings.Add(new BuildingData
+        {
+            Id = player.buildings.Count + 1, Type = (int)MapElement.Type.tradeCenter, X = 28, Z = 11, Level = 1, State = (int)XameenObject.State.normal,
+        });
+    }
+
+    [Fact]
+    public void TradeCenter_ItsScreenListsTheOffersAndTakingOnePaysItsCostAndGivesItsOutcome()
+    {
+        using (Server server = Player(3, WithTradeCenter))
+        {
+            Tap("tradeCenter");
+            ListUI offers = Screen<TradeCenterScreen>().offersList;
+            Assert.Equal(new[] { "wheatOffer", "gemOffer" }, offers.data.Cast<StorePack>().Select(x => x.key));
+            int money = global::Player.instance.money;
+            int wheat = global::Player.instance.GetResourceCount(Resource.Type.wheat);
+
+            Click(offers.GetRenderer(0));
+            Assert.Equal(money - 30, global::Player.instance.money);
+            Assert.Equal(wheat + 10, global::Player.instance.GetResourceCount(Resource.Type.wheat));
+            Assert.False(((TradeCenterItemRenderer)offers.GetRenderer(0)).button.activeSelf);
+            Until(server, p => p.money == money - 30 && p.storage["wheat"] == wheat + 10 && p.settings.GetValueOrDefault("wheatOffer") == "collected");
+        }
+    }
+
+    [Fact]
+    public void TradeCenter_AnOfferCollectedOrTooExpensiveIsNotTaken()
+    {
+        using (Server server = Player(3, (s, player) =>
+        {
+            WithTradeCenter(s, player);
+            player.settings["wheatOffer"] = "collected";
+        }))
+        {
+            Tap("tradeCenter");
+            ListUI offers = Screen<TradeCenterScreen>().offersList;
+            int money = global::Player.instance.money;
+            int gems = global::Player.instance.pearl;
+
+            Click(offers.GetRenderer(0));
+            Assert.False(Alerted("not_enough_resource"));
+            Click(offers.GetRenderer(1));
+            Assert.True(Alerted("not_enough_resource"));
+            Assert.Equal(new[] { "collected", "gemOffer" }, offers.data.Cast<StorePack>().Select(x => x.key));
+            Assert.Equal(money, global::Player.instance.money);
+            Assert.Equal(gems, global::Player.instance.pearl);
+        }
+    }
 }
