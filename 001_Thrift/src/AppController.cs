@@ -108,13 +108,15 @@ public class AppController : MonoBehaviour
     }
 
     /// <summary>
-    /// The assets, texts and rules (with the tutorial's steps), all from Resources/Texts.
+    /// The assets, texts and rules (with the tutorial's steps), all from Resources/Texts; the rules'
+    /// log host (LOG_HOST) is the settings' game server.
     /// </summary>
     private void LoadData()
     {
         assetsData = AssetsData.Load(Resources.Load<TextAsset>("Texts/assets"));
         gameObject.AddComponent<Localization>().Load(Resources.Load<TextAsset>("Texts/locale_en"), Resources.Load<TextAsset>("Texts/locale_fa"));
-        string rules = Resources.Load<TextAsset>("Texts/script").text + "\n" + Resources.Load<TextAsset>("Texts/training").text;
+        string rules = Resources.Load<TextAsset>("Texts/script").text + "\n" + Resources.Load<TextAsset>("Texts/training").text
+            + "\nconst LOG_HOST = \"" + appConfig.GetBaseURL().TrimEnd('/') + "\";";
         new ScriptEngine().Load(new ScriptCompiler().Compile(rules));
     }
 

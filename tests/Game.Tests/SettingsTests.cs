@@ -29,11 +29,11 @@ public class SettingsTests
         private readonly StringWriter _answered = new StringWriter();
         private int _starts;
 
-        public Device(int httpPort = 0)
+        public Device()
         {
             PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
             server.Log = TextWriter.Synchronized(_answered);
-            server.Start(httpPort);
+            server.Start();
             PlayerLoop.Reset();
             Scenes.sceneLoaded += SceneLoaded;
             _starts++;
@@ -174,8 +174,8 @@ public class SettingsTests
     [Fact]
     public void BugReport_UploadsTheWrittenLogsAndOpensTheReportWithTheKeyOrWithTheFailure()
     {
-        // The server stands in for the rules script's log host (LOG_HOST) too.
-        using (Device device = new Device(8080))
+        // The server stands in for the rules script's log host (LOG_HOST), which the settings name.
+        using (Device device = new Device())
         {
             string file = Path.Combine(Renlato.LogHelpers.LoggerConfig.LogFilePath, Renlato.LogHelpers.LoggerConfig.CurrentLogFileName);
             string loaded = "[Info] OK NetworkResult, URL: " + device.server.BaseUrl + "player/load";
