@@ -2,7 +2,9 @@
 extern alias mqtt5;
 
 using System;
+using System.Collections.Concurrent;
 using System.Net;
+using System.Threading.Tasks;
 using mqtt5::MQTTnet;
 using mqtt5::MQTTnet.Protocol;
 using mqtt5::MQTTnet.Server;
@@ -16,6 +18,7 @@ namespace GameServer
     public class Broker : IDisposable
     {
         private MqttServer _server;
+        private readonly ConcurrentDictionary<string, bool> _subscribed = new ConcurrentDictionary<string, bool>();
 
         public void Start(int port)
         {
@@ -27,7 +30,20 @@ namespace GameServer
                 .WithDefaultEndpointPort(port)
                 .Build();
             _server = factory.CreateMqttServer(options);
+            _server.ClientSubscribedTopicAsync += e =>
+            {
+                _subscribed[e.TopicFilter.Topic] = true;
+                return Task.CompletedTask;
+            };
             _server.StartAsync().GetAwaiter().GetResult();
+        }
+
+        /// <summary>
+        /// Whether a client has subscribed the topic: what the broker sends to it from then on reaches that client.
+        /// </summary>
+        public bool Subscribed(string topic)
+        {
+            return _subscribed.ContainsKey(topic);
         }
 
         /// <summary>

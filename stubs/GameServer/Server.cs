@@ -154,6 +154,14 @@ namespace GameServer
             _clock = new Timer(_ => Tick(), null, 1000, 1000);
         }
 
+        /// <summary>
+        /// Whether a client has subscribed the topic on the broker (a test publishes to it after that).
+        /// </summary>
+        public bool Subscribed(string topic)
+        {
+            return _broker.Subscribed(topic);
+        }
+
         public void Stop()
         {
             if (_clock != null)

@@ -199,6 +199,38 @@ public class SettingsTests
     }
 
     [Fact]
+    public void Notifications_PausingSchedulesTheRemindersAndAJoinRequestMarksTheLeadersInbox()
+    {
+        using (Device device = new Device())
+        {
+            Assert.NotNull(GameObject.Find("PushNotificationManager"));
+            AndroidJavaObject.calls.Clear();
+            PlayerLoop.Pause(true);
+            IEnumerable<string> delays = AndroidJavaObject.calls.Where(c => c.Contains(".send(")).Select(c => c.Split(", ").Last());
+            Assert.Equal(new[] { "86400)", "259200)", "604800)" }, delays);
+            PlayerLoop.Pause(false);
+            Assert.EndsWith(".removeAll()", AndroidJavaObject.calls.Last());
+
+            // Once the player's topic is subscribed, another player asks to join the player's tribe:
+            // the server tells the leader over its broker and the HUD's inbox shows its mark, hidden
+            // at first as the prefab holds it.
+            GameObject mark = UnityEngine.Object.FindObjectOfType<InboxIndicator>().notification;
+            mark.SetActive(false);
+            Assert.True(PlayerLoop.RunUntil(() => device.server.Subscribed("user/" + Player.instance.id), 30));
+            using (HttpClient leader = new HttpClient())
+            using (HttpClient joiner = new HttpClient())
+            {
+                Post(leader, device.server, "player/load", "salt=" + UserPrefs.GetString(UserPrefs.prefKey.salt));
+                Thrift.TribeData tribe = new Thrift.TribeData();
+                tribe.Read(new TCompactProtocol(new TMemoryBuffer(Post(leader, device.server, "tribe/create", "name=Tribe&gems=20"))));
+                Post(joiner, device.server, "player/load", "salt=joiner");
+                Post(joiner, device.server, "tribe/joinrequest", "tribeId=" + tribe.Id);
+            }
+            Assert.True(PlayerLoop.RunUntil(() => mark.activeSelf, 30));
+        }
+    }
+
+    [Fact]
     public void ServerMessage_AVisitorsMessageInTheEventReplyOpensThePopupAndItsLinkVisitsTheVisitor()
     {
         using (Device device = new Device())
