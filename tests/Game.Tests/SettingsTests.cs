@@ -299,7 +299,12 @@ public class SettingsTests
     {
         using (Device device = new Device())
         {
-            GUIUtils.OpenURL("renlato://?modal=settings");
+            // A link comes in an announcement of the event reply; its popup's action opens it.
+            long id = Player.instance.id;
+            device.server.Change(state => state.players[id].inbox.Enqueue(new Thrift.InboxMessage(1, 0, "", 1, "renlato://?modal=settings", "", "News", 0, 0)));
+            NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
+            Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 10));
+            ((ServerMessagePopup)PopupManager.instance.openPopups[0]).ButtonAction();
             PlayerLoop.Run(0.5f);
             Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
             Navigator.instance.PopAll();
