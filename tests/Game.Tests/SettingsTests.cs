@@ -29,11 +29,11 @@ public class SettingsTests
         private readonly StringWriter _answered = new StringWriter();
         private int _starts;
 
-        public Device(int httpPort = 0)
+        public Device()
         {
             PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
             server.Log = TextWriter.Synchronized(_answered);
-            server.Start(httpPort);
+            server.Start();
             PlayerLoop.Reset();
             Scenes.sceneLoaded += SceneLoaded;
             _starts++;
@@ -174,8 +174,8 @@ public class SettingsTests
     [Fact]
     public void BugReport_UploadsTheWrittenLogsAndOpensTheReportWithTheKeyOrWithTheFailure()
     {
-        // The server stands in for the rules script's log host (LOG_HOST) too.
-        using (Device device = new Device(8080))
+        // The server stands in for the rules script's log host (LOG_HOST), which the settings name.
+        using (Device device = new Device())
         {
             string file = Path.Combine(Renlato.LogHelpers.LoggerConfig.LogFilePath, Renlato.LogHelpers.LoggerConfig.CurrentLogFileName);
             string loaded = "[Info] OK NetworkResult, URL: " + device.server.BaseUrl + "player/load";
@@ -195,6 +195,38 @@ public class SettingsTests
             Assert.True(PlayerLoop.RunUntil(() => settings.BugReportButton.interactable, 20));
             Assert.StartsWith(AppController.instance.appConfig.GetBugReportURL() + "?pid=", Application.openedURLs.Last());
             Assert.EndsWith("&logUploadStatus=UploadFailed", Application.openedURLs.Last());
+        }
+    }
+
+    [Fact]
+    public void Notifications_PausingSchedulesTheRemindersAndAJoinRequestMarksTheLeadersInbox()
+    {
+        using (Device device = new Device())
+        {
+            Assert.NotNull(GameObject.Find("PushNotificationManager"));
+            AndroidJavaObject.calls.Clear();
+            PlayerLoop.Pause(true);
+            IEnumerable<string> delays = AndroidJavaObject.calls.Where(c => c.Contains(".send(")).Select(c => c.Split(", ").Last());
+            Assert.Equal(new[] { "86400)", "259200)", "604800)" }, delays);
+            PlayerLoop.Pause(false);
+            Assert.EndsWith(".removeAll()", AndroidJavaObject.calls.Last());
+
+            // Once the player's topic is subscribed, another player asks to join the player's tribe:
+            // the server tells the leader over its broker and the HUD's inbox shows its mark, hidden
+            // at first as the prefab holds it.
+            GameObject mark = UnityEngine.Object.FindObjectOfType<InboxIndicator>().notification;
+            mark.SetActive(false);
+            Assert.True(PlayerLoop.RunUntil(() => device.server.Subscribed("user/" + Player.instance.id), 30));
+            using (HttpClient leader = new HttpClient())
+            using (HttpClient joiner = new HttpClient())
+            {
+                Post(leader, device.server, "player/load", "salt=" + UserPrefs.GetString(UserPrefs.prefKey.salt));
+                Thrift.TribeData tribe = new Thrift.TribeData();
+                tribe.Read(new TCompactProtocol(new TMemoryBuffer(Post(leader, device.server, "tribe/create", "name=Tribe&gems=20"))));
+                Post(joiner, device.server, "player/load", "salt=joiner");
+                Post(joiner, device.server, "tribe/joinrequest", "tribeId=" + tribe.Id);
+            }
+            Assert.True(PlayerLoop.RunUntil(() => mark.activeSelf, 30));
         }
     }
 
@@ -267,7 +299,12 @@ public class SettingsTests
     {
         using (Device device = new Device())
         {
-            GUIUtils.OpenURL("renlato://?modal=settings");
+            // A link comes in an announcement of the event reply; its popup's action opens it.
+            long id = Player.instance.id;
+            device.server.Change(state => state.players[id].inbox.Enqueue(new Thrift.InboxMessage(1, 0, "", 1, "renlato://?modal=settings", "", "News", 0, 0)));
+            NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
+            Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 10));
+            ((ServerMessagePopup)PopupManager.instance.openPopups[0]).ButtonAction();
             PlayerLoop.Run(0.5f);
             Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
             Navigator.instance.PopAll();
