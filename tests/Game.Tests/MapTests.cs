@@ -54,7 +54,7 @@ public class MapTests
         PlayerLoop.Step(PlayerLoop.frameTime);
     }
 
-    private static void Click(Button button)
+    private static void Click(Component button)
     {
         Press(new InputDevice.State { pressed = true, overUI = button.gameObject });
         Press(new InputDevice.State { overUI = button.gameObject });
@@ -98,14 +98,14 @@ public class MapTests
     }
 
     /// <summary>
-    /// What the sub menu does with a picked item, decorations and blocks in edit mode.
+    /// The HUD's menu button, the category's button, then the building's item in the sub menu.
     /// </summary>
     private static Building Preview(MenuData.Category category, MapElement.Type type)
     {
-        MenuBuildingData item = MenuData.instance[(int)category].Cast<MenuBuildingData>().First(x => x.rules.type == type);
-        Assert.True(item.availabled);
-        SceneManager.BuildingFamily family = SceneManager.instance.GetBuildingFamily((int)type);
-        SceneManager.instance.CreateBuilding(item, family == SceneManager.BuildingFamily.decorative || family == SceneManager.BuildingFamily.block);
+        Click(GameObject.Find("Menu").GetComponent<Button>());
+        Click(Shown<MenuMainView>().transform.Find(category + "s"));
+        ListUI items = Shown<MenuSubView>().transform.Find("buildingsList").GetComponent<ListUI>();
+        Click(items.GetRenderer(items.data.Cast<MenuBuildingData>().ToList().FindIndex(x => x.rules.type == type)));
         PlayerLoop.Run(1);
         return (Building)TileTouchHandler.PREVIEWED_ELEMENT;
     }
@@ -224,6 +224,21 @@ public class MapTests
             Assert.All(before, t => Assert.Same(storage, t.mapElement));
             Assert.Same(shop, shopTile.mapElement);
             Assert.Empty(sent);
+        }
+    }
+
+    [Fact]
+    public void Menu_AnItemAboveTheLevelIsNotPlacedAndTheShopButtonSwapsTheMenuForTheStore()
+    {
+        using (GameServer.Server server = Serve())
+        {
+            Assert.Null(Preview(MenuData.Category.residential, MapElement.Type.house));
+            Assert.Equal(Navigator.ScreenType.menu, Navigator.instance.GetLastScreenType());
+            Click(GameObject.Find("Overlay").GetComponent<Button>());
+            Click(GameObject.Find("Menu").GetComponent<Button>());
+            Click(Shown<MenuMainView>().shop);
+            Shown<NewPurchaseScreen>();
+            Assert.Equal("purchaseScreen(Clone)", Assert.Single(Navigator.instance.screens).name);
         }
     }
 

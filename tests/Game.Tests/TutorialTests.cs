@@ -109,15 +109,12 @@ public class TutorialTests
             Assert.Equal("Time to build", MentorTitle());
             Click("okButton");
 
-            // The farm step leaves the player free: the build menu opens (a plain screen: it has no
-            // class in the source), the farm is picked as MenuSubView picks one and placed under an
-            // arrow; accepting builds it.
+            // The farm step leaves the player free: the build menu's farms, the farm's item, placed
+            // under an arrow; accepting builds it.
             Assert.False(TrainingManager.instance.locked);
             Click("Menu");
-            Assert.Contains("menuScreen(Clone)", Screens());
-            MenuBuildingData farm = MenuData.instance[(int)MenuData.Category.agricultural].Cast<MenuBuildingData>().First(b => b.rules.type == MapElement.Type.farm);
-            SceneManager.instance.CreateBuilding(farm, false);
-            PlayerLoop.Run(1);
+            Click("agriculturals");
+            Click("buildingsList/item_0/MenuItemRenderer(Clone)");
             Assert.Equal(new[] { "farm" }, Arrows());
             int money = Player.instance.money;
             Click("acceptButton");
