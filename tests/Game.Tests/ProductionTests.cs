@@ -6,8 +6,6 @@ using Xunit;
 
 /// <summary>
 /// Production, storage, selling and customer orders, from the start against the server stand-in.
-/// The storage and order screens have no class (a plain screen opens): the tests do what their
-/// buttons would, through SystemSellPopup and Order.
 /// </summary>
 public class ProductionTests
 {
@@ -109,8 +107,17 @@ public class ProductionTests
     private static void ClickSlot(ListUI list, int index)
     {
         PlayerLoop.Step(PlayerLoop.frameTime);
-        GameObject slot = list.GetComponentsInChildren<FactorySlotItemRenderer>()[index].gameObject;
-        Frames(new InputDevice.State { pressed = true, overUI = slot }, new InputDevice.State { overUI = slot });
+        Click(list.GetComponentsInChildren<FactorySlotItemRenderer>()[index].gameObject);
+    }
+
+    private static void Click(GameObject target)
+    {
+        Frames(new InputDevice.State { pressed = true, overUI = target }, new InputDevice.State { overUI = target });
+    }
+
+    private static string Text(Component holder)
+    {
+        return holder.GetComponent<UnityEngine.UI.Text>().text;
     }
 
     private static void AcceptGems()
@@ -155,28 +162,30 @@ public class ProductionTests
     }
 
     [Fact]
-    public void Storage_SellsTheChosenAmountToTheDealerForHalfItsPrice()
+    public void Storage_ListsTheProductsAndSellsTheChosenAmountToTheDealerForHalfItsPrice()
     {
         using (GameServer.Server server = StartServer())
         {
             Begin(server);
             UnityEngine.UI.Text hud = Object.FindObjectOfType<StorageIndicator>().GetComponentInChildren<UnityEngine.UI.Text>();
             Assert.Equal("6/100", hud.text);
-            Storage storage = SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single();
-            Tap(storage.transform);
+            Tap(SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single().transform);
             Assert.Equal(Navigator.ScreenType.storage, Navigator.instance.GetLastScreenType());
+            StorageScreen screen = Object.FindObjectOfType<StorageScreen>();
+            Assert.Equal("6/100", Text(screen.capacityText));
+            Assert.Equal(new[] { "4", "2" }, screen.storageList.GetComponentsInChildren<StorageItemRenderer>().Select(r => r.countText.text));
 
             int money = Player.instance.money;
-            SystemSellPopup popup = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
-                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("wheat", Player.instance.GetResourceCount(Resource.Type.wheat)) } });
-            PlayerLoop.Step(PlayerLoop.frameTime);
-            Assert.Equal("2", popup.countText.GetComponent<UnityEngine.UI.Text>().text);
+            Click(screen.storageList.GetComponentsInChildren<StorageItemRenderer>()[0].gameObject);
+            SystemSellPopup popup = Popup<SystemSellPopup>(PopupManager.PopupType.systemSell);
+            Assert.Equal("2", Text(popup.countText));
             popup.Increase();
-            popup.acceptButton.onClick.Invoke();
-            PlayerLoop.Step(PlayerLoop.frameTime);
+            Click(popup.acceptButton.gameObject);
             Assert.Equal(1, Player.instance.GetResourceCount(Resource.Type.wheat));
             Assert.Equal(money + 6, Player.instance.money);
             Assert.Equal("3/100", hud.text);
+            Assert.Equal("3/100", Text(screen.capacityText));
+            Assert.Equal(new[] { "1", "2" }, screen.storageList.GetComponentsInChildren<StorageItemRenderer>().Select(r => r.countText.text));
             Assert.DoesNotContain(popup, PopupManager.instance.openPopups);
 
             Restart(server);
@@ -199,9 +208,13 @@ public class ProductionTests
             Order order = customer.order;
             Tap(customer.transform);
             Assert.Equal(Navigator.ScreenType.order, Navigator.instance.GetLastScreenType());
+            OrderScreen screen = Object.FindObjectOfType<OrderScreen>();
+            Assert.Equal(order.money.ToString(), Text(screen.moneyText));
+            Assert.Equal(order.requirements, screen.requirementsList.GetComponentsInChildren<RequirementItemRenderer>().Select(r => r.requirement));
             int money = Player.instance.money, xp = Player.instance.xp, sum = Player.instance.storage.sum;
-            Assert.True(order.Deliver());
-            customer.Satisfy();
+            Click(screen.deliverButton.gameObject);
+            Assert.Equal(Navigator.ScreenType.none, Navigator.instance.GetLastScreenType());
+            Assert.Equal(Character.CharState.happy, customer.charState);
             Assert.Equal(money + order.money, Player.instance.money);
             Assert.Equal(xp + order.xp, Player.instance.xp);
             Assert.Equal(sum - order.requirements.Sum(r => r.count), Player.instance.storage.sum);
@@ -286,8 +299,9 @@ public class ProductionTests
         {
             Begin(server);
             Storage storage = SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single();
-            SystemSellPopup sesame = (SystemSellPopup)PopupManager.instance.Add(PopupManager.PopupType.systemSell,
-                new Dictionary<string, object> { { "storage", storage }, { "requirment", new Requirement("sesame", Player.instance.GetResourceCount(Resource.Type.sesame)) } });
+            Tap(storage.transform);
+            Click(Object.FindObjectOfType<StorageScreen>().storageList.GetComponentsInChildren<StorageItemRenderer>()[1].gameObject);
+            SystemSellPopup sesame = Popup<SystemSellPopup>(PopupManager.PopupType.systemSell);
             UnityEngine.UI.Text count = sesame.countText.GetComponent<UnityEngine.UI.Text>();
             sesame.Decrease();
             Assert.Equal("1", count.text);
@@ -308,33 +322,52 @@ public class ProductionTests
     }
 
     [Fact]
-    public void Order_ThatCannotBeMetChangesNothing_ARefusedOneIsFollowedByTheServersNextForTheSameCustomer()
+    public void Order_ThatCannotBeMetIsOfferedForGemsOrRefused_TheServersNextOrderFollowsForTheSameCustomer()
     {
         using (GameServer.Server server = StartServer())
         {
             Begin(server);
-            CustomerCharacter customer = Object.FindObjectsOfType<CustomerCharacter>().First();
-            Order order = customer.order;
-            foreach (Requirement requirement in order.requirements)
+            CustomerCharacter[] customers = Object.FindObjectsOfType<CustomerCharacter>().OrderBy(c => c.order.index).ToArray();
+            Assert.True(PlayerLoop.RunUntil(() => customers.All(c => c.charState == Character.CharState.standing), 10));
+            foreach (Requirement requirement in customers.SelectMany(c => c.order.requirements))
                 Player.instance.RemoveResource(new Requirement(requirement.product.name, Player.instance.GetResourceCount(requirement.product.type)));
-            int money = Player.instance.money, sum = Player.instance.storage.sum;
-            Assert.False(order.Deliver());
+            int money = Player.instance.money, sum = Player.instance.storage.sum, gems = Player.instance.pearl;
+            CustomerCharacter customer = customers[0];
+            Order order = customer.order;
+            Tap(customer.transform);
+            OrderScreen screen = Object.FindObjectOfType<OrderScreen>();
+            Click(screen.deliverButton.gameObject);
+            Click(Popup<BuyRequirementsPopup>(PopupManager.PopupType.buyRequirements).cancelButton.gameObject);
             Assert.Equal(money, Player.instance.money);
             Assert.Equal(sum, Player.instance.storage.sum);
+            Assert.Equal(gems, Player.instance.pearl);
             Assert.True(NetworkManager.instance.IsPendingEventsBatchListEmpty());
 
             long id = order.id;
-            order.Delete();
+            Click(screen.deleteButton.gameObject);
+            Assert.Equal(Navigator.ScreenType.none, Navigator.instance.GetLastScreenType());
             Assert.Equal(Order.OrderDeliveryState.deleted, order.orderDeliveryState);
             Assert.True(PlayerLoop.RunUntil(() => order.id != id, 10));
             Assert.Same(order, Player.instance.currentOrders[order.index]);
             Assert.Equal(Order.OrderDeliveryState.waiting, order.orderDeliveryState);
             Assert.True(customer);
-
             Tap(customer.transform);
             Assert.NotEqual(Navigator.ScreenType.order, Navigator.instance.GetLastScreenType());
             Assert.Contains(Object.FindObjectsOfType<OrderProgressbar>(), bar => bar.gameObject.activeInHierarchy);
+
+            // The next customer's missing products are bought with gems, and its order is delivered.
+            Order bought = customers[1].order;
+            Tap(customers[1].transform);
+            Click(screen.deliverButton.gameObject);
+            Click(Popup<BuyRequirementsPopup>(PopupManager.PopupType.buyRequirements).acceptButton.gameObject);
+            Assert.Equal(Character.CharState.happy, customers[1].charState);
+            Assert.Equal(money + bought.money, Player.instance.money);
+            Assert.True(Player.instance.pearl < gems);
+            gems = Player.instance.pearl;
+
+            Restart(server);
+            Assert.Equal(money + bought.money, Player.instance.money);
+            Assert.Equal(gems, Player.instance.pearl);
         }
     }
 }
-
