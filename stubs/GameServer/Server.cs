@@ -121,6 +121,12 @@ namespace GameServer
         public string BaseUrl { get { return "http://127.0.0.1:" + HttpPort + "/"; } }
 
         /// <summary>
+        /// What the server keeps, for a test to give a player what play would have given it (a level,
+        /// an inviter, likes); lock it while changing it.
+        /// </summary>
+        public State State { get { return _state; } }
+
+        /// <summary>
         /// Where each request is logged ("POST path -> status"); null for none.
         /// </summary>
         public TextWriter Log { get; set; }

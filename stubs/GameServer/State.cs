@@ -406,8 +406,9 @@ namespace GameServer
 
         /// <summary>
         /// A new player's map on the script's map.@width × @height tiles: a road row across it, with
-        /// the town hall, storage and shop (level 1), caravansary and harbor (level 0) in a row above
-        /// it and a road tile beside the town hall, where customers stop; a few obstacles further up.
+        /// the town hall, storage and shop (level 1), caravansary and harbor (level 0) and the club (a
+        /// fixed building, outside the building menu) in a row above it and a road tile beside the
+        /// town hall, where customers stop; a few obstacles further up.
         /// Each takes the first free place from its spot on, its footprint its instance's
         /// @tileX × @tileY (roads 1 × 1). Ids count from 1.
         /// </summary>
@@ -423,7 +424,7 @@ namespace GameServer
             BuildingData townHall = Place(map, used, MapElement.Type.townHall, 4, road + 1, 1);
             Place(map, used, MapElement.Type.fixedBlock, townHall.X + Size(MapElement.Type.townHall)[0], townHall.Z, 0);
             int next = townHall.X + Size(MapElement.Type.townHall)[0] + 2;
-            foreach (MapElement.Type type in new[] { MapElement.Type.storage, MapElement.Type.shop, MapElement.Type.caravansary, MapElement.Type.harbor })
+            foreach (MapElement.Type type in new[] { MapElement.Type.storage, MapElement.Type.shop, MapElement.Type.caravansary, MapElement.Type.harbor, MapElement.Type.club })
             {
                 int level = type == MapElement.Type.caravansary || type == MapElement.Type.harbor ? 0 : 1;
                 BuildingData building = Place(map, used, type, next, road + 1, level);
