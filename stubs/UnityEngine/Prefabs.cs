@@ -2,7 +2,8 @@
 //   <path under Prefabs/> <ComponentType> ... [<ComponentType>.<member>[.<member>...]=<value> ...]
 // The component types are those of the root object; <child>/<ComponentType> puts one on a child of
 // that name. A member path walks serialized fields into the children they reference (a field the line
-// leaves empty gets its blank child first) and sets the last member. A value is
+// leaves empty gets its blank child first; a child the line names after the field is that child, so
+// a part can carry more components) and sets the last member. A value is
 //   a number, a word, true/false or an enum name; x;y;... for a Vector2/3 or Color (its fields in order);
 //   @<path>  another prefab itself, as a field holding a prefab that the code instantiates (a template);
 //   .        the root object of this prefab, or its component of the member's type;
@@ -40,6 +41,7 @@ namespace UnityEngine
                 return null;
 
             var prefab = new GameObject(Path.GetFileName(key), false);
+            var named = new HashSet<GameObject>();
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
             foreach (string word in words.Where(w => !w.Contains('=')))
             {
@@ -49,17 +51,20 @@ namespace UnityEngine
                 {
                     Transform child = holder.transform.Children().FirstOrDefault(c => c.name == name);
                     if (child == null)
+                    {
                         (child = new GameObject(name, false).transform).SetParent(holder.transform, false);
+                        named.Add(child.gameObject);
+                    }
                     holder = child.gameObject;
                 }
                 Add(holder, FindType(names.Last()) ?? throw new ArgumentException("prefabs.txt: no component type " + names.Last()));
             }
             var leftEmpty = new HashSet<(Component, string)>();
             foreach (string word in words.Where(w => w.Contains('=')))
-                SetValue(prefab, word, leftEmpty);
+                SetValue(prefab, word, leftEmpty, named);
             var filled = new HashSet<Component>();
             foreach (Component c in Parts(prefab).ToArray())
-                Fill(c, 0, filled, leftEmpty);
+                Fill(c, 0, filled, leftEmpty, named);
             return prefab;
         }
 
@@ -88,7 +93,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sets <c>Type.member[.member...]=value</c>; the type is the shortest leading part that names a component type.</summary>
-        private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty)
+        private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty, HashSet<GameObject> named)
         {
             string target = word.Substring(0, word.IndexOf('='));
             string text = word.Substring(word.IndexOf('=') + 1);
@@ -114,7 +119,7 @@ namespace UnityEngine
                 }
                 object next = GetMember(holder, member);
                 if (next == null && member is FieldInfo field && holder is Component owner)
-                    next = BlankChild(owner, field);
+                    next = BlankChild(owner, field, named);
                 holder = next ?? throw new ArgumentException("prefabs.txt: nothing at " + target);
             }
         }
@@ -197,13 +202,14 @@ namespace UnityEngine
         }
 
         /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry.</summary>
-        private static object BlankChild(Component owner, FieldInfo f)
+        private static object BlankChild(Component owner, FieldInfo f, HashSet<GameObject> named)
         {
             Type type = f.FieldType;
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
                 return null;
-            var child = new GameObject(f.Name, false);
+            var child = owner.transform.Children().FirstOrDefault(c => c.name == f.Name && named.Contains(c.gameObject))?.gameObject
+                ?? new GameObject(f.Name, false);
             child.transform.SetParent(owner.transform, false);
             object value = type == typeof(GameObject) ? child
                 : typeof(Transform).IsAssignableFrom(type) ? child.transform : (object)Add(child, type);
@@ -215,7 +221,7 @@ namespace UnityEngine
         /// Gives each empty serialized reference a blank child carrying the component, and fills the
         /// children that the line's member paths reached in the same way.
         /// </summary>
-        private static void Fill(Component component, int depth, HashSet<Component> filled, HashSet<(Component, string)> leftEmpty)
+        private static void Fill(Component component, int depth, HashSet<Component> filled, HashSet<(Component, string)> leftEmpty, HashSet<GameObject> named)
         {
             if (depth >= fillDepth || !filled.Add(component))
                 return;
@@ -234,12 +240,12 @@ namespace UnityEngine
                         else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                             f.SetValue(component, Activator.CreateInstance(type));
                         else if (!f.IsDefined(typeof(HideInInspector)))
-                            value = BlankChild(component, f);
+                            value = BlankChild(component, f, named);
                     }
                     GameObject child = value as GameObject ?? (value as Component)?.gameObject;
                     if (child != null && child.transform.parent == component.transform)
                         foreach (Component c in child.components.ToArray())
-                            Fill(c, depth + 1, filled, leftEmpty);
+                            Fill(c, depth + 1, filled, leftEmpty, named);
                 }
             }
         }
