@@ -3,10 +3,11 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Opens and closes the game's popups over the screens. Each popup type has one instance, made from
-/// the prefab Prefabs/popups/&lt;type&gt;Popup on first use and reused by later opens; the popups open
-/// last lie on top. A popup grows in when added and shrinks away when removed with animation, and is
-/// deactivated and told it is closed once it has gone.
+/// Opens and closes the game's popups over the screens. Each popup type has one instance at a time,
+/// made from the prefab Prefabs/popups/&lt;type&gt;Popup when it opens; the popups open last lie on top.
+/// A popup grows in when added and shrinks away when removed with animation, and is told it is
+/// closed and destroyed once it has gone: the next opening is a new popup, as its callers, who
+/// subscribe to each popup they open, expect.
 /// </summary>
 public class PopupManager : NorletraObject
 {
@@ -147,6 +148,8 @@ public class PopupManager : NorletraObject
         {
             Removed(this, new PopupEvent.Args(popup.type, popup));
         }
+        _instances.Remove(popup.type);
+        Destroy(popup.gameObject);
     }
 
     /// <summary>
