@@ -20,8 +20,7 @@ public class HarborShip : Ship
 	{
 		this.dataReader = new HarborShipPortDataReader(data);
 		base.Init(data);
-		// These static subscriptions outlive the ship, so each Init adds another set; only the
-		// ship-line one is removed in OnDestroy.
+		// The static subscriptions would outlive the ship; OnDestroy removes them.
 		ShipLineLoadController.OnShipLineLoad += this.ShipLineLoadController_OnShipLineLoad;
 		NetworkManager.instance.EventsReceived += this.NetworkManager_EventsReceivedHandler;
 		Harbor.CargoUpdated += this.Harbor_CargoUpdated;
@@ -89,7 +88,7 @@ public class HarborShip : Ship
 		}
 		// Navigation reacts only to a state change while this harbor is selected and idle, so
 		// background refreshes never open screens.
-		if (this.oldState != this.state && this.harbor.selected && this.harbor.state == Building.State.idle)
+		if (this.oldState != this.state && this.harbor.selected && this.harbor.state == Building.State.normal)
 		{
 			if (this.state == Ship.State.haveShipLoading || this.state == Ship.State.enrolledShipComing)
 			{
@@ -124,5 +123,6 @@ public class HarborShip : Ship
 	private void OnDestroy()
 	{
 		ShipLineLoadController.OnShipLineLoad -= this.ShipLineLoadController_OnShipLineLoad;
+		Harbor.CargoUpdated -= this.Harbor_CargoUpdated;
 	}
 }

@@ -28,6 +28,7 @@ public class PopupManager : NorletraObject
         nextLevelInfo,
         noInternetConnection,
         playerProfile,
+        port,
         rankingHelp,
         serverMessage,
         simpleConfirm,
@@ -143,12 +144,12 @@ public class PopupManager : NorletraObject
     private void Close(BasePopup popup)
     {
         popup.gameObject.SetActive(false);
+        _instances.Remove(popup.type);
         popup.Closed();
         if (Removed != null)
         {
             Removed(this, new PopupEvent.Args(popup.type, popup));
         }
-        _instances.Remove(popup.type);
         Destroy(popup.gameObject);
     }
 

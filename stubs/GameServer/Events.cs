@@ -43,6 +43,9 @@ namespace GameServer
                 player.lastSeq = each.SequenceNumber;
             }
             NetworkResultData result = new NetworkResultData { ServerTime = State.Now };
+            // One message of the player's inbox a reply, oldest first.
+            if (player.inbox.Count > 0)
+                result.ServerMessage = player.inbox.Dequeue();
             if ((changes & Changes.Orders) != 0)
                 result.Orders = player.orders;
             if ((changes & Changes.Ports) != 0)
@@ -99,13 +102,18 @@ namespace GameServer
                 case "OnInviteRewardCollect":
                     CollectInviteReward(player, _state.players.GetValueOrDefault(Long(arguments, "relationId")));
                     return Changes.None;
+                case "OnDailyRewardCollect":
+                    // One a day, a day after the last, as the client anchors it.
+                    if (now < player.dailyRewardLastCollected + 86400)
+                        return Changes.None;
+                    player.dailyRewardLastCollected += 86400;
+                    _state.rules.Fire(player, "player", type, arguments);
+                    return Changes.None;
                 case "OnPurchase":
                     // Billing answers unpaid here: a purchase is never granted.
                     return Changes.None;
                 case "OnProduce":
                 case "OnCollect":
-                case "OnIncreaseQueue":
-                case "OnIncreaseStorage":
                     FirePaid(player, Rules.InstanceOf(type, arguments), type, arguments);
                     return Changes.None;
                 default:
@@ -277,6 +285,9 @@ namespace GameServer
             line = ship == null ? null : ship.ShipOrderLines.FirstOrDefault(x => x.Id == lineId);
             if (line == null || !FillSlot(player, "OnCoopShipLoadSlot", line, arguments))
                 return Changes.None;
+            PlayerRecord loader = ship.LeaderBoard.TopPlayers.FirstOrDefault(x => x.Id == player.id);
+            if (loader != null)
+                loader.Score += line.ProductCount;
             call.Publish("ship/" + ship.Id, new PortData { BaseData = new BuildingData { Id = Int(arguments, "buildingId") }, CoopShipData = ship });
             if (ship.ShipOrderLines.All(x => x.AvailableSlots <= 0))
                 AccomplishCoopShip(call, player.tribeId, ship);

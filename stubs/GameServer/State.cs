@@ -28,6 +28,10 @@ namespace GameServer
         public int level { get; set; }
         public int rank { get; set; }
         public int dailyRewardIteration { get; set; }
+        /// <summary>
+        /// When the last daily reward was collected; the next may be collected a day later.
+        /// </summary>
+        public int dailyRewardLastCollected { get; set; }
         public int donationCount { get; set; }
         public int lastActive { get; set; }
         public long lastSeq { get; set; }
@@ -46,6 +50,10 @@ namespace GameServer
         public List<OrderData> orders { get; set; } = new List<OrderData>();
         public HashSet<long> friends { get; set; } = new HashSet<long>();
         public Dictionary<string, string> settings { get; set; } = new Dictionary<string, string>();
+        /// <summary>
+        /// Server messages not handed to the player yet; event batch replies carry them.
+        /// </summary>
+        public Queue<InboxMessage> inbox { get; set; } = new Queue<InboxMessage>();
         /// <summary>
         /// The map: every building, road block and obstacle, with its tile, level, state and work times.
         /// </summary>
@@ -196,6 +204,10 @@ namespace GameServer
         public readonly Dictionary<long, DonationState> donations = new Dictionary<long, DonationState>();
         public readonly Dictionary<long, HarborShipData> coopShips = new Dictionary<long, HarborShipData>();
         /// <summary>
+        /// Uploaded log files by their key.
+        /// </summary>
+        public readonly Dictionary<string, byte[]> logs = new Dictionary<string, byte[]>();
+        /// <summary>
         /// Coop ship id → the proposal it was built from.
         /// </summary>
         public readonly Dictionary<long, CoopShipProposal> shipProposals = new Dictionary<long, CoopShipProposal>();
@@ -241,7 +253,9 @@ namespace GameServer
             PlayerState player = players.Values.FirstOrDefault(x => x.salt == salt);
             if (player != null)
                 return player;
-            player = new PlayerState { id = NextId(), salt = salt, level = 1, lastActive = Now };
+            // The first daily reward (day 1) may be collected at once.
+            player = new PlayerState { id = NextId(), salt = salt, level = 1, lastActive = Now, dailyRewardIteration = 1,
+                dailyRewardLastCollected = Now - 86400 };
             player.name = "player" + player.id;
             player.money = rules.Get("START_MONEY").AsInt;
             player.pearl = rules.Get("START_PEARL").AsInt;
@@ -532,7 +546,7 @@ namespace GameServer
             {
                 Id = player.id, Name = player.name, Pearl = player.pearl, Money = player.money, Level = player.level,
                 Xp = player.xp, Rank = player.rank, CountryCode = string.Empty, DailyRewardIteration = player.dailyRewardIteration,
-                DailyRewardLastCollected = 0, LikesReceivedTotal = player.likes, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
+                DailyRewardLastCollected = player.dailyRewardLastCollected, LikesReceivedTotal = player.likes, LikesReceivedSinceLastLoad = 0, DidILikeThisCity = false,
                 LeaguePoints = player.leaguePoints, CurrentLeague = 0, CurrentEventName = string.Empty, PromotionGroup = 0,
                 UsedInvitationCode = false, InvitationCode = (int)(100000 + player.id), RemovedExtension = 0,
                 Storage = ToIds(player.storage), Orders = player.orders, LastSequenceNumber = player.lastSeq,
@@ -561,11 +575,14 @@ namespace GameServer
         }
 
         /// <summary>
-        /// The coop ship of a chosen proposal: one order line per product, two items a slot.
+        /// The coop ship of a chosen proposal: one order line per product, two items a slot. Its leader
+        /// board ranks the items each member of the tribe loaded.
         /// </summary>
         public HarborShipData NewCoopShip(CoopShipProposal proposal, TribeState tribe)
         {
-            RankingData board = new RankingData { TopPlayers = new List<PlayerRecord>(), NearPlayers = new List<PlayerRecord>() };
+            List<PlayerRecord> members = tribe.members.Select(x => players[x].Record()).ToList();
+            members.ForEach(x => x.Score = 0);
+            RankingData board = new RankingData { TopPlayers = members, NearPlayers = new List<PlayerRecord>() };
             List<ShipOrderLine> lines = _proposalProducts[proposal.Id].Select(x => new ShipOrderLine
             {
                 Id = NextId(), ProductType = x.Key, ProductCount = 2, TotalSlots = x.Value / 2, AvailableSlots = x.Value / 2,

@@ -2,8 +2,7 @@
 //   <path under Prefabs/> <ComponentType> ... [<ComponentType>.<member>[.<member>...]=<value> ...]
 // The component types are those of the root object; <child>/<ComponentType> puts one on a child of
 // that name. A member path walks serialized fields into the children they reference (a field the line
-// leaves empty gets its blank child first; a child the line names after the field is that child, so
-// a part can carry more components) and sets the last member. A value is
+// leaves empty gets its blank child first) and sets the last member. A value is
 //   a number, a word, true/false or an enum name; x;y;... for a Vector2/3 or Color (its fields in order);
 //   @<path>  another prefab itself, as a field holding a prefab that the code instantiates (a template);
 //   .        the root object of this prefab, or its component of the member's type;
@@ -11,7 +10,8 @@
 //   a,b,...  for an array or List: its elements, where each @<path> is a child made from that prefab
 //            (a part of the view) and . is the root.
 // A serialized reference (public or [SerializeField], of a GameObject or component type) that the
-// line leaves empty gets a blank child object carrying that component, as the prefab would have held;
+// line leaves empty gets a blank child object carrying that component, as the prefab would have held
+// (the child of the field's name when the line made one: <field>/<ComponentType> gives it components);
 // a [HideInInspector] one, which no prefab sets, stays empty; an empty array or List field gets an
 // empty one. Lines starting with # are comments.
 using System;
@@ -41,7 +41,6 @@ namespace UnityEngine
                 return null;
 
             var prefab = new GameObject(Path.GetFileName(key), false);
-            var named = new HashSet<GameObject>();
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries).Skip(1).ToArray();
             foreach (string word in words.Where(w => !w.Contains('=')))
             {
@@ -51,20 +50,17 @@ namespace UnityEngine
                 {
                     Transform child = holder.transform.Children().FirstOrDefault(c => c.name == name);
                     if (child == null)
-                    {
                         (child = new GameObject(name, false).transform).SetParent(holder.transform, false);
-                        named.Add(child.gameObject);
-                    }
                     holder = child.gameObject;
                 }
                 Add(holder, FindType(names.Last()) ?? throw new ArgumentException("prefabs.txt: no component type " + names.Last()));
             }
             var leftEmpty = new HashSet<(Component, string)>();
             foreach (string word in words.Where(w => w.Contains('=')))
-                SetValue(prefab, word, leftEmpty, named);
+                SetValue(prefab, word, leftEmpty);
             var filled = new HashSet<Component>();
             foreach (Component c in Parts(prefab).ToArray())
-                Fill(c, 0, filled, leftEmpty, named);
+                Fill(c, 0, filled, leftEmpty);
             return prefab;
         }
 
@@ -93,7 +89,7 @@ namespace UnityEngine
         }
 
         /// <summary>Sets <c>Type.member[.member...]=value</c>; the type is the shortest leading part that names a component type.</summary>
-        private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty, HashSet<GameObject> named)
+        private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty)
         {
             string target = word.Substring(0, word.IndexOf('='));
             string text = word.Substring(word.IndexOf('=') + 1);
@@ -119,7 +115,7 @@ namespace UnityEngine
                 }
                 object next = GetMember(holder, member);
                 if (next == null && member is FieldInfo field && holder is Component owner)
-                    next = BlankChild(owner, field, named);
+                    next = BlankChild(owner, field);
                 holder = next ?? throw new ArgumentException("prefabs.txt: nothing at " + target);
             }
         }
@@ -201,15 +197,14 @@ namespace UnityEngine
             return type == typeof(GameObject) ? part : (object)part.GetComponent(type);
         }
 
-        /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry.</summary>
-        private static object BlankChild(Component owner, FieldInfo f, HashSet<GameObject> named)
+        /// <summary>A blank child carrying the field's component (or the child itself for a GameObject field), set in the field; null for a type no child can carry. A child of the field's name that the line made is taken instead.</summary>
+        private static object BlankChild(Component owner, FieldInfo f)
         {
             Type type = f.FieldType;
             if (type != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract
                 || type == typeof(Component) || type == typeof(Behaviour) || type == typeof(MonoBehaviour)))
                 return null;
-            var child = owner.transform.Children().FirstOrDefault(c => c.name == f.Name && named.Contains(c.gameObject))?.gameObject
-                ?? new GameObject(f.Name, false);
+            var child = owner.transform.Children().FirstOrDefault(c => c.name == f.Name)?.gameObject ?? new GameObject(f.Name, false);
             child.transform.SetParent(owner.transform, false);
             object value = type == typeof(GameObject) ? child
                 : typeof(Transform).IsAssignableFrom(type) ? child.transform : (object)Add(child, type);
@@ -221,7 +216,7 @@ namespace UnityEngine
         /// Gives each empty serialized reference a blank child carrying the component, and fills the
         /// children that the line's member paths reached in the same way.
         /// </summary>
-        private static void Fill(Component component, int depth, HashSet<Component> filled, HashSet<(Component, string)> leftEmpty, HashSet<GameObject> named)
+        private static void Fill(Component component, int depth, HashSet<Component> filled, HashSet<(Component, string)> leftEmpty)
         {
             if (depth >= fillDepth || !filled.Add(component))
                 return;
@@ -240,12 +235,12 @@ namespace UnityEngine
                         else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
                             f.SetValue(component, Activator.CreateInstance(type));
                         else if (!f.IsDefined(typeof(HideInInspector)))
-                            value = BlankChild(component, f, named);
+                            value = BlankChild(component, f);
                     }
                     GameObject child = value as GameObject ?? (value as Component)?.gameObject;
                     if (child != null && child.transform.parent == component.transform)
                         foreach (Component c in child.components.ToArray())
-                            Fill(c, depth + 1, filled, leftEmpty, named);
+                            Fill(c, depth + 1, filled, leftEmpty);
                 }
             }
         }

@@ -134,14 +134,23 @@ public class SocialTests
     private static void Begin(GameServer.Server server, System.Action<GameServer.PlayerState> given)
     {
         Begin(server);
-        lock (server.State)
-            given(server.State.players[Player.instance.id]);
+        server.Change(s => given(s.players[Player.instance.id]));
         Begin(server);
     }
 
-    private static GameServer.PlayerState Me(GameServer.Server server)
+    /// <summary>
+    /// What the server keeps, read under its lock.
+    /// </summary>
+    private static T Kept<T>(GameServer.Server server, System.Func<GameServer.State, T> read)
     {
-        return server.State.players[Player.instance.id];
+        T value = default(T);
+        server.Change(s => value = read(s));
+        return value;
+    }
+
+    private static GameServer.PlayerState Me(GameServer.State state)
+    {
+        return state.players[Player.instance.id];
     }
 
     private static void Press(InputDevice.State state)
@@ -207,14 +216,16 @@ public class SocialTests
     private static Thrift.TribeData InPeersTribe(GameServer.Server server, Peer peer, System.Action<GameServer.PlayerState> given = null)
     {
         Thrift.TribeData tribe = peer.CreateTribe("Owls");
-        Begin(server, me =>
+        Begin(server);
+        server.Change(s =>
         {
-            me.level = 3;
-            me.tribeId = tribe.Id;
-            server.State.tribes[tribe.Id].members.Add(me.id);
+            Me(s).level = 3;
+            Me(s).tribeId = tribe.Id;
+            s.tribes[tribe.Id].members.Add(Player.instance.id);
             if (given != null)
-                given(me);
+                given(Me(s));
         });
+        Begin(server);
         Assert.True(PlayerLoop.RunUntil(() => Player.instance.hasTribe(), 10));
         return tribe;
     }
@@ -274,12 +285,11 @@ public class SocialTests
             Assert.True(PlayerLoop.RunUntil(() => Player.instance.hasTribe(), 10));
             Assert.Equal("Wolves", Player.instance.tribe.tribeData.Name);
             Assert.Equal(0, Player.instance.money);
-            lock (server.State)
+            server.Change(s =>
             {
-                GameServer.TribeState tribe = server.State.tribes.Values.Single();
-                Assert.Equal(Tribe.Role.King, tribe.Role(Player.instance.id));
-                Assert.Equal(0, Me(server).money);
-            }
+                Assert.Equal(Tribe.Role.King, s.tribes.Values.Single().Role(Player.instance.id));
+                Assert.Equal(0, Me(s).money);
+            });
         }
     }
 
@@ -302,8 +312,7 @@ public class SocialTests
             Thrift.UserMQTTNotification notice = Peer.Read(new Thrift.UserMQTTNotification(), leader.heard.Single().Value);
             Assert.Equal(Player.instance.id, notice.Int1);
             Assert.Equal(Locale("requestTribeMembership_is_sent_message", "Owls"), Alert());
-            lock (server.State)
-                Assert.Equal(new List<long> { Player.instance.id }, server.State.tribes[owls.Id].joinRequests);
+            server.Change(s => Assert.Equal(new List<long> { Player.instance.id }, s.tribes[owls.Id].joinRequests));
         }
     }
 
@@ -374,11 +383,11 @@ public class SocialTests
 
             Assert.True(PlayerLoop.RunUntil(() => DonationRequestManager.lastDoantionRequestOfCurrentPlayer.IsCollected, 10));
             Assert.Equal(5, Player.instance.storage.Count(Resource.Type.wheat));
-            lock (server.State)
+            server.Change(s =>
             {
-                Assert.Equal(5, Me(server).storage["wheat"]);
-                Assert.Equal(3, server.State.players[mate.data.Id].storage["wheat"]);
-            }
+                Assert.Equal(5, Me(s).storage["wheat"]);
+                Assert.Equal(3, s.players[mate.data.Id].storage["wheat"]);
+            });
         }
     }
 
@@ -406,8 +415,7 @@ public class SocialTests
             Wait(1);
             Assert.Equal(Locale("donation_not_enough_product"), Alert());
             Assert.Equal("1/10", Card().donationProgress.text);
-            lock (server.State)
-                Assert.Equal(0, Me(server).storage["wheat"]);
+            server.Change(s => Assert.Equal(0, Me(s).storage["wheat"]));
         }
     }
 
@@ -429,8 +437,7 @@ public class SocialTests
             Click(Popup<SimpleConfirmPopup>().acceptButton);
             Assert.Empty(Rows(Object.FindObjectOfType<AllFriendListView>()));
             Wait(1);
-            lock (server.State)
-                Assert.Empty(server.State.players[friend.data.Id].friends);
+            server.Change(s => Assert.Empty(s.players[friend.data.Id].friends));
 
             Click(Object.FindObjectsOfType<ClubTabButtonItemRenderer>()[(int)FriendListView.Type.discovery]);
             DiscoverFriendListView discover = Object.FindObjectOfType<DiscoverFriendListView>();
@@ -475,17 +482,15 @@ public class SocialTests
         using (Peer invitee = new Peer(server, "invitee"))
         {
             Begin(server);
-            lock (server.State)
+            server.Change(s =>
             {
-                server.State.players[invitee.data.Id].invitedBy = Player.instance.id;
-                server.State.players[invitee.data.Id].level = 5;
-            }
+                s.players[invitee.data.Id].invitedBy = Player.instance.id;
+                s.players[invitee.data.Id].level = 5;
+            });
             Tap(SceneManager.instance.mapElements.Get<Club>(MapElement.Type.club));
             Click(Object.FindObjectsOfType<ClubTabButtonItemRenderer>()[(int)FriendListView.Type.invitedFriends]);
             InvitedFriendListView view = Object.FindObjectOfType<InvitedFriendListView>();
-            int code;
-            lock (server.State)
-                code = server.State.ToLoadData(Me(server)).InvitationCode;
+            int code = Kept(server, s => s.ToLoadData(Me(s)).InvitationCode);
             Assert.Equal(Locale("your_invitation_code", code), Text(view, "invitaionCodeMessage"));
 
             AndroidJavaObject.calls.Clear();
@@ -499,9 +504,8 @@ public class SocialTests
             Click(rewards[0].button);
             Assert.Equal(25, Player.instance.pearl);
             Assert.True(rewards[0].collectedMark.activeSelf);
-            Assert.True(PlayerLoop.RunUntil(() => { lock (server.State) return Me(server).pearl == 25; }, 10));
-            lock (server.State)
-                Assert.Equal(1, server.State.players[invitee.data.Id].invitationRewardPhase);
+            Assert.True(PlayerLoop.RunUntil(() => Kept(server, s => Me(s).pearl) == 25, 10));
+            server.Change(s => Assert.Equal(1, s.players[invitee.data.Id].invitationRewardPhase));
         }
     }
 
@@ -561,20 +565,19 @@ public class SocialTests
             Click(OpenTribeProfile(leader, owls.Id).joinButton);
             Assert.Equal(Locale("tribe_not_available", 3), Alert());
 
-            lock (server.State)
+            server.Change(s =>
             {
                 for (int i = 1; i < Tribe.MaxMemberCount(1); i++)
-                    server.State.tribes[owls.Id].members.Add(server.State.FindOrCreate("member" + i).id);
-                Me(server).level = 3;
-            }
+                    s.tribes[owls.Id].members.Add(s.FindOrCreate("member" + i).id);
+                Me(s).level = 3;
+            });
             Begin(server);
             OtherTribeProfileView profile = OpenTribeProfile(leader, owls.Id);
             Assert.Equal("15/15", Text(profile, "memberCount"));
             Click(profile.joinButton);
             Assert.Equal(Locale("tribe_limit_reached"), Alert());
             Wait(1);
-            lock (server.State)
-                Assert.Empty(server.State.tribes[owls.Id].joinRequests);
+            server.Change(s => Assert.Empty(s.tribes[owls.Id].joinRequests));
         }
     }
 }
