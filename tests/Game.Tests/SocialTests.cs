@@ -231,15 +231,12 @@ public class SocialTests
     }
 
     /// <summary>
-    /// The tribe screen with its chat open: its chat tab, which the missing tribe screen class would
-    /// show, is opened as that class would open it.
+    /// The tribe screen of a member, from the HUD's tribe button: it shows the tribe's chat.
     /// </summary>
     private static TribeChatView OpenTribeChat()
     {
         Click(Object.FindObjectOfType<TribeButton>());
-        TribeChatView view = Object.FindObjectOfType<TribeChatView>();
-        view.SetData();
-        return view;
+        return Object.FindObjectOfType<TribeChatView>();
     }
 
     /// <summary>
@@ -284,6 +281,8 @@ public class SocialTests
 
             Assert.True(PlayerLoop.RunUntil(() => Player.instance.hasTribe(), 10));
             Assert.Equal("Wolves", Player.instance.tribe.tribeData.Name);
+            Assert.Null(Object.FindObjectOfType<TribeCreateView>());
+            Assert.True(Object.FindObjectOfType<TribeChatView>().chatBox.gameObject.activeInHierarchy);
             Assert.Equal(0, Player.instance.money);
             server.Change(s =>
             {
