@@ -37,7 +37,11 @@ public class TutorialTests
 
     private static void Tap(string name)
     {
-        Transform target = GameObject.Find(name).transform;
+        Tap(GameObject.Find(name).transform);
+    }
+
+    private static void Tap(Transform target)
+    {
         Vector3 screen = Camera.main.WorldToScreenPoint(target.position);
         Press(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position, position = screen });
         Press(new InputDevice.State { hit = target, hitPoint = target.position, position = screen });
@@ -146,15 +150,14 @@ public class TutorialTests
             Assert.Equal("1", GameObject.Find("Level/indicatorText").GetComponent<Text>().text);
             Assert.False(MenuData.instance[(int)MenuData.Category.residential].Cast<MenuBuildingData>().First(b => b.rules.type == MapElement.Type.house).availabled);
 
-            // As the order screen would (it has no class in the source): deliver a feasible order
-            // and fly its money and xp to the HUD.
+            // Deliver a feasible order through its customer's order screen.
             Player.instance.xp = Player.instance.maxXp - 1;
             int levelupsEnded = 0;
             TrainingManager.instance.OnLevelupEnds += () => levelupsEnded++;
-            Order order = Object.FindObjectsOfType<CustomerCharacter>().First(c => c.order.feasible).order;
-            Assert.True(order.Deliver());
-            GUIAnimator.Achieve(Resource.Type.money, order.money, Vector3.zero, 1.5f, 0f, false);
-            GUIAnimator.Achieve(Resource.Type.xp, order.xp, Vector3.zero, 1.5f, 0f, false);
+            CustomerCharacter customer = Object.FindObjectsOfType<CustomerCharacter>().First(c => c.order.feasible);
+            Assert.True(PlayerLoop.RunUntil(() => customer.charState == Character.CharState.standing, 10));
+            Tap(customer.transform);
+            Click("deliverButton");
             PlayerLoop.Run(4);
 
             Assert.Equal(2, Player.instance.level);
