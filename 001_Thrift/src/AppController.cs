@@ -65,6 +65,7 @@ public class AppController : MonoBehaviour
         DontDestroyOnLoad(gameObject);
         gameObject.AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();
         gameObject.AddComponent<TimeManager>();
+        gameObject.AddComponent<ImmersiveMode>();
         appConfig = AppConfig.Load(Resources.Load<TextAsset>("Texts/settings").text);
         UnityEngine.SceneManagement.SceneManager.sceneLoaded -= SceneLoadedHandler;
         UnityEngine.SceneManagement.SceneManager.sceneLoaded += SceneLoadedHandler;
