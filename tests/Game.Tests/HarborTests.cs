@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameServer;
@@ -7,6 +6,7 @@ using Thrift;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Harbor, caravansary, coop event and trade center, played against the server stand-in.
@@ -22,13 +22,7 @@ public class HarborTests
             FieldInfo restarted = typeof(GameManager).GetField("OnGameRestarted", BindingFlags.Instance | BindingFlags.NonPublic);
             ((GameManager.RestartGameHandler)restarted.GetValue(GameManager.instance))?.Invoke();
         }
-        PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = true;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        Play.Begin(server);
     }
 
     /// <summary>
@@ -52,7 +46,7 @@ public class HarborTests
     /// </summary>
     private static Server Player(int level, System.Action<State, PlayerState> more = null)
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+        UsePrefs();
         NewRun();
         Server server = new Server();
         server.Start();
@@ -99,26 +93,14 @@ public class HarborTests
         Assert.True(PlayerLoop.RunUntil(() => Read(server, condition), 20));
     }
 
-    private static void Press(InputDevice.State state)
-    {
-        InputDevice.Enqueue(state);
-        PlayerLoop.Step(PlayerLoop.frameTime);
-    }
-
     private static void Tap(string name)
     {
-        Transform target = GameObject.Find(name).transform;
-        Vector3 point = Camera.main.WorldToScreenPoint(target.position);
-        Press(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position, position = point });
-        Press(new InputDevice.State { hit = target, hitPoint = target.position, position = point });
-        PlayerLoop.Run(0.5f);
+        Play.Tap(name, 0.5f);
     }
 
     private static void Click(Component target)
     {
-        Press(new InputDevice.State { pressed = true, overUI = target.gameObject });
-        Press(new InputDevice.State { overUI = target.gameObject });
-        PlayerLoop.Run(0.5f);
+        Play.Click(target, 0.5f);
     }
 
     private static T Popup<T>() where T : BasePopup
@@ -142,12 +124,6 @@ public class HarborTests
     private static PortLineItemRenderer FirstLine()
     {
         return (PortLineItemRenderer)Screen<CaravansaryScreen>().linesListUI.GetRenderer(0);
-    }
-
-    private static bool Alerted(string key)
-    {
-        string message = Localization.instance.GetString(key);
-        return Object.FindObjectsOfType<Text>().Any(x => x.gameObject.activeInHierarchy && x.text == message);
     }
 
     [Fact]

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The map against the server stand-in: building from the menu's items, edit mode, upgrades and
@@ -20,20 +20,12 @@ public class MapTests
         Building.EDIT_MODE = false;
         TileTouchHandler.PREVIEWED_ELEMENT = null;
         TileTouchHandler.ClearDisplacedElement();
-        PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = true;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        Play.Begin(server);
     }
 
     private static GameServer.Server Serve()
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        GameServer.Server server = new GameServer.Server();
-        server.Start();
+        GameServer.Server server = StartServer();
         Begin(server);
         return server;
     }
@@ -43,21 +35,14 @@ public class MapTests
     /// </summary>
     private static void Restart(GameServer.Server server)
     {
-        Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 20));
-        PlayerLoop.RunUntil(() => false, 1);
+        Answered(20);
+        Wait(1);
         Begin(server);
-    }
-
-    private static void Press(InputDevice.State state)
-    {
-        InputDevice.Enqueue(state);
-        PlayerLoop.Step(PlayerLoop.frameTime);
     }
 
     private static void Click(Component button)
     {
-        Press(new InputDevice.State { pressed = true, overUI = button.gameObject });
-        Press(new InputDevice.State { overUI = button.gameObject });
+        Play.Click(button, 0);
     }
 
     /// <summary>

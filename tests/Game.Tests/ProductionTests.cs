@@ -1,8 +1,8 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Production, storage, selling and customer orders, from the start against the server stand-in.
@@ -15,21 +15,7 @@ public class ProductionTests
         // The shared progress bars outlive PlayerLoop.Reset; the game forgets them when it restarts.
         ((Dictionary<string, GameObject>)typeof(ResourceManager).GetField("_instantiatedPrefabs",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = true;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
-        return app;
-    }
-
-    private static GameServer.Server StartServer()
-    {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        GameServer.Server server = new GameServer.Server();
-        server.Start();
-        return server;
+        return Launch(server);
     }
 
     /// <summary>
@@ -37,18 +23,15 @@ public class ProductionTests
     /// </summary>
     private static void Restart(GameServer.Server server)
     {
-        Assert.True(PlayerLoop.RunUntil(() => NetworkManager.instance.IsPendingEventsBatchListEmpty(), 10));
-        PlayerLoop.RunUntil(() => false, 1.5f);
+        Answered(10);
+        Wait(1.5f);
         Begin(server);
     }
 
     private static void Frames(params InputDevice.State[] states)
     {
         foreach (InputDevice.State state in states)
-        {
-            InputDevice.Enqueue(state);
-            PlayerLoop.Step(PlayerLoop.frameTime);
-        }
+            Press(state);
         PlayerLoop.Step(PlayerLoop.frameTime);
     }
 
@@ -95,12 +78,6 @@ public class ProductionTests
         return (T)PopupManager.instance.openPopups.Last(p => p.name.StartsWith(type + "Popup"));
     }
 
-    private static bool Alerted(string key)
-    {
-        string text = Localization.instance.GetString(key);
-        return Object.FindObjectsOfType<UnityEngine.UI.Text>().Any(t => t.text == text && t.gameObject.activeInHierarchy);
-    }
-
     /// <summary>
     /// Clicks the slot of the queued factory screen's list.
     /// </summary>
@@ -113,11 +90,6 @@ public class ProductionTests
     private static void Click(GameObject target)
     {
         Frames(new InputDevice.State { pressed = true, overUI = target }, new InputDevice.State { overUI = target });
-    }
-
-    private static string Text(Component holder)
-    {
-        return holder.GetComponent<UnityEngine.UI.Text>().text;
     }
 
     private static void AcceptGems()

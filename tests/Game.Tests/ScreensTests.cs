@@ -1,10 +1,8 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
-using System.Threading.Tasks;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Screens and popups: the back key and the exit question, and the popups that offer to reload after
@@ -29,24 +27,10 @@ public class ScreensTests : System.IDisposable
         Quiet();
     }
 
-    private static GameServer.Server StartServer()
-    {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        GameServer.Server server = new GameServer.Server();
-        server.Start();
-        return server;
-    }
-
     private static AppController Begin(GameServer.Server server, bool skipTraining = true)
     {
         Quiet();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = skipTraining;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
-        return app;
+        return Launch(server, skipTraining);
     }
 
     private static bool Reloaded(AppController before)
@@ -55,42 +39,10 @@ public class ScreensTests : System.IDisposable
         return now != null && now != before && now.loadingState == AppController.LoadingStates.loaderKilled;
     }
 
-    /// <summary>
-    /// One frame with the device in that state, as the host sends input.
-    /// </summary>
-    private static void Frame(InputDevice.State state)
-    {
-        InputDevice.Enqueue(state);
-        PlayerLoop.Step(PlayerLoop.frameTime);
-    }
-
-    private static void Tap(string name)
-    {
-        Transform target = GameObject.Find(name).transform;
-        Vector3 point = Camera.main.WorldToScreenPoint(target.position);
-        Frame(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position, position = point });
-        Frame(new InputDevice.State { hit = target, hitPoint = target.position, position = point });
-        PlayerLoop.Run(1);
-    }
-
-    private static void Click(string name)
-    {
-        GameObject button = GameObject.Find(name);
-        Frame(new InputDevice.State { pressed = true, overUI = button });
-        Frame(new InputDevice.State { overUI = button });
-        PlayerLoop.Run(1);
-    }
-
     private static void Escape()
     {
-        Frame(new InputDevice.State { key = KeyCode.Escape });
-        Frame(new InputDevice.State());
+        Key(KeyCode.Escape);
         PlayerLoop.Run(1);
-    }
-
-    private static string Shown(TextLocalization text)
-    {
-        return text.GetComponent<Text>().text;
     }
 
     [Fact]
@@ -110,7 +62,7 @@ public class ScreensTests : System.IDisposable
             Assert.False(Navigator.instance.IsAnyScreenOpen());
             Escape();
             SimpleConfirmPopup exit = Assert.IsType<SimpleConfirmPopup>(Assert.Single(PopupManager.instance.openPopups));
-            Assert.Equal("Do you want to leave the game?", Shown(exit.messageText));
+            Assert.Equal("Do you want to leave the game?", Text(exit.messageText));
             Click("acceptButton");
             Assert.True(PlayerLoop.quitRequested);
         }
@@ -162,44 +114,11 @@ public class ScreensTests : System.IDisposable
         }
     }
 
-    /// <summary>
-    /// A server that answers every request with 503.
-    /// </summary>
-    private class BusyServer : System.IDisposable
-    {
-        private readonly HttpListener _listener = new HttpListener();
-        public readonly string url;
-
-        public BusyServer()
-        {
-            System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
-            free.Stop();
-            _listener.Prefixes.Add(url);
-            _listener.Start();
-            Task.Run(async () =>
-            {
-                while (_listener.IsListening)
-                {
-                    HttpListenerContext context = await _listener.GetContextAsync();
-                    context.Response.StatusCode = (int)HttpStatusCode.ServiceUnavailable;
-                    context.Response.Close();
-                }
-            });
-        }
-
-        public void Dispose()
-        {
-            _listener.Close();
-        }
-    }
-
     [Fact]
     public void ServerBusy_OffersToReloadWithItsMessageAndAcceptReloadsThePlayer()
     {
         using (GameServer.Server server = StartServer())
-        using (BusyServer busy = new BusyServer())
+        using (FixedAnswer busy = new FixedAnswer(HttpStatusCode.ServiceUnavailable))
         {
             AppController app = Begin(server);
             long id = Player.instance.id;
@@ -207,7 +126,7 @@ public class ScreensTests : System.IDisposable
             NetworkManager.instance.AddEvent("OnDailyRewardCollect", new Dictionary<string, string>());
             Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 30));
             ConfirmListPopup reload = Assert.IsType<ConfirmListPopup>(Assert.Single(PopupManager.instance.openPopups));
-            Assert.Equal("The server is busy. Please try again later.", Shown(reload.messageText));
+            Assert.Equal("The server is busy. Please try again later.", Text(reload.messageText));
 
             app.appConfig.serverURL = server.BaseUrl;
             Click("acceptButton");
@@ -243,12 +162,12 @@ public class ScreensTests : System.IDisposable
                 Assert.False(game.IsLogicalErrors(message.Key));
                 game.HandleServerErrorCode(message.Key);
                 ConfirmListPopup popup = Assert.IsType<ConfirmListPopup>(Assert.Single(PopupManager.instance.openPopups));
-                Assert.Equal(Localization.instance.GetString(message.Value), Shown(popup.messageText));
-                Assert.NotEqual(message.Value, Shown(popup.messageText));
+                Assert.Equal(Localization.instance.GetString(message.Value), Text(popup.messageText));
+                Assert.NotEqual(message.Value, Text(popup.messageText));
             }
             game.HandleServerErrorCode(HttpStatusCode.BadRequest, true);
             Assert.Equal(Localization.instance.GetString("no_internet_connection_title"),
-                Shown(((ConfirmListPopup)PopupManager.instance.openPopups[0]).titleText));
+                Text(((ConfirmListPopup)PopupManager.instance.openPopups[0]).titleText));
 
             Escape();
             Assert.True(PlayerLoop.RunUntil(() => Reloaded(app), 30));

@@ -13,6 +13,7 @@ using LoadSceneMode = UnityEngine.SceneManagement.LoadSceneMode;
 using Scenes = UnityEngine.SceneManagement.SceneManager;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Settings, account recovery, the bug report, notifications, server messages, links and visits.
@@ -31,16 +32,13 @@ public class SettingsTests
 
         public Device()
         {
-            PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+            UsePrefs();
             server.Log = TextWriter.Synchronized(_answered);
             server.Start();
             PlayerLoop.Reset();
             Scenes.sceneLoaded += SceneLoaded;
             _starts++;
-            AppController app = new GameObject("AppController").AddComponent<AppController>();
-            app.appConfig.serverURL = server.BaseUrl;
-            app.appConfig.brokerPort = server.MqttPort;
-            app.skipTraining = true;
+            Game(server);
             Assert.True(Loaded(null));
         }
 
@@ -145,10 +143,10 @@ public class SettingsTests
             long id = Player.instance.id;
             string name = Player.instance.playerName;
             ProfileKeyValueManager.instance.updateKey("password", "secret");
-            PlayerLoop.RunUntil(() => false, 1);
+            Wait(1);
 
             // Another device: a new player, until the account is recovered.
-            PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+            UsePrefs();
             AppController old = AppController.instance;
             GameManager.instance.Reload();
             Assert.True(device.Loaded(old));
@@ -159,7 +157,7 @@ public class SettingsTests
             GameObject.Find("userField").GetComponent<InputField>().text = name;
             GameObject.Find("passField").GetComponent<InputField>().text = "wrong";
             Click("userPassPopup(Clone)/acceptButton");
-            PlayerLoop.RunUntil(() => false, 1);
+            Wait(1);
             Assert.Equal(Localization.instance.GetString("recovery_failed"), GameObject.Find("LogManager/middle").GetComponent<Text>().text);
             Assert.NotEqual(id, Player.instance.id);
 
@@ -285,7 +283,7 @@ public class SettingsTests
             Post(other, device.server, "player/load", "salt=other&visit=" + Player.instance.playerName);
             Click("SettingsButton");
             NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
-            PlayerLoop.RunUntil(() => false, 2);
+            Wait(2);
             Assert.Empty(PopupManager.instance.openPopups);
 
             Navigator.instance.Pop();

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The shop and what gems buy: purchases through the billing stand-in, the gem exchange, spending
@@ -14,11 +14,6 @@ public class ShopTests
 {
     private readonly List<Thrift.NetworkEvent> _events = new List<Thrift.NetworkEvent>();
 
-    public ShopTests()
-    {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-    }
-
     /// <summary>
     /// The game started on this device's player (a new one at first), on the map; the events it
     /// queues from then on are kept in _events.
@@ -26,36 +21,19 @@ public class ShopTests
     private AppController Begin(GameServer.Server server, AppConfig.Connection connection = AppConfig.Connection.LIVE)
     {
         PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
+        AppController app = Game(server);
         app.appConfig.connection = connection;
         app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = true;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        Loaded(app);
         NetworkManager.instance.EventAdded += (sender, args) => _events.Add(args.nevent);
         return app;
-    }
-
-    /// <summary>
-    /// A touch on the object, as the host's click: down over it, then up.
-    /// </summary>
-    private static void Click(GameObject target)
-    {
-        InputDevice.Enqueue(new InputDevice.State { pressed = true, overUI = target });
-        PlayerLoop.Step(PlayerLoop.frameTime);
-        InputDevice.Enqueue(new InputDevice.State { overUI = target });
-        PlayerLoop.Step(PlayerLoop.frameTime);
-        PlayerLoop.Run(1);
     }
 
     private static void Tap(string name)
     {
         Transform target = GameObject.Find(name).transform;
-        InputDevice.Enqueue(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position });
-        PlayerLoop.Step(PlayerLoop.frameTime);
-        InputDevice.Enqueue(new InputDevice.State { hit = target, hitPoint = target.position });
-        PlayerLoop.Step(PlayerLoop.frameTime);
+        Press(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position });
+        Press(new InputDevice.State { hit = target, hitPoint = target.position });
         PlayerLoop.Run(1);
     }
 
@@ -79,9 +57,8 @@ public class ShopTests
     [Fact]
     public void Shop_OpensOnTheShopBuildingListsThePacksAndAnUnpaidPurchaseGrantsNothing()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             int gems = Player.instance.pearl;
 
@@ -99,9 +76,8 @@ public class ShopTests
     [Fact]
     public void Exchange_GemsForMoneyOnTheBundlesTab()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             Player.instance.level = 5;
             int gems = Player.instance.pearl;
@@ -120,9 +96,8 @@ public class ShopTests
     [Fact]
     public void SpendGems_BuyTheMissingMoneyToRemoveAnObstacle()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             int gems = Player.instance.pearl;
 
@@ -151,9 +126,8 @@ public class ShopTests
     [Fact]
     public void RewardedVideo_PaysForTheMissingMoneyInPlaceOfGems()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server, AppConfig.Connection.turk);
             int gems = Player.instance.pearl;
 
@@ -171,9 +145,8 @@ public class ShopTests
     [Fact]
     public void Rankings_OpenFromThePlayersPanelAndLoadTheBoards()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
 
             Click(GameObject.Find("rankingButton"));
@@ -191,9 +164,8 @@ public class ShopTests
     [Fact]
     public void Achievements_ATierReachedIsToastedAndItsRewardCollectedAtTheTownHall()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             int gems = Player.instance.pearl;
 
@@ -222,9 +194,8 @@ public class ShopTests
     [Fact]
     public void DailyRewards_TodaysRewardIsCollectedOnce()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             int money = Player.instance.money;
 
@@ -249,18 +220,11 @@ public class ShopTests
         }
     }
 
-    private static bool Alerted(string key)
-    {
-        string text = Localization.instance.GetString(key);
-        return Object.FindObjectsOfType<Text>().Any(x => x.gameObject.activeInHierarchy && x.text == text);
-    }
-
     [Fact]
     public void Purchase_GrantsOnlyAPaidReplyToItsOwnRequestAndASingleUseBundleOnce()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             Player.instance.level = 5;
             int gems = Player.instance.pearl;
@@ -296,9 +260,8 @@ public class ShopTests
     [Fact]
     public void NotEnoughGems_AnExchangeIsRefusedAndBuyingWhatIsMissingGoesToTheShop()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server);
             Player.instance.level = 5;
             Player.instance.pearl = 4;
@@ -324,9 +287,8 @@ public class ShopTests
     [Fact]
     public async Task RewardedVideos_AreOfferedForAFewGemsAndUpToTheDailyLimit()
     {
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             Begin(server, AppConfig.Connection.turk);
             string today = System.DateTime.UtcNow.ToString("yyyy-MM-dd");
 

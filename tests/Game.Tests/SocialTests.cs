@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The tribe, its chat and donations, the club's friends and invitations, and the profile: the game
@@ -110,32 +111,7 @@ public class SocialTests
         foreach (System.Type type in new[] { typeof(ChatWatchdogHandler), typeof(TribeChatController) })
             type.GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
         DonationRequestManager.lastDoantionRequestOfCurrentPlayer = null;
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        GameServer.Server server = new GameServer.Server();
-        server.Start();
-        return server;
-    }
-
-    private static void Begin(GameServer.Server server)
-    {
-        PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.appConfig.network_batch_timeout = 1;
-        app.skipTraining = true;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
-    }
-
-    /// <summary>
-    /// Starts the game's player, gives it on the server what play would have (a level, a tribe,
-    /// likes) and starts the game again to load it.
-    /// </summary>
-    private static void Begin(GameServer.Server server, System.Action<GameServer.PlayerState> given)
-    {
-        Begin(server);
-        server.Change(s => given(s.players[Player.instance.id]));
-        Begin(server);
+        return StartServer();
     }
 
     /// <summary>
@@ -153,17 +129,9 @@ public class SocialTests
         return state.players[Player.instance.id];
     }
 
-    private static void Press(InputDevice.State state)
-    {
-        InputDevice.Enqueue(state);
-        PlayerLoop.Step(PlayerLoop.frameTime);
-    }
-
     private static void Click(Component button)
     {
-        Press(new InputDevice.State { pressed = true, overUI = button.gameObject });
-        Press(new InputDevice.State { overUI = button.gameObject });
-        PlayerLoop.Run(0.5f);
+        Play.Click(button, 0.5f);
     }
 
     private static void Tap(MapElement element)
@@ -171,11 +139,6 @@ public class SocialTests
         Vector3 point = element.transform.position;
         Press(new InputDevice.State { pressed = true, hit = element.transform, hitPoint = point, position = Camera.main.WorldToScreenPoint(point) });
         Press(new InputDevice.State { hit = element.transform, hitPoint = point, position = Camera.main.WorldToScreenPoint(point) });
-    }
-
-    private static void Wait(float seconds)
-    {
-        PlayerLoop.RunUntil(() => false, seconds);
     }
 
     private static T Popup<T>() where T : BasePopup

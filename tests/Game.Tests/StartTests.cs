@@ -1,9 +1,9 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The start: the loading states against the server stand-in, from a new device to the running map.
@@ -13,10 +13,7 @@ public class StartTests
     private static AppController Start(GameServer.Server server, List<AppController.LoadingStates> states)
     {
         PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        app.skipTraining = true;
+        AppController app = Game(server);
         app.StateChanged += (sender, args) => states.Add(args.loadingState);
         return app;
     }
@@ -24,13 +21,10 @@ public class StartTests
     [Fact]
     public void Start_CreatesThePlayerOnTheServerAndLoadsItAgainOnTheNextStart()
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        using (GameServer.Server server = new GameServer.Server())
+        using (GameServer.Server server = StartServer())
         {
-            server.Start();
             List<AppController.LoadingStates> states = new List<AppController.LoadingStates>();
-            AppController app = Start(server, states);
-            Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+            Loaded(Start(server, states));
             Assert.Equal(new[] { AppController.LoadingStates.start, AppController.LoadingStates.loadingUser,
                 AppController.LoadingStates.loadSavedState, AppController.LoadingStates.loaded,
                 AppController.LoadingStates.loaderKilled }, states);
@@ -39,8 +33,7 @@ public class StartTests
             Assert.NotEmpty(SceneManager.instance.mapElements);
 
             states.Clear();
-            app = Start(server, states);
-            Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+            Loaded(Start(server, states));
             Assert.Equal(id, Player.instance.id);
         }
     }
@@ -48,7 +41,7 @@ public class StartTests
     [Fact]
     public void Start_WithoutTheServer_OffersToReload()
     {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
+        UsePrefs();
         PlayerLoop.Reset();
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         TcpListener closed = new TcpListener(IPAddress.Loopback, 0);

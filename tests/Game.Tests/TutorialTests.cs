@@ -1,8 +1,8 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The tutorial of a new player and the level-ups, with training on (no skipTraining), against the
@@ -13,53 +13,9 @@ public class TutorialTests
     private static void Begin(GameServer.Server server)
     {
         PlayerLoop.Reset();
-        AppController app = new GameObject("AppController").AddComponent<AppController>();
-        app.appConfig.serverURL = server.BaseUrl;
-        app.appConfig.brokerPort = server.MqttPort;
-        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
+        Loaded(Game(server, false));
         // In real time, so that the requests of the start are answered before the test goes on.
-        PlayerLoop.RunUntil(() => false, 1);
-    }
-
-    private static GameServer.Server NewPlayer()
-    {
-        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName(), "prefs.json");
-        GameServer.Server server = new GameServer.Server();
-        server.Start();
-        return server;
-    }
-
-    private static void Press(InputDevice.State state)
-    {
-        InputDevice.Enqueue(state);
-        PlayerLoop.Step(PlayerLoop.frameTime);
-    }
-
-    private static void Tap(string name)
-    {
-        Tap(GameObject.Find(name).transform);
-    }
-
-    private static void Tap(Transform target)
-    {
-        Vector3 screen = Camera.main.WorldToScreenPoint(target.position);
-        Press(new InputDevice.State { pressed = true, hit = target, hitPoint = target.position, position = screen });
-        Press(new InputDevice.State { hit = target, hitPoint = target.position, position = screen });
-        PlayerLoop.Run(1);
-    }
-
-    private static void Click(string name)
-    {
-        GameObject button = GameObject.Find(name);
-        Press(new InputDevice.State { pressed = true, overUI = button });
-        Press(new InputDevice.State { overUI = button });
-        PlayerLoop.Run(1);
-    }
-
-    private static void Key(KeyCode key)
-    {
-        Press(new InputDevice.State { key = key });
-        Press(new InputDevice.State());
+        Wait(1);
     }
 
     private static string Step
@@ -97,7 +53,7 @@ public class TutorialTests
     [Fact]
     public void Tutorial_LeadsANewPlayerStepByStepAndItsEndUnlocksInput()
     {
-        using (GameServer.Server server = NewPlayer())
+        using (GameServer.Server server = StartServer())
         {
             Begin(server);
             Assert.True(TrainingManager.instance.locked);
@@ -140,7 +96,7 @@ public class TutorialTests
     [Fact]
     public void Levelup_XpOfAnOrderPastTheMaximumShowsTheNextLevelThenTheLevelsTrainingAndTheHudFollows()
     {
-        using (GameServer.Server server = NewPlayer())
+        using (GameServer.Server server = StartServer())
         {
             Begin(server);
             UserPrefs.SetString(UserPrefs.prefKey.tute_step, "finished");
@@ -178,7 +134,7 @@ public class TutorialTests
     [Fact]
     public void LockedStep_RefusesOtherTapsButtonsAndTheBackKey()
     {
-        using (GameServer.Server server = NewPlayer())
+        using (GameServer.Server server = StartServer())
         {
             Begin(server);
             Click("okButton");
@@ -203,7 +159,7 @@ public class TutorialTests
     [Fact]
     public void Restart_ResumesTheStepOrTheStepItsLoadSkipNames()
     {
-        using (GameServer.Server server = NewPlayer())
+        using (GameServer.Server server = StartServer())
         {
             Begin(server);
             Click("okButton");
@@ -225,7 +181,7 @@ public class TutorialTests
     [Fact]
     public void Levelups_TwoLevelsAtOnceShowOneAtATimeWithTheLevelsTrainingBetween()
     {
-        using (GameServer.Server server = NewPlayer())
+        using (GameServer.Server server = StartServer())
         {
             Begin(server);
             UserPrefs.SetString(UserPrefs.prefKey.tute_step, "finished");
