@@ -13,18 +13,6 @@ using static Play;
 /// </summary>
 public class HarborTests
 {
-    private static void Begin(Server server)
-    {
-        // PlayerLoop.Reset keeps the program's statics: their holders hear of a restart first, as at
-        // the game's own restart (the pooled views are let go).
-        if (GameManager.instance != null)
-        {
-            FieldInfo restarted = typeof(GameManager).GetField("OnGameRestarted", BindingFlags.Instance | BindingFlags.NonPublic);
-            ((GameManager.RestartGameHandler)restarted.GetValue(GameManager.instance))?.Invoke();
-        }
-        Play.Begin(server);
-    }
-
     /// <summary>
     /// A new run of the program has no broker connection yet; the one made once a run still goes to
     /// an earlier test's broker.

@@ -13,10 +13,7 @@ public class MapTests
 {
     private static void Begin(GameServer.Server server)
     {
-        // A game before is left as the game's restart leaves it: its pooled views dropped; and the
-        // map's input as a new process has it.
-        if (GameManager.instance != null)
-            ((System.Delegate)typeof(GameManager).GetField("OnGameRestarted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.instance))?.DynamicInvoke();
+        // The map's input as a new process has it.
         Building.EDIT_MODE = false;
         TileTouchHandler.PREVIEWED_ELEMENT = null;
         TileTouchHandler.ClearDisplacedElement();

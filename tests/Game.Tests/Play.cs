@@ -62,11 +62,22 @@ internal static class Play
     }
 
     /// <summary>
+    /// Ends the game before as the game's restart ends it: PlayerLoop.Reset keeps the program's
+    /// statics, so their holders hear of a restart first (the pooled views are let go).
+    /// </summary>
+    public static void Reset()
+    {
+        if (GameManager.instance != null)
+            ((System.Delegate)typeof(GameManager).GetField("OnGameRestarted", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameManager.instance))?.DynamicInvoke();
+        PlayerLoop.Reset();
+    }
+
+    /// <summary>
     /// A new start of the game, without the objects of the one before.
     /// </summary>
     public static AppController Begin(GameServer.Server server)
     {
-        PlayerLoop.Reset();
+        Reset();
         return Launch(server);
     }
 

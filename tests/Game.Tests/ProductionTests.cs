@@ -11,7 +11,7 @@ public class ProductionTests
 {
     private static AppController Begin(GameServer.Server server)
     {
-        PlayerLoop.Reset();
+        Reset();
         // The shared progress bars outlive PlayerLoop.Reset; the game forgets them when it restarts.
         ((Dictionary<string, GameObject>)typeof(ResourceManager).GetField("_instantiatedPrefabs",
             System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();

@@ -16,10 +16,10 @@ public class ScreensTests : System.IDisposable
     /// </summary>
     private static void Quiet()
     {
-        PlayerLoop.Reset();
+        Reset();
         new GameObject("Loom").AddComponent<Garvavik.Threading.Internal.MainThreadDispatchHelper>();
         PlayerLoop.Run(0.1f);
-        PlayerLoop.Reset();
+        Reset();
     }
 
     public void Dispose()

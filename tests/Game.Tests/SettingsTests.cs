@@ -35,7 +35,7 @@ public class SettingsTests
             UsePrefs();
             server.Log = TextWriter.Synchronized(_answered);
             server.Start();
-            PlayerLoop.Reset();
+            Reset();
             Scenes.sceneLoaded += SceneLoaded;
             _starts++;
             Game(server);
@@ -64,7 +64,7 @@ public class SettingsTests
         public void Dispose()
         {
             Scenes.sceneLoaded -= SceneLoaded;
-            PlayerLoop.Reset();
+            Reset();
             server.Dispose();
         }
     }

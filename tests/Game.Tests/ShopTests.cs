@@ -20,7 +20,7 @@ public class ShopTests
     /// </summary>
     private AppController Begin(GameServer.Server server, AppConfig.Connection connection = AppConfig.Connection.LIVE)
     {
-        PlayerLoop.Reset();
+        Reset();
         AppController app = Game(server);
         app.appConfig.connection = connection;
         app.appConfig.network_batch_timeout = 1;

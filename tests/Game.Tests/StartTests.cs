@@ -12,7 +12,7 @@ public class StartTests
 {
     private static AppController Start(GameServer.Server server, List<AppController.LoadingStates> states)
     {
-        PlayerLoop.Reset();
+        Reset();
         AppController app = Game(server);
         app.StateChanged += (sender, args) => states.Add(args.loadingState);
         return app;
@@ -42,7 +42,7 @@ public class StartTests
     public void Start_WithoutTheServer_OffersToReload()
     {
         UsePrefs();
-        PlayerLoop.Reset();
+        Reset();
         AppController app = new GameObject("AppController").AddComponent<AppController>();
         TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();

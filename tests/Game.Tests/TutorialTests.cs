@@ -12,7 +12,7 @@ public class TutorialTests
 {
     private static void Begin(GameServer.Server server)
     {
-        PlayerLoop.Reset();
+        Reset();
         Loaded(Game(server, false));
         // In real time, so that the requests of the start are answered before the test goes on.
         Wait(1);
