@@ -34,8 +34,6 @@ public class StorageScreen : MapElementScreen
 		data["storage"] = building;
 		data["requirment"] = args.selectedItem;
 		BaseConfirmPopup popup = (BaseConfirmPopup)_popupManager.Add(PopupManager.PopupType.systemSell, data);
-		// The popup is reused: the handler is added once.
-		popup.OnAccept -= SystemSellPopup_AcceptHandler;
 		popup.OnAccept += SystemSellPopup_AcceptHandler;
 	}
 
