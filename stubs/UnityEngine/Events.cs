@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: UnityEngine.Events, the listener lists behind UI callbacks.
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine.Events
 {
@@ -12,6 +14,9 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
+        /// <summary>The listeners the prefab holds: a public method of a component, called with its parameters' defaults, before the others; Instantiate points them at the copy's component.</summary>
+        internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
+
         public void RemoveAllListeners()
         {
             listeners.Clear();
@@ -20,15 +25,18 @@ namespace UnityEngine.Events
         /// <summary>Calls each listener in order; one that throws is logged and the rest still run.</summary>
         protected void Call(Action<Delegate> call)
         {
-            foreach (Delegate listener in listeners.ToArray())
+            IEnumerable<Action> calls = persistent.Where(p => p.target)
+                .Select(p => (Action)(() => p.method.Invoke(p.target, p.method.GetParameters().Select(a => a.DefaultValue).ToArray())))
+                .Concat(listeners.Select(l => (Action)(() => call(l))));
+            foreach (Action listener in calls.ToArray())
             {
                 try
                 {
-                    call(listener);
+                    listener();
                 }
                 catch (Exception e)
                 {
-                    Debug.LogException(e);
+                    Debug.LogException(e is TargetInvocationException t ? t.InnerException : e);
                 }
             }
         }

@@ -206,7 +206,11 @@ namespace UnityEngine
             if (value is Object o)
                 return map.TryGetValue(o, out Object mapped) ? mapped : o;
             if (value is Events.UnityEventBase e)
-                return Activator.CreateInstance(e.GetType());
+            {
+                var copy = (Events.UnityEventBase)Activator.CreateInstance(e.GetType());
+                copy.persistent.AddRange(e.persistent.Select(p => ((Object)Remap(p.target, map), p.method)));
+                return copy;
+            }
             if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false)
                 && !(value is string) && !(value is System.Collections.IEnumerable))
             {

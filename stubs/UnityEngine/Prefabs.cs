@@ -1,12 +1,15 @@
 // Stand-in for the Unity engine: prefabs. A prefab is one line of Resources/Prefabs/prefabs.txt:
 //   <path under Prefabs/> <ComponentType> ... [<ComponentType>.<member>[.<member>...]=<value> ...]
 // The component types are those of the root object; <child>/<ComponentType> puts one on a child of
-// that name. A member path walks serialized fields into the children they reference (a field the line
-// leaves empty gets its blank child first) and sets the last member. A value is
+// that name, and <child>/<ComponentType>.<member>=<value> sets a member of it. A member path walks
+// serialized fields into the children they reference (a field the line leaves empty gets its blank
+// child first) and sets the last member. A value is
 //   a number, a word, true/false or an enum name; x;y;... for a Vector2/3 or Color (its fields in order);
 //   @<path>  another prefab itself, as a field holding a prefab that the code instantiates (a template);
 //   .        the root object of this prefab, or its component of the member's type;
 //   nothing  (<member>=) a reference left empty on purpose, or an empty array;
+//   <ComponentType>.<method>  for a UnityEvent (e.g. onClick): a persistent listener, that public method
+//            of the root's component, called with its parameters' defaults;
 //   a,b,...  for an array or List: its elements, where each @<path> is a child made from that prefab
 //            (a part of the view) and . is the root.
 // A serialized reference (public or [SerializeField], of a GameObject or component type) that the
@@ -21,6 +24,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using UnityEngine.Events;
 
 namespace UnityEngine
 {
@@ -45,15 +49,7 @@ namespace UnityEngine
             foreach (string word in words.Where(w => !w.Contains('=')))
             {
                 string[] names = word.Split('/');
-                GameObject holder = prefab;
-                foreach (string name in names.Take(names.Length - 1))
-                {
-                    Transform child = holder.transform.Children().FirstOrDefault(c => c.name == name);
-                    if (child == null)
-                        (child = new GameObject(name, false).transform).SetParent(holder.transform, false);
-                    holder = child.gameObject;
-                }
-                Add(holder, FindType(names.Last()) ?? throw new ArgumentException("prefabs.txt: no component type " + names.Last()));
+                Add(Child(prefab, names.Take(names.Length - 1)), FindType(names.Last()) ?? throw new ArgumentException("prefabs.txt: no component type " + names.Last()));
             }
             var leftEmpty = new HashSet<(Component, string)>();
             foreach (string word in words.Where(w => w.Contains('=')))
@@ -62,6 +58,19 @@ namespace UnityEngine
             foreach (Component c in Parts(prefab).ToArray())
                 Fill(c, 0, filled, leftEmpty);
             return prefab;
+        }
+
+        /// <summary>The child at that path of names, made where the line names it first.</summary>
+        private static GameObject Child(GameObject holder, IEnumerable<string> names)
+        {
+            foreach (string name in names)
+            {
+                Transform child = holder.transform.Children().FirstOrDefault(c => c.name == name);
+                if (child == null)
+                    (child = new GameObject(name, false).transform).SetParent(holder.transform, false);
+                holder = child.gameObject;
+            }
+            return holder;
         }
 
         /// <summary>The components of the object and of the children the line named.</summary>
@@ -88,17 +97,18 @@ namespace UnityEngine
             return type;
         }
 
-        /// <summary>Sets <c>Type.member[.member...]=value</c>; the type is the shortest leading part that names a component type.</summary>
+        /// <summary>Sets <c>[child/]Type.member[.member...]=value</c>; the type is the shortest leading part that names a component type.</summary>
         private static void SetValue(GameObject prefab, string word, HashSet<(Component, string)> leftEmpty)
         {
             string target = word.Substring(0, word.IndexOf('='));
             string text = word.Substring(word.IndexOf('=') + 1);
-            string[] parts = target.Split('.');
+            GameObject child = Child(prefab, target.Split('/').SkipLast(1));
+            string[] parts = target.Split('/').Last().Split('.');
             int typeParts = 1;
             while (typeParts < parts.Length && FindType(string.Join(".", parts.Take(typeParts))) == null)
                 typeParts++;
             Type rootType = FindType(string.Join(".", parts.Take(typeParts)));
-            object holder = rootType == null ? null : prefab.GetComponent(rootType);
+            object holder = rootType == null ? null : child.GetComponent(rootType);
             if (holder == null || typeParts == parts.Length)
                 throw new ArgumentException("prefabs.txt: no component for " + target);
 
@@ -106,6 +116,11 @@ namespace UnityEngine
             {
                 MemberInfo member = FindMember(holder.GetType(), parts[i]) ?? throw new ArgumentException("prefabs.txt: no member " + target);
                 Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
+                if (i == parts.Length - 1 && typeof(UnityEventBase).IsAssignableFrom(type))
+                {
+                    Listen((UnityEventBase)GetMember(holder, member), text, prefab);
+                    return;
+                }
                 if (i == parts.Length - 1)
                 {
                     SetMember(holder, member, Parse(text, type, prefab, holder as Component));
@@ -118,6 +133,16 @@ namespace UnityEngine
                     next = BlankChild(owner, field);
                 holder = next ?? throw new ArgumentException("prefabs.txt: nothing at " + target);
             }
+        }
+
+        /// <summary>Adds <c>Type.method</c>, that public method of the root's component, to the event's persistent listeners.</summary>
+        private static void Listen(UnityEventBase e, string text, GameObject prefab)
+        {
+            Type type = FindType(text.Substring(0, Math.Max(0, text.LastIndexOf('.'))));
+            Component target = (type == null ? null : prefab.GetComponent(type)) ?? throw new ArgumentException("prefabs.txt: no component for " + text);
+            MethodInfo method = type.GetMethod(text.Substring(text.LastIndexOf('.') + 1), BindingFlags.Instance | BindingFlags.Public)
+                ?? throw new ArgumentException("prefabs.txt: no method " + text);
+            e.persistent.Add((target, method));
         }
 
         private static MemberInfo FindMember(Type type, string name)

@@ -179,7 +179,7 @@ public class SettingsTests
             string loaded = "[Info] OK NetworkResult, URL: " + device.server.BaseUrl + "player/load";
             Assert.True(PlayerLoop.RunUntil(() => File.Exists(file) && File.ReadAllText(file).Contains(loaded), 20));
             SettingsScreen settings = OpenSettings(0);
-            settings.BugReport();
+            Click(settings.BugReportButton.gameObject);
             Assert.True(PlayerLoop.RunUntil(() => settings.BugReportButton.interactable, 20));
             string url = Application.openedURLs.Last();
             Assert.StartsWith(AppController.instance.appConfig.GetBugReportURL() + "?logKey=", url);
@@ -189,7 +189,7 @@ public class SettingsTests
                 Assert.Contains(loaded, new StreamReader(log).ReadToEnd());
 
             device.server.Stop();
-            settings.BugReport();
+            Click(settings.BugReportButton.gameObject);
             Assert.True(PlayerLoop.RunUntil(() => settings.BugReportButton.interactable, 20));
             Assert.StartsWith(AppController.instance.appConfig.GetBugReportURL() + "?pid=", Application.openedURLs.Last());
             Assert.EndsWith("&logUploadStatus=UploadFailed", Application.openedURLs.Last());
@@ -242,7 +242,7 @@ public class SettingsTests
             Assert.Equal(visitor, popup.messageRenderer.senderText.GetComponent<Text>().text);
 
             AppController old = AppController.instance;
-            popup.ButtonAction();
+            Click("serverMessagePopup(Clone)/actionButton");
             Assert.True(device.Loaded(old));
             Assert.True(AppController.MAP_VISIT);
             Assert.Equal(visitor, Player.instance.playerName);
@@ -302,7 +302,7 @@ public class SettingsTests
             device.server.Change(state => state.players[id].inbox.Enqueue(new Thrift.InboxMessage(1, 0, "", 1, "renlato://?modal=settings", "", "News", 0, 0)));
             NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
             Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 10));
-            ((ServerMessagePopup)PopupManager.instance.openPopups[0]).ButtonAction();
+            Click("serverMessagePopup(Clone)/actionButton");
             PlayerLoop.Run(0.5f);
             Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
             Navigator.instance.PopAll();
