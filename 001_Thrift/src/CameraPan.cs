@@ -202,7 +202,7 @@ public class CameraPan : LoadingStateHandler
 			boundaryBottomRightY + additionalZoom * mapBoundariesMultiplier);
 	}
 
-	private void TrainingManager_OnStepFinishedHandler(object sender, Norletra.Events.TrainingEventArgs args)
+	private void TrainingManager_OnStepFinishedHandler(object sender, Events.TrainingEventArgs args)
 	{
 		if( args.oldStep.key == "collect_farm_dialog" )
 		{

@@ -2,6 +2,7 @@
 // each, so that the using lines compile.
 namespace Norletra { }
 namespace Norletra.Models { }
+namespace Norletra.Events { }
 namespace Game { }
 namespace Global { }
 namespace Cooperation { }

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Norletra.Events;
 
 /// <summary>
 /// Puts a training arrow on its object while the current training step's key contains one of its
@@ -108,7 +107,7 @@ public class TrainingFocusListener : BaseTrainingListener
     /// <summary>
     /// An arrow left from another step goes; the new step may bring one.
     /// </summary>
-    private void TrainingManager_StepChangedHandler(object sender, TrainingEventArgs args)
+    private void TrainingManager_StepChangedHandler(object sender, Events.TrainingEventArgs args)
     {
         if (arrowExists && args.newStep.key != stepKey)
             HideArrow();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Norletra.Events;
 
 /// <summary>
 /// Leads the player through the trainings of the training data and runs the level-ups.
@@ -46,7 +45,7 @@ public class TrainingManager : LoadingStateHandler
     /// </summary>
     public event LevelupEndsHandler OnLevelupEnds;
 
-    public event Action<object, TrainingEventArgs> StepChanged;
+    public event Events.TrainingStepChanged StepChanged;
 
     /// <summary>
     /// Asks the building of this type to be opened.
@@ -231,7 +230,7 @@ public class TrainingManager : LoadingStateHandler
         }
 
         if (StepChanged != null)
-            StepChanged(this, new TrainingEventArgs(_lastStep, step));
+            StepChanged(this, new Events.TrainingEventArgs(_lastStep, step));
 
         switch (step.type)
         {
@@ -264,7 +263,7 @@ public class TrainingManager : LoadingStateHandler
         TrainingStep lastStep = _lastStep;
         _lastStep = NoStep;
         if (StepChanged != null)
-            StepChanged(this, new TrainingEventArgs(lastStep, NoStep));
+            StepChanged(this, new Events.TrainingEventArgs(lastStep, NoStep));
         RunNext();
     }
 
