@@ -445,13 +445,7 @@ public class Building : MapElement, IContext
 
     private void OpenBuyRequirementsPopup(Requirements requirements)
     {
-        Dictionary<string, object> data = new Dictionary<string, object>();
-        data["overlayEnabled"] = true;
-        data["title"] = "gem_use_header";
-        data["buttonText"] = "consume_gem_button";
-        data["requirements"] = requirements;
-
-        BaseConfirmPopup popup = (BaseConfirmPopup)_popupManager.Add(PopupManager.PopupType.buyRequirements, data);
+        BaseConfirmPopup popup = _popupManager.AddBuyRequirements(requirements);
         popup.OnAccept += BuyRequirementsPopup_AcceptHandler;
         popup.OnCancel += BuyRequirementsPopup_CancelHandler;
     }

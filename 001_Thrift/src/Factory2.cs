@@ -261,14 +261,8 @@ public class Factory2 : Building
 
 	private void OpenBuyRequirementsPopup(Product product)
 	{
-		var data = new Dictionary<string, object>();
-		data["overlayEnabled"] = true;
-		data["title"] = "gem_use_header";
-		data["buttonText"] = "consume_gem_button";
-		data["requirements"] = product.requirements;
-
 		_productToBuy = product;
-		var popup = (BaseConfirmPopup)_popupManager.Add(PopupManager.PopupType.buyRequirements, data);
+		var popup = _popupManager.AddBuyRequirements(product.requirements);
 		popup.OnAccept += BuyRequirementsPopup_AcceptHandler;
 		popup.OnCancel += Popup_CancelHandler;
 	}

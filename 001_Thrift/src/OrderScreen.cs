@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine.UI;
 
 /// <summary>
@@ -37,12 +36,7 @@ public class OrderScreen : LinkedMapElementScreen
 			Deliver(null);
 			return;
 		}
-		Dictionary<string, object> data = new Dictionary<string, object>();
-		data["overlayEnabled"] = true;
-		data["title"] = "gem_use_header";
-		data["buttonText"] = "consume_gem_button";
-		data["requirements"] = order.requirements;
-		BaseConfirmPopup popup = (BaseConfirmPopup)_popupManager.Add(PopupManager.PopupType.buyRequirements, data);
+		BaseConfirmPopup popup = _popupManager.AddBuyRequirements(order.requirements);
 		popup.OnAccept += BuyRequirementsPopup_AcceptHandler;
 		popup.OnCancel += BuyRequirementsPopup_CancelHandler;
 	}

@@ -88,6 +88,19 @@ public class PopupManager : NorletraObject
     }
 
     /// <summary>
+    /// The gem popup that buys what the requirements lack; its accept args carry the gems spent.
+    /// </summary>
+    public BaseConfirmPopup AddBuyRequirements(Requirements requirements)
+    {
+        Dictionary<string, object> data = new Dictionary<string, object>();
+        data["overlayEnabled"] = true;
+        data["title"] = "gem_use_header";
+        data["buttonText"] = "consume_gem_button";
+        data["requirements"] = requirements;
+        return (BaseConfirmPopup)Add(PopupType.buyRequirements, data);
+    }
+
+    /// <summary>
     /// Closes the open popup of this type: it leaves openPopups at once and is closed when it has
     /// shrunk away. Nothing happens when no popup of the type is open.
     /// </summary>
