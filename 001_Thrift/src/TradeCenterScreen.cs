@@ -13,12 +13,16 @@ public class TradeCenterScreen : MapElementScreen
 
 	public ListUI offersList;
 
+	void Start()
+	{
+		offersList.Change += OffersList_ChangedHandler;
+	}
+
 	/// <summary>
 	/// A taken offer is listed under the key "collected", which the item renderer shows greyed.
 	/// </summary>
 	protected override void RefershElements()
 	{
-		offersList.Change += OffersList_ChangedHandler;
 		offersList.data = new ArrayList(building.GetVariable("offers").AsMap
 			.Select(x => new StorePack(_profileKeyValueManager.GetValue(x.Key) == Collected ? Collected : x.Key, x.Value.AsMap)).ToList());
 	}
@@ -53,7 +57,6 @@ public class TradeCenterScreen : MapElementScreen
 	public override void Closed()
 	{
 		base.Closed();
-		offersList.Change -= OffersList_ChangedHandler;
 		offersList.Invalidate();
 	}
 }
