@@ -97,8 +97,22 @@ public class AppController : MonoBehaviour
 
         ChangeState(LoadingStates.loadingUser, 0.25f);
         Player.instance.LoadComplete += Player_LoadCompleteHandler;
-        UserManager.instance.Load();
+        if (string.IsNullOrEmpty(UserPrefs.GetString(UserPrefs.prefKey.salt)))
+            ShowFirstPanel();
+        else
+            UserManager.instance.Load();
         return Task.CompletedTask;
+    }
+
+    /// <summary>
+    /// What the loading scene shows a device without a player: the first panel, which starts a new
+    /// game or shows the restore popup, hidden until then, in its place.
+    /// </summary>
+    private void ShowFirstPanel()
+    {
+        GameObject restore = Instantiate(Resources.Load<GameObject>("Prefabs/others/RestorePopup"));
+        restore.SetActive(false);
+        Instantiate(Resources.Load<GameObject>("Prefabs/others/FirstPanel")).GetComponent<FirstPanelView>().RecoveryModePanel = restore;
     }
 
     public void ChangeState(LoadingStates state, float progress)

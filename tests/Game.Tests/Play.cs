@@ -43,12 +43,25 @@ internal static class Play
     }
 
     /// <summary>
-    /// Runs the game until it has loaded the map.
+    /// Runs the game until it has loaded the map, through "new game" on the first panel of a device
+    /// without a player.
     /// </summary>
     public static AppController Loaded(AppController app)
     {
+        Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled || GameObject.Find("newGameButton") != null, 30));
+        if (app.loadingState != AppController.LoadingStates.loaderKilled)
+            NewGame();
         Assert.True(PlayerLoop.RunUntil(() => app.loadingState == AppController.LoadingStates.loaderKilled, 30));
         return app;
+    }
+
+    /// <summary>
+    /// "New game" on the first panel, once the game shows it.
+    /// </summary>
+    public static void NewGame()
+    {
+        Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("newGameButton") != null, 30));
+        Click("newGameButton", 0);
     }
 
     /// <summary>

@@ -39,6 +39,7 @@ public class SettingsTests
             Scenes.sceneLoaded += SceneLoaded;
             _starts++;
             Game(server);
+            NewGame();
             Assert.True(Loaded(null));
         }
 
@@ -149,6 +150,7 @@ public class SettingsTests
             UsePrefs();
             AppController old = AppController.instance;
             GameManager.instance.Reload();
+            NewGame();
             Assert.True(device.Loaded(old));
             Assert.NotEqual(id, Player.instance.id);
 

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Play;
 
@@ -39,6 +40,38 @@ public class StartTests
     }
 
     [Fact]
+    public void Start_OnANewDevice_RestoresThePlayerOfTheRightUserAndPasswordFromTheFirstPanel()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            long id = Player.instance.id;
+            string name = Player.instance.playerName;
+            ProfileKeyValueManager.instance.updateKey("password", "secret");
+            Wait(1);
+
+            UsePrefs();
+            Reset();
+            AppController app = Game(server);
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("restoreButton") != null, 30));
+            Click("restoreButton");
+            Click("usernameButton");
+            GameObject.Find("userField").GetComponent<InputField>().text = name;
+            GameObject.Find("passField").GetComponent<InputField>().text = "wrong";
+            Click("userPassPopup(Clone)/acceptButton");
+            Wait(1);
+            Assert.NotNull(GameObject.Find("userPassPopup(Clone)"));
+            Assert.Equal(AppController.LoadingStates.loadingUser, app.loadingState);
+
+            GameObject.Find("passField").GetComponent<InputField>().text = "secret";
+            Click("userPassPopup(Clone)/acceptButton");
+            Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != app
+                && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
+            Assert.Equal(id, Player.instance.id);
+        }
+    }
+
+    [Fact]
     public void Start_WithoutTheServer_OffersToReload()
     {
         UsePrefs();
@@ -49,6 +82,7 @@ public class StartTests
         app.appConfig.serverURL = "http://127.0.0.1:" + ((IPEndPoint)closed.LocalEndpoint).Port + "/";
         closed.Stop();
         app.skipTraining = true;
+        NewGame();
         Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance != null
             && PopupManager.instance.openPopups.Exists(p => p.name.StartsWith("noInternetConnectionPopup")), 30));
         Assert.Equal(AppController.LoadingStates.loadingUser, app.loadingState);
