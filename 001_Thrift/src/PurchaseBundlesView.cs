@@ -17,6 +17,7 @@ public class PurchaseBundlesView : XameenObject
 		if (_player.level < 5)
 		{
 			bundlesNotAvailable.gameObject.SetActive(true);
+			bundlesNotAvailable.SetText(true, "bundles_not_available");
 			bundlesItemsList.gameObject.SetActive(false);
 		}
 		else

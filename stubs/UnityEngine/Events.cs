@@ -14,8 +14,8 @@ namespace UnityEngine.Events
     {
         protected readonly List<Delegate> listeners = new List<Delegate>();
 
-        /// <summary>The listeners the prefab holds: a public method of a component, called with its parameters' defaults, before the others; Instantiate points them at the copy's component.</summary>
-        internal readonly List<(Object target, MethodInfo method)> persistent = new List<(Object, MethodInfo)>();
+        /// <summary>The listeners the prefab holds: a public method of a component, called with the prefab's argument or its parameters' defaults, before the others; Instantiate points them at the copy's component.</summary>
+        internal readonly List<(Object target, MethodInfo method, object[] arguments)> persistent = new List<(Object, MethodInfo, object[])>();
 
         public void RemoveAllListeners()
         {
@@ -26,7 +26,7 @@ namespace UnityEngine.Events
         protected void Call(Action<Delegate> call)
         {
             IEnumerable<Action> calls = persistent.Where(p => p.target)
-                .Select(p => (Action)(() => p.method.Invoke(p.target, p.method.GetParameters().Select(a => a.DefaultValue).ToArray())))
+                .Select(p => (Action)(() => p.method.Invoke(p.target, p.arguments)))
                 .Concat(listeners.Select(l => (Action)(() => call(l))));
             foreach (Action listener in calls.ToArray())
             {

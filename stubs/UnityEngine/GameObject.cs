@@ -49,7 +49,8 @@ namespace UnityEngine
             PlayerLoop.Register(this);
         }
 
-        public bool activeSelf => _activeSelf;
+        /// <summary>Set (privately) only by a prefab line, for an object the prefab holds inactive.</summary>
+        public bool activeSelf { get => _activeSelf; private set => _activeSelf = value; }
 
         public bool activeInHierarchy
         {

@@ -208,7 +208,7 @@ namespace UnityEngine
             if (value is Events.UnityEventBase e)
             {
                 var copy = (Events.UnityEventBase)Activator.CreateInstance(e.GetType());
-                copy.persistent.AddRange(e.persistent.Select(p => ((Object)Remap(p.target, map), p.method)));
+                copy.persistent.AddRange(e.persistent.Select(p => ((Object)Remap(p.target, map), p.method, p.arguments)));
                 return copy;
             }
             if (value != null && value.GetType().IsClass && value.GetType().IsDefined(typeof(SerializableAttribute), false)

@@ -3,13 +3,14 @@
 // The component types are those of the root object; <child>/<ComponentType> puts one on a child of
 // that name, and <child>/<ComponentType>.<member>=<value> sets a member of it. A member path walks
 // serialized fields into the children they reference (a field the line leaves empty gets its blank
-// child first) and sets the last member. A value is
+// child first) and sets the last member (a GameObject's activeSelf=false holds it inactive). A value is
 //   a number, a word, true/false or an enum name; x;y;... for a Vector2/3 or Color (its fields in order);
 //   @<path>  another prefab itself, as a field holding a prefab that the code instantiates (a template);
 //   .        the root object of this prefab, or its component of the member's type;
 //   nothing  (<member>=) a reference left empty on purpose, or an empty array;
-//   <ComponentType>.<method>  for a UnityEvent (e.g. onClick): a persistent listener, that public method
-//            of the root's component, called with its parameters' defaults;
+//   <ComponentType>.<method>[(<argument>)]  for a UnityEvent (e.g. onClick): a persistent listener, that
+//            public method of the component on the object the word names (the root or <child>) or the
+//            nearest above it, called with the argument or its parameters' defaults;
 //   a,b,...  for an array or List: its elements, where each @<path> is a child made from that prefab
 //            (a part of the view) and . is the root.
 // A serialized reference (public or [SerializeField], of a GameObject or component type) that the
@@ -118,7 +119,7 @@ namespace UnityEngine
                 Type type = member is FieldInfo f ? f.FieldType : ((PropertyInfo)member).PropertyType;
                 if (i == parts.Length - 1 && typeof(UnityEventBase).IsAssignableFrom(type))
                 {
-                    Listen((UnityEventBase)GetMember(holder, member), text, prefab);
+                    Listen((UnityEventBase)GetMember(holder, member), text, child);
                     return;
                 }
                 if (i == parts.Length - 1)
@@ -135,14 +136,21 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Adds <c>Type.method</c>, that public method of the root's component, to the event's persistent listeners.</summary>
-        private static void Listen(UnityEventBase e, string text, GameObject prefab)
+        /// <summary>Adds <c>Type.method[(argument)]</c>, that public method of the component on the named object or the nearest above it, to the event's persistent listeners.</summary>
+        private static void Listen(UnityEventBase e, string text, GameObject holder)
         {
-            Type type = FindType(text.Substring(0, Math.Max(0, text.LastIndexOf('.'))));
-            Component target = (type == null ? null : prefab.GetComponent(type)) ?? throw new ArgumentException("prefabs.txt: no component for " + text);
-            MethodInfo method = type.GetMethod(text.Substring(text.LastIndexOf('.') + 1), BindingFlags.Instance | BindingFlags.Public)
+            string call = text.Contains('(') ? text.Substring(0, text.IndexOf('(')) : text;
+            string argument = text.Contains('(') ? text.Substring(call.Length + 1, text.Length - call.Length - 2) : null;
+            Type type = FindType(call.Substring(0, Math.Max(0, call.LastIndexOf('.'))));
+            Component target = null;
+            for (Transform t = holder.transform; type != null && target == null && t != null; t = t.parent)
+                target = t.gameObject.GetComponent(type);
+            if (target == null)
+                throw new ArgumentException("prefabs.txt: no component for " + text);
+            MethodInfo method = type.GetMethod(call.Substring(call.LastIndexOf('.') + 1), BindingFlags.Instance | BindingFlags.Public)
                 ?? throw new ArgumentException("prefabs.txt: no method " + text);
-            e.persistent.Add((target, method));
+            e.persistent.Add((target, method, method.GetParameters()
+                .Select(p => argument == null ? p.DefaultValue : Convert.ChangeType(argument, p.ParameterType, CultureInfo.InvariantCulture)).ToArray()));
         }
 
         private static MemberInfo FindMember(Type type, string name)

@@ -294,6 +294,26 @@ public class ProductionTests
     }
 
     [Fact]
+    public void SellPopup_SellsOneAfterADecreaseAndMoreAfterAnIncrease()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Tap(SceneManager.instance.mapElements.GetAll<Storage>(MapElement.Type.storage).Single().transform);
+            StorageScreen screen = Object.FindObjectOfType<StorageScreen>();
+            Click(screen.storageList.GetComponentsInChildren<StorageItemRenderer>()[0].gameObject);
+            Play.Click("decreaseButton");
+            Click(Popup<SystemSellPopup>(PopupManager.PopupType.systemSell).acceptButton.gameObject);
+            Assert.Equal(3, Player.instance.GetResourceCount(Resource.Type.wheat));
+
+            Click(screen.storageList.GetComponentsInChildren<StorageItemRenderer>()[0].gameObject);
+            Play.Click("increaseButton");
+            Click(Popup<SystemSellPopup>(PopupManager.PopupType.systemSell).acceptButton.gameObject);
+            Assert.Equal(0, Player.instance.GetResourceCount(Resource.Type.wheat));
+        }
+    }
+
+    [Fact]
     public void Order_ThatCannotBeMetIsOfferedForGemsOrRefused_TheServersNextOrderFollowsForTheSameCustomer()
     {
         using (GameServer.Server server = StartServer())

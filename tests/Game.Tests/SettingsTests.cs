@@ -213,7 +213,7 @@ public class SettingsTests
             // the server tells the leader over its broker and the HUD's inbox shows its mark, hidden
             // at first as the prefab holds it.
             GameObject mark = UnityEngine.Object.FindObjectOfType<InboxIndicator>().notification;
-            mark.SetActive(false);
+            Assert.False(mark.activeSelf);
             Assert.True(PlayerLoop.RunUntil(() => device.server.Subscribed("user/" + Player.instance.id), 30));
             using (HttpClient leader = new HttpClient())
             using (HttpClient joiner = new HttpClient())
