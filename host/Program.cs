@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The host: what the engine would do around the game. It creates the GameObject with the game's
 /// AppController, runs frames and reads one command per line from standard input:
-/// wait S · tap NAME · click PATH · type PATH TEXT · key NAME · drag NAME X Z · screen · quit.
+/// wait S · tap NAME · click PATH · type PATH TEXT · key NAME · drag NAME X Z (or NAME TARGET) · screen · quit.
 /// Arguments: the server's URL and the broker's port, when not those of the settings file.
 /// </summary>
 public static class Program
@@ -56,11 +56,7 @@ public static class Program
                 Tap(Find(words[1]).transform, Find(words[1]).transform.position);
                 break;
             case "drag":
-                Transform dragged = Find(words[1]).transform;
-                Press(new InputDevice.State { pressed = true, hit = dragged, hitPoint = dragged.position, position = ScreenPoint(dragged.position) });
-                Vector3 target = new Vector3(Number(words[2]), dragged.position.y, Number(words[3]));
-                Press(new InputDevice.State { pressed = true, hit = dragged, hitPoint = target, position = ScreenPoint(target) });
-                Press(new InputDevice.State { hit = dragged, hitPoint = target, position = ScreenPoint(target) });
+                Drag(Find(words[1]), words.Length > 3 ? null : Find(words[2]).transform, words);
                 break;
             case "click":
                 GameObject button = Find(words[1]);
@@ -96,6 +92,27 @@ public static class Program
     }
 
     /// <summary>
+    /// A finger down on the map object or UI object, held still past the long press, moved over several
+    /// frames to X Z on the map or onto the map object, and lifted there. A map object stays under
+    /// the finger; a UI object is left, and the map object is hit once the finger is on it.
+    /// </summary>
+    private static void Drag(GameObject from, Transform onto, string[] words)
+    {
+        Transform held = from.GetComponentInParent<Canvas>() ? null : from.transform;
+        Vector3 start = held ? held.position : from.transform.position;
+        Vector3 end = onto ? onto.position : new Vector3(Number(words[2]), start.y, Number(words[3]));
+        Vector3 down = held ? ScreenPoint(start) : start, up = ScreenPoint(end);
+        for (float t = 0f; t < 0.5f; t += PlayerLoop.frameTime)
+            Press(new InputDevice.State { pressed = true, overUI = held ? null : from, hit = held, hitPoint = start, position = down });
+        for (int i = 1; i <= 10; i++)
+        {
+            float f = i * i / 100f;
+            Press(new InputDevice.State { pressed = true, hit = held ? held : i == 10 ? onto : null, hitPoint = start + (end - start) * f, position = down + (up - down) * f });
+        }
+        Press(new InputDevice.State { hit = held ? held : onto, hitPoint = end, position = up });
+    }
+
+    /// <summary>
     /// One frame with the device in that state.
     /// </summary>
     private static void Press(InputDevice.State state)
@@ -123,11 +140,14 @@ public static class Program
     }
 
     /// <summary>
-    /// The active objects under the root, with their texts and buttons.
+    /// The active objects under the root, with their texts and buttons, and the map position of
+    /// those on the map, walking, sailing or flying.
     /// </summary>
     private static void Print(Transform node, int depth)
     {
         string line = new string(' ', depth * 2) + node.name;
+        if (depth == 1 && !node.parent.GetComponent<Canvas>())
+            line += string.Format(CultureInfo.InvariantCulture, " ({0:0.0}, {1:0.0})", node.position.x, node.position.z);
         Text text = node.GetComponent<Text>();
         if (text && !string.IsNullOrEmpty(text.text))
             line += " \"" + text.text + "\"";
