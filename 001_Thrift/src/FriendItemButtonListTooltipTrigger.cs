@@ -100,7 +100,7 @@ public class FriendItemButtonListTooltipTrigger : ButtonListTooltipTrigger
         base.ButtonList_OnItemClicked(sender, args);
         PlayerRecord record = playerRecord;
         _tooltipManager.HideToolTip();
-        switch (((ListButtonData)args.selectedItem).type)
+        switch (((ListButtonData)sender.data[args.selectedIndex]).type)
         {
             case ListButtonData.Type.playerProfileView:
                 _popupManager.Add(PopupManager.PopupType.playerProfile, new Dictionary<string, object>

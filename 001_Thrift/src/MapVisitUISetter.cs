@@ -25,4 +25,12 @@ public class MapVisitUISetter : LoadingStateHandler
         }
         return base.OnMapLoaded();
     }
+
+    /// <summary>
+    /// The home button a visit shows: back to the player's own city.
+    /// </summary>
+    public void Home()
+    {
+        _gameManager.Reload();
+    }
 }

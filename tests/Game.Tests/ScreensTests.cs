@@ -79,7 +79,7 @@ public class ScreensTests : System.IDisposable
             Navigator.instance.Push(Navigator.ScreenType.menu);
             Dictionary<string, object> question = new Dictionary<string, object> { { "title", "" }, { "message", "exit_desc" } };
             popups.Add(PopupManager.PopupType.simpleConfirm, question);
-            popups.Add(PopupManager.PopupType.playerProfile);
+            popups.Add(PopupManager.PopupType.playerProfile, new Dictionary<string, object> { { "playername", Player.instance.playerName } });
             // Opened again, the first popup comes to the top.
             popups.Add(PopupManager.PopupType.simpleConfirm, question);
             PlayerLoop.Run(1);

@@ -275,6 +275,33 @@ public class SettingsTests
     }
 
     [Fact]
+    public void Visit_FromARankingRowsVisitButtonAndTheHomeButtonBringsThePlayerBackForGood()
+    {
+        using (Device device = new Device())
+        using (HttpClient other = new HttpClient())
+        {
+            string owner = Other(other, device.server);
+            long id = Player.instance.id;
+            Click("rankingButton");
+            RankingItemRenderer row = null;
+            Assert.True(PlayerLoop.RunUntil(() => (row = UnityEngine.Object.FindObjectsOfType<RankingItemRenderer>().FirstOrDefault(r => r.GetPlayerRecord().Name == owner)) != null, 10));
+            Click(row.gameObject);
+            AppController old = AppController.instance;
+            Click(UnityEngine.Object.FindObjectsOfType<ListButtonRenderer>().Single(b => b.textLocalization.GetComponent<Text>().text == Localization.instance.GetString("button_text_visitMap")).gameObject);
+            Assert.True(device.Loaded(old));
+            Assert.True(AppController.MAP_VISIT);
+            Assert.Equal(owner, Player.instance.playerName);
+
+            old = AppController.instance;
+            Click("HomeButton");
+            Assert.True(device.Loaded(old));
+            Assert.False(UserManager.instance.isMapVisitMode);
+            Assert.Equal(id, Player.instance.id);
+            Assert.Null(GameObject.Find("HomeButton"));
+        }
+    }
+
+    [Fact]
     public void ServerMessage_WaitsUntilTheOpenScreenCloses()
     {
         using (Device device = new Device())

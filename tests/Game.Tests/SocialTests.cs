@@ -221,7 +221,7 @@ public class SocialTests
     /// <summary>
     /// The other tribe's profile in the rankings screen (its ranking button is the city owner's panel's),
     /// shown as the button list of the tribe's ranking row shows it, with the server's profile of the
-    /// tribe: the stand-in's rows lie outside the canvas, where no button list opens.
+    /// tribe: the server stand-in keeps no tribe board to list the tribe's row.
     /// </summary>
     private static OtherTribeProfileView OpenTribeProfile(Peer peer, long tribeId)
     {
@@ -409,6 +409,32 @@ public class SocialTests
             Click(discover.searchButton);
             Assert.True(PlayerLoop.RunUntil(() => Text(discover, "guideMessage") == Locale("search_result_message", 1), 10));
             Assert.Equal(new List<string> { friend.data.Name }, Rows(discover));
+        }
+    }
+
+    [Fact]
+    public void Rows_ASearchResultShowsItsButtonsAndAddFriendMakesItAFriend()
+    {
+        using (GameServer.Server server = Fresh())
+        using (Peer other = new Peer(server, "other"))
+        {
+            Begin(server);
+            Tap(SceneManager.instance.mapElements.Get<Club>(MapElement.Type.club));
+            Click(Object.FindObjectsOfType<ClubTabButtonItemRenderer>()[(int)FriendListView.Type.discovery]);
+            DiscoverFriendListView discover = Object.FindObjectOfType<DiscoverFriendListView>();
+            Assert.True(PlayerLoop.RunUntil(() => discover.searchButton.interactable, 10));
+            discover.input.text = other.data.Name;
+            Click(discover.searchButton);
+            Assert.True(PlayerLoop.RunUntil(() => Text(discover, "guideMessage") == Locale("search_result_message", 1), 10));
+
+            Click(discover.GetComponentInChildren<FriendListItemRenderer>());
+            ListButtonRenderer[] buttons = Object.FindObjectOfType<ButtonListTooltip>().GetComponentsInChildren<ListButtonRenderer>();
+            Assert.Equal(new[] { Locale("button_text_playerProfileView"), Locale("button_text_visitMap"), Locale("button_text_addFriend") },
+                buttons.Select(b => Text(b, "textLocalization")));
+            Click(buttons[2]);
+            Click(Object.FindObjectsOfType<ClubTabButtonItemRenderer>()[(int)FriendListView.Type.allFriends]);
+            Assert.True(PlayerLoop.RunUntil(() => Rows(Object.FindObjectOfType<AllFriendListView>()).Contains(other.data.Name), 10));
+            server.Change(s => Assert.Contains(other.data.Id, Me(s).friends));
         }
     }
 
