@@ -30,7 +30,34 @@ public class Factory2 : Building
 		base.Init(buildingData);
 		maxQueues = _scriptEngine.GetVariable("@maxQueues", new ExecutionContext(typeString, this)).AsInt;
 		_maxStorage = _scriptEngine.GetVariable("@maxStorage", new ExecutionContext(typeString, this)).AsInt;
-		RefreshSlots();
+		FactoryData factoryData = (_player.loadedData.Factories ?? new List<FactoryData>()).Find(x => x.BaseData.Id == id);
+		if (factoryData != null)
+		{
+			Load(factoryData);
+		}
+		Changed();
+	}
+
+	/// <summary>
+	/// Takes the server's lines, an entry a slot: the products of the line and the finished ones of
+	/// the storage. The first product goes on producing, or is finished now if its time has passed.
+	/// </summary>
+	private void Load(FactoryData factoryData)
+	{
+		maxQueues = factoryData.ProductLine.Count;
+		_maxStorage = factoryData.StorageLine.Count;
+		foreach (QueueData data in factoryData.ProductLine.FindAll(x => x.Status != (int)FactoryProduct.State.free))
+		{
+			_line.Add(_line.Count == 0 && data.Status != (int)FactoryProduct.State.wait ? new Producer(data) : new FactoryProduct(data));
+		}
+		foreach (QueueData data in factoryData.StorageLine.FindAll(x => x.Status == (int)FactoryProduct.State.storageReady))
+		{
+			_stored.Add(new FactoryProduct(data));
+		}
+		if (producer != null && producer.state == FactoryProduct.State.busy)
+		{
+			Follow(producer);
+		}
 	}
 
 	/// <summary>
@@ -288,6 +315,14 @@ public class Factory2 : Building
 		int now = TimeManagerCore.UtcNowTimestamp;
 		Producer started = new Producer(NewQueueData(_line[0], FactoryProduct.State.busy, now, now + _line[0].productionTime));
 		_line[0] = started;
+		Follow(started);
+	}
+
+	/// <summary>
+	/// The product in production is finished when its time is up.
+	/// </summary>
+	private void Follow(Producer started)
+	{
 		if (started.remainingTime > 0)
 		{
 			started.TimeChange += Producer_TimeChangeHandler;

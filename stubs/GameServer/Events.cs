@@ -70,6 +70,7 @@ namespace GameServer
                     return Upgrade(player, building, Int(arguments, "gems"), now);
                 case "OnDestroyBuilding":
                     player.buildings.Remove(building);
+                    player.factories.RemoveAll(x => x.BaseData == building);
                     return Changes.None;
                 case "OnMove":
                     if (building != null)
@@ -113,9 +114,12 @@ namespace GameServer
                     // Billing answers unpaid here: a purchase is never granted.
                     return Changes.None;
                 case "OnProduce":
+                    return Produce(player, building, type, arguments, now);
                 case "OnCollect":
-                    FirePaid(player, Rules.InstanceOf(type, arguments), type, arguments);
-                    return Changes.None;
+                    return Collect(player, building, type, arguments, now);
+                case "OnIncreaseQueue":
+                case "OnIncreaseStorage":
+                    return IncreaseSlots(player, building, type, arguments, now);
                 default:
                     string instance = Rules.InstanceOf(type, arguments);
                     if (instance != null)
@@ -154,6 +158,60 @@ namespace GameServer
             bool done = _state.rules.Fire(player, instance, @event, arguments, true);
             player.ClampToZero();
             return done;
+        }
+
+        /// <summary>
+        /// The product takes the factory's first free line slot for its requirements (or the gems
+        /// that bought them); the first of the line starts at once, the others wait their turn.
+        /// </summary>
+        private Changes Produce(PlayerState player, BuildingData building, string type, Dictionary<string, string> arguments, int now)
+        {
+            FactoryData factory = _state.Factory(player, building, now);
+            int slot = factory == null ? -1 : factory.ProductLine.FindIndex(x => x.Status == (int)FactoryProduct.State.free);
+            int? product = Rules.ProductId(arguments.GetValueOrDefault("product"));
+            if (slot < 0 || product == null || !FirePaid(player, Rules.InstanceOf(type, arguments), type, arguments))
+                return Changes.None;
+            QueueData queued = State.Slot(FactoryProduct.State.wait);
+            queued.Id = _state.NextId();
+            queued.Product = product.Value;
+            factory.ProductLine[slot] = queued;
+            if (slot == 0)
+                _state.Start(queued, now);
+            return Changes.None;
+        }
+
+        /// <summary>
+        /// The first stored item of the product goes to the warehouse with its xp; a finished product
+        /// waiting in the line takes the storage slot freed.
+        /// </summary>
+        private Changes Collect(PlayerState player, BuildingData building, string type, Dictionary<string, string> arguments, int now)
+        {
+            FactoryData factory = _state.Factory(player, building, now);
+            int slot = factory == null ? -1 : factory.StorageLine.FindIndex(x => x.Status == (int)FactoryProduct.State.storageReady
+                && x.Product == Rules.ProductId(arguments.GetValueOrDefault("product")));
+            if (slot < 0 || !FirePaid(player, Rules.InstanceOf(type, arguments), type, arguments))
+                return Changes.None;
+            factory.StorageLine.RemoveAt(slot);
+            factory.StorageLine.Add(State.Slot(FactoryProduct.State.storageFree));
+            _state.Factory(player, building, now);
+            return Changes.None;
+        }
+
+        /// <summary>
+        /// One more line or storage slot for the script's cost; a finished product waiting in the line
+        /// moves into a new storage slot.
+        /// </summary>
+        private Changes IncreaseSlots(PlayerState player, BuildingData building, string type, Dictionary<string, string> arguments, int now)
+        {
+            FactoryData factory = _state.Factory(player, building, now);
+            if (factory == null || !_state.rules.Fire(player, Rules.InstanceOf(type, arguments), type, arguments))
+                return Changes.None;
+            if (type == "OnIncreaseQueue")
+                factory.ProductLine.Add(State.Slot(FactoryProduct.State.free));
+            else
+                factory.StorageLine.Add(State.Slot(FactoryProduct.State.storageFree));
+            _state.Factory(player, building, now);
+            return Changes.None;
         }
 
         /// <summary>

@@ -68,6 +68,10 @@ namespace GameServer
         /// </summary>
         public HarborShipData harborShip { get; set; }
         public int nextHarborEnrollAt { get; set; }
+        /// <summary>
+        /// The lines of the factories that have been used, each on its building's own record.
+        /// </summary>
+        public List<FactoryData> factories { get; set; } = new List<FactoryData>();
 
         public Variant getVariable(string varName)
         {
@@ -406,6 +410,66 @@ namespace GameServer
         }
 
         /// <summary>
+        /// The factory's lines as they stand now; null for a building that is no factory. A line
+        /// holds an entry a slot (the kind's @maxQueues at first), the products first and then free
+        /// ones; the storage likewise (@maxStorage), storageReady then storageFree.
+        /// </summary>
+        public FactoryData Factory(PlayerState player, BuildingData building, int now)
+        {
+            string name = building == null ? null : Rules.BuildingName(building.Type);
+            if (name == null || !rules.IsA(name, "factory"))
+                return null;
+            FactoryData factory = player.factories.FirstOrDefault(x => x.BaseData == building);
+            if (factory == null)
+            {
+                factory = new FactoryData(building,
+                    Enumerable.Range(0, rules.Get("@maxQueues", name).AsInt).Select(x => Slot(FactoryProduct.State.free)).ToList(),
+                    Enumerable.Range(0, rules.Get("@maxStorage", name).AsInt).Select(x => Slot(FactoryProduct.State.storageFree)).ToList());
+                player.factories.Add(factory);
+            }
+            Run(factory, now);
+            return factory;
+        }
+
+        public static QueueData Slot(FactoryProduct.State status)
+        {
+            return new QueueData { Id = 0, Product = 0, Status = (int)status, StartTime = 0, FinishTime = 0 };
+        }
+
+        /// <summary>
+        /// The factory works up to now as it does on the client: the first product of the line is
+        /// finished at its finish time and moves to the first free storage slot, or waits there,
+        /// ready, while the storage is full; the next product starts when it leaves.
+        /// </summary>
+        private void Run(FactoryData factory, int now)
+        {
+            while (true)
+            {
+                QueueData first = factory.ProductLine[0];
+                int left = first.Status == (int)FactoryProduct.State.busy ? first.FinishTime : now;
+                int free = factory.StorageLine.FindIndex(x => x.Status == (int)FactoryProduct.State.storageFree);
+                if (first.Status != (int)FactoryProduct.State.busy && first.Status != (int)FactoryProduct.State.ready || left > now)
+                    return;
+                first.Status = (int)FactoryProduct.State.ready;
+                if (free < 0)
+                    return;
+                first.Status = (int)FactoryProduct.State.storageReady;
+                factory.StorageLine[free] = first;
+                factory.ProductLine.RemoveAt(0);
+                factory.ProductLine.Add(Slot(FactoryProduct.State.free));
+                if (factory.ProductLine[0].Status == (int)FactoryProduct.State.wait)
+                    Start(factory.ProductLine[0], left);
+            }
+        }
+
+        public void Start(QueueData product, int now)
+        {
+            product.Status = (int)FactoryProduct.State.busy;
+            product.StartTime = now;
+            product.FinishTime = now + rules.Get("@productionTime", Rules.ProductName(product.Product)).AsInt;
+        }
+
+        /// <summary>
         /// Levels gained as the client gains them: one each time xp reaches the player's @maxXp.
         /// True when the level changed.
         /// </summary>
@@ -542,6 +606,7 @@ namespace GameServer
 
         public LoadData ToLoadData(PlayerState player)
         {
+            player.factories.ForEach(x => Run(x, Now));
             LoadData data = new LoadData
             {
                 Id = player.id, Name = player.name, Pearl = player.pearl, Money = player.money, Level = player.level,
@@ -551,7 +616,7 @@ namespace GameServer
                 UsedInvitationCode = false, InvitationCode = (int)(100000 + player.id), RemovedExtension = 0,
                 Storage = ToIds(player.storage), Orders = player.orders, LastSequenceNumber = player.lastSeq,
                 PurchasedSingleUseBundles = new List<string>(), UncollectedCoopRewardPoint = player.uncollectedCoopRewardPoint,
-                Buildings = player.buildings, Ports = Ports(player),
+                Buildings = player.buildings, Ports = Ports(player), Factories = player.factories,
             };
             List<KeyValue> settings = player.settings.Select(x => new KeyValue { Key = x.Key, Value = x.Value }).ToList();
             data.SettingsData = new ProfileSettingsData { IsFilled = true, Count = settings.Count, SettingsData = settings };

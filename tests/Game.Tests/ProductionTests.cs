@@ -134,6 +134,34 @@ public class ProductionTests
     }
 
     [Fact]
+    public void Factory_KeepsItsProductAcrossARestart_WorkingUntilItsTimeIsUpAndCollectedAfterTheNext()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Factory2 farm = BuildFarm();
+            int wheat = Player.instance.GetResourceCount(Resource.Type.wheat);
+            Tap(farm.transform);
+            DragProductOnto(0, farm);
+            Assert.Equal(wheat, Player.instance.GetResourceCount(Resource.Type.wheat));
+
+            Restart(server);
+            farm = SceneManager.instance.mapElements.GetAll<Factory2>(MapElement.Type.farm).Single();
+            Assert.Equal(FactoryProduct.State.busy, farm.workingState);
+            Assert.Equal("wheat", farm.producer.name);
+            Assert.True(PlayerLoop.RunUntil(() => farm.workingState == FactoryProduct.State.ready, 15));
+
+            Restart(server);
+            farm = SceneManager.instance.mapElements.GetAll<Factory2>(MapElement.Type.farm).Single();
+            Assert.Equal(FactoryProduct.State.ready, farm.workingState);
+            Tap(farm.transform);
+            DragProductOnto(0, farm);
+            Assert.Equal(FactoryProduct.State.wait, farm.workingState);
+            Assert.Equal(wheat + 1, Player.instance.GetResourceCount(Resource.Type.wheat));
+        }
+    }
+
+    [Fact]
     public void Storage_ListsTheProductsAndSellsTheChosenAmountToTheDealerForHalfItsPrice()
     {
         using (GameServer.Server server = StartServer())

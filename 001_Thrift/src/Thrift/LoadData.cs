@@ -39,6 +39,7 @@ namespace Thrift
     private ProfileSettingsData _settingsData;
     private List<BuildingData> _buildings;
     private List<PortData> _ports;
+    private List<FactoryData> _factories;
 
     public long Id
     {
@@ -404,6 +405,19 @@ namespace Thrift
       }
     }
 
+    public List<FactoryData> Factories
+    {
+      get
+      {
+        return _factories;
+      }
+      set
+      {
+        __isset.factories = true;
+        this._factories = value;
+      }
+    }
+
 
     public Isset __isset;
     [Serializable]
@@ -436,6 +450,7 @@ namespace Thrift
       public bool settingsData;
       public bool buildings;
       public bool ports;
+      public bool factories;
     }
 
     public LoadData() {
@@ -701,6 +716,24 @@ namespace Thrift
                     _elem18 = new PortData();
                     _elem18.Read(iprot);
                     Ports.Add(_elem18);
+                  }
+                  iprot.ReadListEnd();
+                }
+              } else { 
+                TProtocolUtil.Skip(iprot, field.Type);
+              }
+              break;
+            case 528:
+              if (field.Type == TType.List) {
+                {
+                  Factories = new List<FactoryData>();
+                  TList _list21 = iprot.ReadListBegin();
+                  for( int _i22 = 0; _i22 < _list21.Count; ++_i22)
+                  {
+                    FactoryData _elem23;
+                    _elem23 = new FactoryData();
+                    _elem23.Read(iprot);
+                    Factories.Add(_elem23);
                   }
                   iprot.ReadListEnd();
                 }
@@ -989,6 +1022,21 @@ namespace Thrift
           }
           oprot.WriteFieldEnd();
         }
+        if (Factories != null && __isset.factories) {
+          field.Name = "factories";
+          field.Type = TType.List;
+          field.ID = 528;
+          oprot.WriteFieldBegin(field);
+          {
+            oprot.WriteListBegin(new TList(TType.Struct, Factories.Count));
+            foreach (FactoryData _iter24 in Factories)
+            {
+              _iter24.Write(oprot);
+            }
+            oprot.WriteListEnd();
+          }
+          oprot.WriteFieldEnd();
+        }
         oprot.WriteFieldStop();
         oprot.WriteStructEnd();
       }
@@ -1111,6 +1159,10 @@ namespace Thrift
       if (Ports != null && __isset.ports) {
         __sb.Append(", Ports: ");
         __sb.Append(Ports);
+      }
+      if (Factories != null && __isset.factories) {
+        __sb.Append(", Factories: ");
+        __sb.Append(Factories);
       }
       __sb.Append(")");
       return __sb.ToString();
