@@ -522,7 +522,7 @@ namespace GameServer
             IEnumerable<PlayerState> found = query == "recentplayers"
                 ? _state.players.Values.OrderByDescending(x => x.lastActive)
                 : _state.players.Values.Where(x => query.Length > 0 && x.name.Contains(query, StringComparison.OrdinalIgnoreCase));
-            PlayerRecordList list = new PlayerRecordList { Players = found.Take(20).Select(x => x.Record()).ToList() };
+            PlayerRecordList list = new PlayerRecordList { Players = found.Where(x => x != call.player).Take(20).Select(x => x.Record()).ToList() };
             return Ok(list);
         }
 
@@ -582,8 +582,8 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A board of the players by xp, league points or likes (form board, length, nears): the first
-        /// length players, and the player with up to nears players on each side.
+        /// A board of the players by xp, league points or likes, or of the tribes (form board, length,
+        /// nears): the first length players, and the player (its tribe) with up to nears on each side.
         /// </summary>
         private Reply RankingBoard(Call call)
         {
@@ -593,20 +593,31 @@ namespace GameServer
                 case "xp": score = x => x.xp; break;
                 case "league": score = x => x.leaguePoints; break;
                 case "like": score = x => x.likes; break;
+                case "tribe": score = null; break;
                 default: return Status(404);
             }
             int length = (int)call.Long("length");
             int nears = (int)call.Long("nears");
-            List<PlayerRecord> board = _state.players.Values.OrderByDescending(score).ThenBy(x => x.id).Select((x, i) =>
+            List<PlayerRecord> board = score == null ? TribeBoard() : _state.players.Values.OrderByDescending(score).ThenBy(x => x.id).Select((x, i) =>
             {
                 PlayerRecord record = x.Record();
                 record.Score = score(x);
                 record.Rank = i + 1;
                 return record;
             }).ToList();
-            int mine = board.FindIndex(x => x.Id == call.player.id);
+            int mine = board.FindIndex(x => x.Id == (score == null ? call.player.tribeId : call.player.id));
             int first = Math.Max(0, mine - nears);
             return Ok(new RankingData { TopPlayers = board.Take(length).ToList(), NearPlayers = board.Skip(first).Take(mine - first + nears + 1).ToList() });
+        }
+
+        /// <summary>
+        /// The tribes by their score (their members' xp, as TribeData holds it), each a row of the
+        /// board: the tribe's id, name, level, score and rank.
+        /// </summary>
+        private List<PlayerRecord> TribeBoard()
+        {
+            return _state.tribes.Values.Select(_state.ToTribeData).OrderByDescending(x => x.Score).ThenBy(x => x.Id)
+                .Select((x, i) => new PlayerRecord((int)x.Id, x.Name) { Level = x.Level, Score = (int)x.Score, Rank = i + 1 }).ToList();
         }
 
         /// <summary>

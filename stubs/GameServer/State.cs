@@ -216,6 +216,10 @@ namespace GameServer
         /// Set once the coop's end was told (its rewards given).
         /// </summary>
         public bool coopEnded;
+        /// <summary>
+        /// The level new players start at, with its starting xp.
+        /// </summary>
+        public int startLevel = 1;
         private long _nextId = 1;
 
         public State(Rules rules)
@@ -263,6 +267,8 @@ namespace GameServer
             player.settings["push.token"] = string.Empty;
             player.settings["totalGiftsSent"] = "0";
             player.buildings = NewMap();
+            player.xp = rules.MaxXp(new PlayerState { level = startLevel - 1 });
+            LevelUp(player);
             for (int i = 0; i < 3; i++)
                 player.orders.Add(NewOrder(player, i));
             players[player.id] = player;
@@ -420,8 +426,8 @@ namespace GameServer
 
         /// <summary>
         /// A new player's map on the script's map.@width × @height tiles: a road row across it, with
-        /// the town hall, storage and shop (level 1), caravansary and harbor (level 0) and the club (a
-        /// fixed building, outside the building menu) in a row above it and a road tile beside the
+        /// the town hall, storage and shop (level 1), caravansary, harbor and trade center (level 0) and the
+        /// club (a fixed building, outside the building menu) in a row above it and a road tile beside the
         /// town hall, where customers stop; a few obstacles further up.
         /// Each takes the first free place from its spot on, its footprint its instance's
         /// @tileX × @tileY (roads 1 × 1). Ids count from 1.
@@ -438,9 +444,9 @@ namespace GameServer
             BuildingData townHall = Place(map, used, MapElement.Type.townHall, 4, road + 1, 1);
             Place(map, used, MapElement.Type.fixedBlock, townHall.X + Size(MapElement.Type.townHall)[0], townHall.Z, 0);
             int next = townHall.X + Size(MapElement.Type.townHall)[0] + 2;
-            foreach (MapElement.Type type in new[] { MapElement.Type.storage, MapElement.Type.shop, MapElement.Type.caravansary, MapElement.Type.harbor, MapElement.Type.club })
+            foreach (MapElement.Type type in new[] { MapElement.Type.storage, MapElement.Type.shop, MapElement.Type.caravansary, MapElement.Type.harbor, MapElement.Type.club, MapElement.Type.tradeCenter })
             {
-                int level = type == MapElement.Type.caravansary || type == MapElement.Type.harbor ? 0 : 1;
+                int level = type == MapElement.Type.caravansary || type == MapElement.Type.harbor || type == MapElement.Type.tradeCenter ? 0 : 1;
                 BuildingData building = Place(map, used, type, next, road + 1, level);
                 next = building.X + Size(type)[0] + 1;
             }

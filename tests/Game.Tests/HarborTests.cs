@@ -347,11 +347,13 @@ public class HarborTests
     [Fact]
     public void TradeCenter_OpeningItsFirstLevelIsCelebrated()
     {
-        using (Server server = Player(3, (s, player) => player.buildings.Add(new BuildingData
+        using (Server server = Player(3, (s, player) =>
         {
-            Id = player.buildings.Count + 1, Type = (int)MapElement.Type.tradeCenter, X = 28, Z = 11, Level = 0,
-            State = (int)XameenObject.State.underConstruction, StartTime = State.Now - 30, FinishTime = State.Now - 10,
-        })))
+            BuildingData tradeCenter = player.Building(MapElement.Type.tradeCenter);
+            tradeCenter.State = (int)XameenObject.State.underConstruction;
+            tradeCenter.StartTime = State.Now - 30;
+            tradeCenter.FinishTime = State.Now - 10;
+        }))
         {
             Tap("tradeCenter");
             Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 5));
@@ -361,14 +363,11 @@ public class HarborTests
     }
 
     /// <summary>
-    /// The trade center built and in use.
+    /// The map's trade center opened and in use.
     /// </summary>
     private static void WithTradeCenter(State s, PlayerState player)
     {
-        player.buildings.Add(new BuildingData
-        {
-            Id = player.buildings.Count + 1, Type = (int)MapElement.Type.tradeCenter, X = 28, Z = 11, Level = 1, State = (int)XameenObject.State.normal,
-        });
+        player.Building(MapElement.Type.tradeCenter).Level = 1;
     }
 
     [Fact]
