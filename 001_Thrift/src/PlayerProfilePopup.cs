@@ -8,7 +8,9 @@ using Thrift.Transport;
 /// <summary>
 /// The profile of the player the popup is opened for (bundle "playername"): the figures of the
 /// player's record, which the server answers for the name as it does for a search ("relation/search",
-/// form query; reply: a PlayerRecordList), one PlayerProfileExtensionItem row each.
+/// form query; reply: a PlayerRecordList), one PlayerProfileExtensionItem row each. The search leaves
+/// out the player who searches, so the owner of the loaded city (oneself, or the visited player) is
+/// shown from the city's LoadData, which holds the likes too.
 /// </summary>
 public class PlayerProfilePopup : BasePopup
 {
@@ -21,6 +23,20 @@ public class PlayerProfilePopup : BasePopup
         string name = (string)bundle["playername"];
         playerName.SetText(false, name);
         list.data = new ArrayList();
+
+        LoadData city = _player.loadedData;
+        if (city.Name == name)
+        {
+            list.data = new ArrayList
+            {
+                new PlayerProfileExtensionItem("player_profile_level", city.Level),
+                new PlayerProfileExtensionItem("player_profile_score", city.Xp),
+                new PlayerProfileExtensionItem("player_profile_rank", city.Rank),
+                new PlayerProfileExtensionItem("player_profile_league_points", city.LeaguePoints),
+                new PlayerProfileExtensionItem("player_profile_likes", city.LikesReceivedTotal),
+            };
+            return;
+        }
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("query", name);
