@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The host: what the engine would do around the game. It creates the GameObject with the game's
 /// AppController, runs frames and reads one command per line from standard input:
-/// wait S · tap NAME · click PATH · type PATH TEXT · key NAME · drag NAME X Z · screen · quit.
+/// wait S · tap NAME · click PATH · press PATH · release · type PATH TEXT · key NAME · drag NAME X Z · screen · quit.
 /// Arguments: the server's URL and the broker's port, when not those of the settings file.
 /// </summary>
 public static class Program
@@ -66,6 +66,13 @@ public static class Program
                 GameObject button = Find(words[1]);
                 Press(new InputDevice.State { pressed = true, overUI = button });
                 Press(new InputDevice.State { overUI = button });
+                break;
+            case "press":
+                GameObject pressed = Find(words[1]);
+                Press(new InputDevice.State { pressed = true, overUI = pressed, position = pressed.transform.position });
+                break;
+            case "release":
+                Press(new InputDevice.State());
                 break;
             case "type":
                 InputField field = Find(words[1]).GetComponent<InputField>();

@@ -134,6 +134,8 @@ public class AppController : MonoBehaviour
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         GameObject canvas = new GameObject("Canvas");
+        // An overlay canvas covers the screen: its middle is the screen's, so its parts lie at their screen points.
+        canvas.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         canvas.AddComponent<Canvas>();
         canvas.AddComponent<CanvasScaler>();
         canvas.AddComponent<Navigator>();

@@ -12,6 +12,11 @@ public class HarborScreen : ShipScreen
 {
     public TextLocalization timeText;
 
+    /// <summary>
+    /// The chat of the harbor's ship; the coop ship's screen has none.
+    /// </summary>
+    public HarborChatBox chatBox;
+
     private long _shownShipId;
 
     public override void Open(ScreenArgs args = null)
@@ -22,11 +27,20 @@ public class HarborScreen : ShipScreen
         SetAppearance(ship.state);
         CancelInvoke("SendRefereshRequestEvent");
         InvokeRepeating("SendRefereshRequestEvent", refereshTimer, refereshTimer);
+        if (chatBox != null)
+        {
+            chatBox.gameObject.SetActive(true);
+            chatBox.Open();
+        }
     }
 
     public override void Closed()
     {
         FinishCargoLoad();
+        if (chatBox != null)
+        {
+            chatBox.Close();
+        }
         base.Closed();
     }
 

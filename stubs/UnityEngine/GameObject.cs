@@ -51,6 +51,13 @@ namespace UnityEngine
 
         public bool activeSelf => _activeSelf;
 
+        /// <summary>The engine's older name for activeSelf and SetActive; a prefab line sets it for a prefab saved inactive.</summary>
+        public bool active
+        {
+            get { return activeSelf; }
+            set { SetActive(value); }
+        }
+
         public bool activeInHierarchy
         {
             get { return _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }

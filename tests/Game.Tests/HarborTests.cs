@@ -271,6 +271,26 @@ public class HarborTests
     }
 
     [Fact]
+    public void Harbor_AChatLineTypedByOnePlayerOnTheShipReachesAnother()
+    {
+        using (Server server = Player(5, (s, player) => player.harborShip = s.NewHarborShip(player, State.Now - 60)))
+        using (SocialTests.Peer mate = new SocialTests.Peer(server, "mate"))
+        {
+            Tap("harbor");
+            HarborChatBox box = Screen<HarborScreen>().chatBox;
+            string topic = "harbor/" + harbor.harborShip.shipData.Id;
+            Assert.True(PlayerLoop.RunUntil(() => server.Subscribed(topic), 10));
+            mate.Listen(topic);
+
+            mate.Say(topic, "Who brings the wheat?");
+            Assert.True(PlayerLoop.RunUntil(() => box.GetComponentsInChildren<ChatBox.MessageCell>().Any(c => c.messageText.text == "Who brings the wheat?"), 10));
+            box.messageInput.text = "I do";
+            Click(box.sendButton);
+            Assert.True(PlayerLoop.RunUntil(() => mate.Lines(topic).Any(m => m.Message == "I do" && m.Player.Id == global::Player.instance.id), 10));
+        }
+    }
+
+    [Fact]
     public void Coop_ChoosesAShipLoadsItAndSeesTheRankingAndItsScore()
     {
         using (Server server = Player(6, InATribe))

@@ -18,7 +18,7 @@ public class SocialTests
     /// A second player: its own session over HTTP and its own broker client, which keeps what it hears.
     /// Its calls run off the game's loop, whose thread they would otherwise wait on.
     /// </summary>
-    private class Peer : System.IDisposable
+    internal class Peer : System.IDisposable
     {
         private readonly System.Net.Http.HttpClient _http;
         private readonly string _url;
