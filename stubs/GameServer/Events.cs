@@ -330,11 +330,14 @@ namespace GameServer
                 PlayerRecord member = ship.LeaderBoard.TopPlayers.FirstOrDefault(x => x.Id == player.id);
                 if (member != null)
                     member.Score += line.ProductCount;
-                // A full ship sails off; the next may enroll once it could be back.
+                // A full ship sails off with its players; each may enroll once it could be back.
                 if (ship.ShipOrderLines.All(x => x.AvailableSlots <= 0))
                 {
-                    player.harborShip = null;
-                    player.nextHarborEnrollAt = now + _state.HarborTravelTime(player);
+                    foreach (PlayerState aboard in ship.LeaderBoard.TopPlayers.Select(x => _state.players[x.Id]).Where(x => x.harborShip == ship))
+                    {
+                        aboard.harborShip = null;
+                        aboard.nextHarborEnrollAt = now + _state.HarborTravelTime(aboard);
+                    }
                 }
                 return Changes.Ports;
             }

@@ -621,9 +621,10 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A new ship for the player's harbor (form buildingId) when it has none: once NextHarborEnrollAt
+        /// A ship for the player's harbor (form buildingId) when it has none: once NextHarborEnrollAt
         /// has come, or before it (skip) for the gems the wait is worth (time_to_gems), which the form's
-        /// gems must cover. The answer holds the harbor's port; a refusal is a CargoData without Success.
+        /// gems must cover. A ship still on its way takes the player on board with its other players,
+        /// else a new one comes. The answer holds the harbor's port; a refusal is a CargoData without Success.
         /// </summary>
         private Reply Enroll(Call call, bool skip)
         {
@@ -637,7 +638,16 @@ namespace GameServer
                 return Ok(new CargoData { Success = false });
             if (wait > 0)
                 player.pearl -= gems;
-            player.harborShip = _state.NewHarborShip(player, State.Now);
+            player.harborShip = _state.players.Values.Select(x => x.harborShip).FirstOrDefault(x => x != null && x.ArrivalTime > State.Now);
+            if (player.harborShip == null)
+                player.harborShip = _state.NewHarborShip(player, State.Now);
+            else
+            {
+                PlayerRecord member = player.Record();
+                member.Score = 0;
+                member.Rank = player.harborShip.LeaderBoard.TopPlayers.Count + 1;
+                player.harborShip.LeaderBoard.TopPlayers.Add(member);
+            }
             return Ok(new CargoData { Success = true, Ports = new List<PortData> { _state.HarborPort(player) } });
         }
 
