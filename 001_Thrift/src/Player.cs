@@ -586,15 +586,15 @@ public class Player : LoadingStateHandler, IContext
 			}
 		}
 
-		if (LoadComplete != null)
-			LoadComplete(this, null);
-
 		// The sequence number is taken only for the player's own city, not while visiting another
-		// map.
+		// map. It is taken before LoadComplete, whose handler queues the saved events after it.
 		if (!_userManager.isMapVisitMode)
 		{
 			PersistanceScript.Instance.LastSequenceNumber = loadedData.LastSequenceNumber;
 		}
+
+		if (LoadComplete != null)
+			LoadComplete(this, null);
 	}
 
 

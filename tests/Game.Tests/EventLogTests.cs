@@ -35,6 +35,27 @@ public class EventLogTests
         }
     }
 
+    [Fact]
+    public void Events_SavedUnsentBeforeARestartAreNumberedBeforeThoseAfterItSoBothAreApplied()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            int money = Player.instance.money;
+            NetworkManager.instance.AddEvent("OnDailyRewardCollect", new Dictionary<string, string>());
+
+            Begin(server);
+            Order order = Player.instance.currentOrders[0];
+            order.Delete();
+            NetworkManager.instance.FlushBatchList();
+            Answered(10);
+
+            Begin(server);
+            Assert.Equal(money + 20, Player.instance.money);
+            Assert.NotEqual(order.id, Player.instance.currentOrders[0].id);
+        }
+    }
+
     private class NetworkReceivedArgs
     {
         public Thrift.NetworkResultData data;
