@@ -150,7 +150,7 @@ namespace UnityEngine
         /// <summary>The file; by default in the user's local application data.</summary>
         public static string path
         {
-            get { return _path ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityStandIn", "PlayerPrefs.json"); }
+            get { return _path ?? System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "UnityStandIn", "PlayerPrefs.json"); }
             set { _path = value; _values = null; }
         }
 
