@@ -263,7 +263,7 @@ public class SettingsTests
             GameManager.instance.VisitMap(owner, true);
             Assert.True(device.Loaded(old));
             Assert.True(AppController.MAP_VISIT);
-            Assert.Equal(owner, GameObject.Find("CityOwnerPanel/playerName").GetComponent<Text>().text);
+            Assert.Equal(owner, GameObject.Find("CityOwner/playerName").GetComponent<Text>().text);
             Assert.Null(GameObject.Find("SettingsButton"));
 
             old = AppController.instance;
@@ -271,7 +271,7 @@ public class SettingsTests
             Assert.True(device.Loaded(old));
             Assert.False(AppController.MAP_VISIT);
             Assert.Equal(id, Player.instance.id);
-            Assert.Null(GameObject.Find("CityOwnerPanel"));
+            Assert.Equal(Player.instance.playerName, GameObject.Find("CityOwner/playerName").GetComponent<Text>().text);
             Assert.NotNull(GameObject.Find("SettingsButton"));
         }
     }
