@@ -193,7 +193,7 @@ namespace GameServer
                 return Changes.None;
             factory.StorageLine.RemoveAt(slot);
             factory.StorageLine.Add(State.Slot(FactoryProduct.State.storageFree));
-            _state.Factory(player, building, now);
+            _state.Run(factory, now);
             return Changes.None;
         }
 
@@ -210,7 +210,7 @@ namespace GameServer
                 factory.ProductLine.Add(State.Slot(FactoryProduct.State.free));
             else
                 factory.StorageLine.Add(State.Slot(FactoryProduct.State.storageFree));
-            _state.Factory(player, building, now);
+            _state.Run(factory, now);
             return Changes.None;
         }
 

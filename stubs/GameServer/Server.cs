@@ -642,12 +642,7 @@ namespace GameServer
             if (player.harborShip == null)
                 player.harborShip = _state.NewHarborShip(player, State.Now);
             else
-            {
-                PlayerRecord member = player.Record();
-                member.Score = 0;
-                member.Rank = player.harborShip.LeaderBoard.TopPlayers.Count + 1;
-                player.harborShip.LeaderBoard.TopPlayers.Add(member);
-            }
+                _state.Board(player.harborShip, player);
             return Ok(new CargoData { Success = true, Ports = new List<PortData> { _state.HarborPort(player) } });
         }
 

@@ -332,22 +332,32 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A harbor ship for the player alone: up to three order lines of the products unlocked at its
+        /// A new harbor ship with the player on board: up to three order lines of the products unlocked at its
         /// level, three slots each; it arrives after the harbor's travel time and may be loaded for
         /// HarborLoadingTime. Its leader board ranks the items each member loaded.
         /// </summary>
         public HarborShipData NewHarborShip(PlayerState player, int now)
         {
-            PlayerRecord member = player.Record();
-            member.Score = 0;
-            member.Rank = 1;
-            RankingData board = new RankingData { TopPlayers = new List<PlayerRecord> { member }, NearPlayers = new List<PlayerRecord>() };
+            RankingData board = new RankingData { TopPlayers = new List<PlayerRecord>(), NearPlayers = new List<PlayerRecord>() };
             List<ShipOrderLine> lines = rules.Products(player.level).Take(3).Select((x, i) => new ShipOrderLine
             {
                 Id = NextId(), ProductType = x, ProductCount = 2 + i, TotalSlots = 3, AvailableSlots = 3,
             }).ToList();
             int arrival = now + HarborTravelTime(player);
-            return new HarborShipData(NextId(), 1, board, arrival, arrival + HarborLoadingTime, lines, 1);
+            HarborShipData ship = new HarborShipData(NextId(), 1, board, arrival, arrival + HarborLoadingTime, lines, 1);
+            Board(ship, player);
+            return ship;
+        }
+
+        /// <summary>
+        /// The player goes on board: a row of the ship's board with nothing loaded yet, ranked last.
+        /// </summary>
+        public void Board(HarborShipData ship, PlayerState player)
+        {
+            PlayerRecord member = player.Record();
+            member.Score = 0;
+            member.Rank = ship.LeaderBoard.TopPlayers.Count + 1;
+            ship.LeaderBoard.TopPlayers.Add(member);
         }
 
         public const int HarborLoadingTime = 3600;
@@ -447,7 +457,7 @@ namespace GameServer
         /// finished at its finish time and moves to the first free storage slot, or waits there,
         /// ready, while the storage is full; the next product starts when it leaves.
         /// </summary>
-        private void Run(FactoryData factory, int now)
+        public void Run(FactoryData factory, int now)
         {
             while (true)
             {
