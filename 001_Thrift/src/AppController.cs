@@ -92,7 +92,6 @@ public class AppController : MonoBehaviour
         MAP_VISIT = UserManager.instance.isMapVisitMode;
         CreateManagers();
         LocalNotificationManager.Init();
-        PushNotificationManager.instance();
         Instantiate(Resources.Load<GameObject>("Prefabs/others/LoadingPage"));
 
         ChangeState(LoadingStates.loadingUser, 0.25f);
@@ -194,6 +193,8 @@ public class AppController : MonoBehaviour
         if (!MAP_VISIT)
             NetworkManager.instance.LoadSavedEvents();
         SceneManager.instance.LoadMap(sender.loadedData);
+        // The push token is sent for the loaded player, with its session.
+        PushNotificationManager.instance();
         ChangeState(LoadingStates.loaded, 1f);
     }
 

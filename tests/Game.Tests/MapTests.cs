@@ -303,6 +303,38 @@ public class MapTests
     }
 
     [Fact]
+    public void Outline_ShowsOnATappedHouseAndNeitherBuildingItNorAReloadThrows()
+    {
+        List<string> thrown = new List<string>();
+        Application.LogCallback log = (condition, stackTrace, type) => { if (type == LogType.Exception) lock (thrown) thrown.Add(condition); };
+        Application.logMessageReceivedThreaded += log;
+        try
+        {
+            using (GameServer.Server server = Serve())
+            {
+                Player.instance.level = 3;
+                Building house = Preview(MenuData.Category.residential, MapElement.Type.house);
+                Drag(house, 30, 4, false);
+                Click(Shown<ConstructionScreen>().acceptButton);
+                Tap(house);
+                PlayerLoop.Run(0.5f);
+                OutlineDecorator outline = house.GetComponentInChildren<OutlineDecorator>();
+                Assert.True(outline != null && outline.gameObject.activeSelf);
+
+                AppController old = AppController.instance;
+                GameManager.instance.Reload();
+                Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != old
+                    && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
+                Assert.Empty(thrown);
+            }
+        }
+        finally
+        {
+            Application.logMessageReceivedThreaded -= log;
+        }
+    }
+
+    [Fact]
     public void ALockedBuildingIsNotOfferedForUnlocking()
     {
         using (GameServer.Server server = Serve())

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -68,6 +69,31 @@ public class StartTests
             Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != app
                 && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
             Assert.Equal(id, Player.instance.id);
+        }
+    }
+
+    [Fact]
+    public void Start_OnANewDevice_SendsThePushTokenOnceThePlayerHasLoadedAndNotFromTheFirstPanel()
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            StringWriter requests = new StringWriter();
+            server.Log = TextWriter.Synchronized(requests);
+            // The push SDK and its manager as a new process has them.
+            typeof(OneSignal).GetField("_registered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            typeof(PushNotificationManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            Reset();
+            AppController app = Game(server);
+            Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("newGameButton") != null, 30));
+            Wait(4);
+            Assert.Equal("", requests.ToString());
+
+            NewGame();
+            Assert.True(PlayerLoop.RunUntil(() => requests.ToString().Contains("profile/updateKey"), 10));
+            Wait(1);
+            Assert.Same(app, AppController.instance);
+            Assert.Single(requests.ToString().Split('\n'), x => x.Contains("profile/updateKey -> 200"));
+            server.Change(s => Assert.NotEmpty(s.players[Player.instance.id].settings["push.token"]));
         }
     }
 
