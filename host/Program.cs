@@ -84,6 +84,14 @@ public static class Program
                     Print(root, 0);
                 break;
             case "quit":
+                // As the engine closes a game: to the background first (the game flushes its events),
+                // frames until the flush is answered, then the end.
+                bool answered = !NetworkManager.instance || NetworkManager.instance.IsPendingEventsBatchListEmpty();
+                if (!answered)
+                    NetworkManager.instance.EventsReceived += (sender, e) => answered = true;
+                PlayerLoop.Pause(true);
+                PlayerLoop.RunUntil(() => answered, 5);
+                Application.Quit();
                 return false;
             default:
                 Console.WriteLine("unknown command: " + words[0]);

@@ -625,13 +625,14 @@ namespace GameServer
         /// has come, or before it (skip) for the gems the wait is worth (time_to_gems), which the form's
         /// gems must cover. A ship still on its way takes the player on board with its other players,
         /// else a new one comes. The answer holds the harbor's port; a refusal is a CargoData without Success.
+        /// A harbor whose unlock work is done is open, though its OnOpen may come in a later batch.
         /// </summary>
         private Reply Enroll(Call call, bool skip)
         {
             PlayerState player = call.player;
             BuildingData harbor = player.Building((int)call.Long("buildingId"));
             int gems = skip ? (int)call.Long("gems") : 0;
-            if (harbor == null || harbor.Type != (int)MapElement.Type.harbor || harbor.Level == 0 || _state.HarborPort(player).HarborData != null)
+            if (harbor == null || harbor.Type != (int)MapElement.Type.harbor || harbor.Level == 0 && (harbor.State == Normal || harbor.FinishTime > State.Now) || _state.HarborPort(player).HarborData != null)
                 return Ok(new CargoData { Success = false });
             int wait = player.nextHarborEnrollAt - State.Now;
             if (wait > 0 && (!skip || gems < _state.rules.TimeToGems(wait) || gems > player.pearl))
