@@ -307,10 +307,10 @@ public class MapTests
     {
         List<string> thrown = new List<string>();
         Application.LogCallback log = (condition, stackTrace, type) => { if (type == LogType.Exception) lock (thrown) thrown.Add(condition); };
-        Application.logMessageReceivedThreaded += log;
-        try
+        using (GameServer.Server server = Serve())
         {
-            using (GameServer.Server server = Serve())
+            Application.logMessageReceivedThreaded += log;
+            try
             {
                 Player.instance.level = 3;
                 Building house = Preview(MenuData.Category.residential, MapElement.Type.house);
@@ -325,12 +325,12 @@ public class MapTests
                 GameManager.instance.Reload();
                 Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != old
                     && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
-                Assert.Empty(thrown);
+                Assert.True(thrown.Count == 0, string.Join("\n", thrown));
             }
-        }
-        finally
-        {
-            Application.logMessageReceivedThreaded -= log;
+            finally
+            {
+                Application.logMessageReceivedThreaded -= log;
+            }
         }
     }
 

@@ -78,21 +78,25 @@ public class StartTests
         using (GameServer.Server server = StartServer())
         {
             StringWriter requests = new StringWriter();
-            server.Log = TextWriter.Synchronized(requests);
+            TextWriter log = TextWriter.Synchronized(requests);
+            server.Log = log;
+            System.Func<string> sent = () => { lock (log) return requests.ToString(); };
             // The push SDK and its manager as a new process has them.
-            typeof(OneSignal).GetField("_registered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
-            typeof(PushNotificationManager).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+            System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
+            typeof(OneSignal).GetField("_registered", statics).SetValue(null, false);
+            typeof(OneSignal).GetField("subscriptionObserver", statics).SetValue(null, null);
+            typeof(PushNotificationManager).GetField("_instance", statics).SetValue(null, null);
             Reset();
             AppController app = Game(server);
             Assert.True(PlayerLoop.RunUntil(() => GameObject.Find("newGameButton") != null, 30));
             Wait(4);
-            Assert.Equal("", requests.ToString());
+            Assert.Equal("", sent());
 
             NewGame();
-            Assert.True(PlayerLoop.RunUntil(() => requests.ToString().Contains("profile/updateKey"), 10));
+            Assert.True(PlayerLoop.RunUntil(() => sent().Contains("profile/updateKey"), 10));
             Wait(1);
             Assert.Same(app, AppController.instance);
-            Assert.Single(requests.ToString().Split('\n'), x => x.Contains("profile/updateKey -> 200"));
+            Assert.Single(sent().Split('\n'), x => x.Contains("profile/updateKey -> 200"));
             server.Change(s => Assert.NotEmpty(s.players[Player.instance.id].settings["push.token"]));
         }
     }
