@@ -323,8 +323,7 @@ public class MapTests
 
                 AppController old = AppController.instance;
                 GameManager.instance.Reload();
-                Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != old
-                    && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
+                Assert.True(PlayerLoop.RunUntil(() => Reloaded(old), 30));
                 Assert.True(thrown.Count == 0, string.Join("\n", thrown));
             }
             finally

@@ -56,6 +56,26 @@ internal static class Play
     }
 
     /// <summary>
+    /// Whether a game other than the old one (a reload's or a restored account's) has loaded.
+    /// </summary>
+    public static bool Reloaded(AppController old)
+    {
+        return AppController.instance != null && AppController.instance != old
+            && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled;
+    }
+
+    /// <summary>
+    /// The server's log of the requests it answered from now on, read under the lock its writes take.
+    /// </summary>
+    public static System.Func<string> Requests(GameServer.Server server)
+    {
+        StringWriter requests = new StringWriter();
+        TextWriter log = TextWriter.Synchronized(requests);
+        server.Log = log;
+        return () => { lock (log) return requests.ToString(); };
+    }
+
+    /// <summary>
     /// "New game" on the first panel, once the game shows it.
     /// </summary>
     public static void NewGame()

@@ -27,13 +27,13 @@ public class SettingsTests
     private sealed class Device : IDisposable
     {
         public readonly GameServer.Server server = new GameServer.Server();
-        private readonly StringWriter _answered = new StringWriter();
+        private readonly Func<string> _answered;
         private int _starts;
 
         public Device()
         {
             UsePrefs();
-            server.Log = TextWriter.Synchronized(_answered);
+            _answered = Requests(server);
             server.Start();
             Reset();
             Scenes.sceneLoaded += SceneLoaded;
@@ -57,9 +57,8 @@ public class SettingsTests
         /// </summary>
         public bool Loaded(AppController old)
         {
-            return PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != old
-                && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled
-                && _answered.ToString().Split("tribe/current").Length > _starts && _answered.ToString().Split("coop/current").Length > _starts, 30);
+            return PlayerLoop.RunUntil(() => Reloaded(old)
+                && _answered().Split("tribe/current").Length > _starts && _answered().Split("coop/current").Length > _starts, 30);
         }
 
         public void Dispose()

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -66,8 +65,7 @@ public class StartTests
 
             GameObject.Find("passField").GetComponent<InputField>().text = "secret";
             Click("userPassPopup(Clone)/acceptButton");
-            Assert.True(PlayerLoop.RunUntil(() => AppController.instance != null && AppController.instance != app
-                && AppController.instance.loadingState == AppController.LoadingStates.loaderKilled, 30));
+            Assert.True(PlayerLoop.RunUntil(() => Reloaded(app), 30));
             Assert.Equal(id, Player.instance.id);
         }
     }
@@ -77,10 +75,7 @@ public class StartTests
     {
         using (GameServer.Server server = StartServer())
         {
-            StringWriter requests = new StringWriter();
-            TextWriter log = TextWriter.Synchronized(requests);
-            server.Log = log;
-            System.Func<string> sent = () => { lock (log) return requests.ToString(); };
+            System.Func<string> sent = Requests(server);
             // The push SDK and its manager as a new process has them.
             System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static;
             typeof(OneSignal).GetField("_registered", statics).SetValue(null, false);
