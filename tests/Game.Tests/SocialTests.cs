@@ -1,6 +1,5 @@
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using UnityEngine;
@@ -443,8 +442,7 @@ public class SocialTests
     {
         using (GameServer.Server server = Fresh())
         {
-            StringWriter log = new StringWriter();
-            server.Log = TextWriter.Synchronized(log);
+            System.Func<string> log = Requests(server);
             Begin(server);
             Tap(SceneManager.instance.mapElements.Get<Club>(MapElement.Type.club));
             Click(Object.FindObjectsOfType<ClubTabButtonItemRenderer>()[(int)FriendListView.Type.discovery]);
@@ -454,7 +452,7 @@ public class SocialTests
             Click(discover.searchButton);
             Assert.Equal(Locale("empty_inputfield_error"), Text(discover, "guideMessage"));
             Wait(1);
-            Assert.Single(log.ToString().Split('\n'), line => line.Contains("relation/search"));
+            Assert.Single(log().Split('\n'), line => line.Contains("relation/search"));
 
             discover.input.text = "nobody";
             Click(discover.searchButton);
@@ -515,8 +513,7 @@ public class SocialTests
         using (GameServer.Server server = Fresh())
         using (Peer other = new Peer(server, "other"))
         {
-            StringWriter log = new StringWriter();
-            server.Log = TextWriter.Synchronized(log);
+            System.Func<string> log = Requests(server);
             other.CreateTribe("Owls");
             Begin(server, me => me.level = 3);
             Click(Object.FindObjectOfType<TribeButton>());
@@ -538,7 +535,7 @@ public class SocialTests
             Assert.True(PlayerLoop.RunUntil(() => Player.instance.hasTribe(), 10));
             Wait(1);
             Assert.False(guide.gameObject.activeSelf);
-            Assert.Equal(3, log.ToString().Split('\n').Count(line => line.Contains("tribe/create")));
+            Assert.Equal(3, log().Split('\n').Count(line => line.Contains("tribe/create")));
         }
     }
 
