@@ -186,6 +186,7 @@ public class AchievementItemRenderer : BaseItemRenderer
    }
    public override void OnDestroy()
    {
+      base.OnDestroy();
       ResetStarsPositions();
       achievementData = null;
    }

@@ -50,6 +50,7 @@ public class BaseItemRenderer : NorletraObject, IItemRenderer, IPointerDownHandl
 
 	public virtual void OnDestroy() 
 	{
+		placeHolder = null;
 
 	}
 

@@ -100,6 +100,7 @@ public class BoardLeaguesItemRenderer : BaseItemRenderer
 
     public override void OnDestroy()
     {
+        base.OnDestroy();
         if (boardLeaguesPopup != null)
         {
             boardLeaguesPopup.ScrollChanged -= BoardLeaguesPopup_ScrollChangedHandler;

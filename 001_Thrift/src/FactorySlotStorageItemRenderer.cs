@@ -91,6 +91,7 @@ public class FactorySlotStorageItemRenderer : FactorySlotItemRenderer, IPointerE
 
 	override public void OnDestroy ()
 	{
+		base.OnDestroy();
 		iTween.Stop (this.productImage.gameObject);
 	}
 }

@@ -187,6 +187,7 @@ public class PortOrderItemRenderer : BaseItemRenderer {
   }
 
   public override void OnDestroy() {
+    base.OnDestroy();
     if (orderData != null) {
       orderData.owner.owner.OrderChange -= Owner_OrderChangeHandler;
       orderData.StateChange -= PortOrderData_StateChanged;

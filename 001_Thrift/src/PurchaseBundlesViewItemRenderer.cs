@@ -61,6 +61,7 @@ public class PurchaseBundlesViewItemRenderer : BaseItemRenderer
     /// </summary>
     public override void OnDestroy()
     {
+        base.OnDestroy();
         if (rendererType == RendererType.exchangeRenderer)
         {
             exchangeRendererView.OnDestroy();

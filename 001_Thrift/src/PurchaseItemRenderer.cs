@@ -136,6 +136,7 @@ public class PurchaseItemRenderer : BaseItemRenderer
 
 	public override void OnDestroy()
     {
+        base.OnDestroy();
         // A player that was never set means nothing was subscribed to remove.
         if (_player == null) return;;
 		_player.ResourceChange -= Player_ResourceChangeHandler;

@@ -146,6 +146,7 @@ using System.Collections;
 
         public override void OnDestroy()
         {
+            base.OnDestroy();
             // A player that was never set means nothing was subscribed to remove.
             if (_player == null) return;;
             _player.ResourceChange -= Player_ResourceChangeHandler;

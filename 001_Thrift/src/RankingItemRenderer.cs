@@ -270,6 +270,7 @@ using UnityEngine.UI;
 
         public override void OnDestroy()
         {
+            base.OnDestroy();
             if (rankingView != null)
             {
                 rankingView.Update -= RankingView_UpdateHandler;

@@ -71,6 +71,7 @@ public class TradeCenterItemRenderer: BaseItemRenderer {
 
 	public override void OnDestroy()
 	{
+		base.OnDestroy();
 		if (this._player == null)
 		{
             return;
