@@ -26,6 +26,7 @@ public class BasePopup : NorletraObject, IPopup
     public virtual void Open(object data = null)
     {
         bundle = data as Dictionary<string, object>;
+        payload = null;
         if (bundle != null && bundle.ContainsKey("payload"))
         {
             payload = bundle["payload"] as Dictionary<string, object>;
