@@ -61,8 +61,15 @@ public class ConsumeGemPopup : SimpleConfirmPopup {
     }
     async Task AdsButtonClickAsynchronousHandler() {
         waitingForServerOverlay.SetActive(true);
-        var canWatchAds= await _adsManager.CanWatchAnyMoreRewardVideosToday();
-        waitingForServerOverlay.SetActive(false);
+        bool canWatchAds;
+        try {
+            canWatchAds = await _adsManager.CanWatchAnyMoreRewardVideosToday();
+        } catch (Exception e) {
+            Debug.LogException(e);
+            return;
+        } finally {
+            waitingForServerOverlay.SetActive(false);
+        }
         if (canWatchAds) {
             _adsManager.ShowRewardVideo(OnAdResultListener);
         }
