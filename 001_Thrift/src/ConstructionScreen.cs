@@ -9,8 +9,8 @@ public class ConstructionScreen : MapElementScreen {
 
     void Update () 
     {
-        // GetKey stays true while Escape is held, so this can run on more than one frame.
-        if (Input.GetKey(KeyCode.Escape))
+        // GetKeyDown is true only on the frame Escape is pressed, so this runs once per press.
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             if (building != null)
             {
@@ -60,6 +60,7 @@ public class ConstructionScreen : MapElementScreen {
             else
 			{
 				building.MoveBackToEmptySpace();
+				acceptButton.onClick.RemoveAllListeners();
 				Invoke("CloseAndConstruct", 0.3f);
 			}
         }
