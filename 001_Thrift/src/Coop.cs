@@ -113,7 +113,7 @@ public class Coop : IContext
         {
             return (int)Player.instance.loadedData.UncollectedCoopRewardPoint;
         }
-        return data.CoopReward.UncollectedScore;
+        return data.CoopReward != null ? data.CoopReward.UncollectedScore : 0;
     }
 
     private int CalculateMyTribeCurrentScore()
@@ -226,8 +226,7 @@ public class Coop : IContext
         else if (version == 2)
         {
             context.Arguments["coopPoint"] = new Variant(coopScore);
-            // Needs data.CoopReward to be non-null for version 2.
-            context.Arguments["assignedToCoopId"] = new Variant(data.CoopReward.AssignedToCoopId);
+            context.Arguments["assignedToCoopId"] = new Variant(data.CoopReward != null ? data.CoopReward.AssignedToCoopId : 0);
             rewardCollection = ScriptEngine.instance.GetVariable("@finalCoopReward2", context).AsMap.Values;
         }
         
