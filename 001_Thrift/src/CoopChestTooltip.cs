@@ -13,9 +13,9 @@ public class CoopChestTooltip : BaseTooltip {
     goldenChestTitle.SetText(true, "coop_golden_chest_tooltip_title");
     silverChestTitle.SetText(true, "coop_silver_chest_tooltip_title");
     bromzeChestTitle.SetText(true, "coop_bronze_chest_tooltip_title");
-    goldenChestBody.SetText(true, chestData.goldenScore.ToString ());
-    silverChestBody.SetText(true, chestData.silverScore.ToString ());
-    bromzeChestBody.SetText(true, chestData.bronzeScore.ToString ());
+    goldenChestBody.SetText(false, chestData.goldenScore.ToString ());
+    silverChestBody.SetText(false, chestData.silverScore.ToString ());
+    bromzeChestBody.SetText(false, chestData.bronzeScore.ToString ());
   }
 
 }
