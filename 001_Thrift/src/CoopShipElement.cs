@@ -5,6 +5,8 @@ using UnityEngine;
 /// </summary>
 public class CoopShipElement : ShipElement
 {
+    private Tribe _subscribedTribe;
+
     public void Awake()
     {
         _coopManager.OnCoopElementAnimationState += _coopManager_OnCoopElementAnimationState;
@@ -12,7 +14,19 @@ public class CoopShipElement : ShipElement
         // With no tribe at Awake, tribe changes are never observed by this element.
         if (_player != null && _player.tribe != null)
         {
-            _player.tribe.DataChanged += Tribe_DataChangedHandler;
+            _subscribedTribe = _player.tribe;
+            _subscribedTribe.DataChanged += Tribe_DataChangedHandler;
+        }
+    }
+
+    private void OnDestroy()
+    {
+        _coopManager.OnCoopElementAnimationState -= _coopManager_OnCoopElementAnimationState;
+
+        if (_subscribedTribe != null)
+        {
+            _subscribedTribe.DataChanged -= Tribe_DataChangedHandler;
+            _subscribedTribe = null;
         }
     }
 
