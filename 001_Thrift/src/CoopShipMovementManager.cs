@@ -93,5 +93,7 @@ public class CoopShipMovementManager : ShipMovementManager
 	{
 		CoopShipDecorator.OwnerListenerAdded -= CoopShipDecorator_OwnerListenerAddedHandler;
 		CoopEventView.GoToShipButtonClicked -= CoopEventView_GoToShipButtonClickedHandler;
+		_coopManager.OnNewShipChoosed -= _coopManager_OnNewShipChoosedHandler;
+		TribeChatController.instance.ShipChooseToastClicked -= Instance_ShipChooseToastClickedHandler;
 	}
 }
