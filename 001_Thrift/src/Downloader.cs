@@ -28,6 +28,7 @@ public class Downloader
 		// Reset here so Start shows the reload popup on final failure; DownloadAsync clears it
 		// again right after this call.
 		allowSendingReloadRequest = true;
+		tryIndex = 0;
 		this.url = url;
 		this.maxRetry = maxRetry;
 		this.timeout = timeout;
@@ -59,8 +60,7 @@ public class Downloader
 	{
 		if (e.Error != null)
 		{
-			// tryIndex is never reset, so a reused Downloader carries failures over from earlier
-			// downloads.
+			// tryIndex counts failed attempts of the current download; Start resets it.
 			tryIndex++;
 			if (tryIndex >= maxRetry)
 			{
