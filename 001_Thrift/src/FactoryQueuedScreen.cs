@@ -32,6 +32,7 @@ public class FactoryQueuedScreen : BaseFactoryScreen {
 
 		// Added each time Set runs, and Set also refreshes straight away so the lists are current
 		// before the first update.
+		factory.DataUpdate -= new FactoryEvent.DataUpdateHandler(Factory_DataUpdateHandler);
 		factory.DataUpdate += new FactoryEvent.DataUpdateHandler(Factory_DataUpdateHandler);
 		factory.StorageIsFull += new FactoryEvent.StorageFullHandler(Factory_StorageIsFullHandler);
 
@@ -104,7 +105,9 @@ public class FactoryQueuedScreen : BaseFactoryScreen {
 		base.Closed();
 	}
 	protected override void RemoveListeners() {
-		// Only the storage-full handler is removed here.
+		// The base listeners and the storage-full and data-update handlers are removed here.
+		base.RemoveListeners();
 		if(factory != null) factory.StorageIsFull -= new FactoryEvent.StorageFullHandler(Factory_StorageIsFullHandler);
+		if(factory != null) factory.DataUpdate -= new FactoryEvent.DataUpdateHandler(Factory_DataUpdateHandler);
 	}
 }
