@@ -153,19 +153,13 @@ public class GUIUtils
 			
 		}
 
-		// A copy is walked, as a modal link adds its screen to the parameters.
-		foreach(KeyValuePair<string,string> pair in new Dictionary<string, string>(parameters))
+		foreach(KeyValuePair<string,string> pair in parameters)
 		{
 			switch(pair.Key)
 			{
 			// Enum.Parse throws on a value that names no ScreenType, so an unknown screen name in
 			// a link stops the whole call.
 			case "screen": case "modal":
-
-				if(pair.Key == "modal")
-				{
-					parameters.Add("screen", pair.Value);
-				}
 
                 // An "invitation" value is rewritten to "club" and the whole dictionary is handled
                 // again from the start.

@@ -334,6 +334,13 @@ public class SettingsTests
             PlayerLoop.Run(0.5f);
             Assert.Equal(Navigator.ScreenType.settings, Navigator.instance.GetLastScreenType());
             Navigator.instance.PopAll();
+            PlayerLoop.Run(0.5f);
+
+            GUIUtils.OpenURL("renlato://?modal=invitation");
+            PlayerLoop.Run(0.5f);
+            Assert.Equal(Navigator.ScreenType.club, Navigator.instance.GetLastScreenType());
+            Navigator.instance.PopAll();
+            PlayerLoop.Run(0.5f);
 
             GUIUtils.OpenURL("renlato://?popup=simpleConfirm&title=app_name");
             SimpleConfirmPopup popup = (SimpleConfirmPopup)PopupManager.instance.openPopups.Single();
