@@ -101,10 +101,8 @@ public class HTTPAsyncRequestLoader
 				requestStream.Close();
 			}
 
-			// The synchronous call throws WebException on non-success statuses, which then goes to
-			// the retry handling below.
-			webRequest.GetResponse();
-
+			// The response is handled in AsyncResult_Callback; a WebException thrown while sending
+			// goes to the retry handling below.
 			requestState = new RequestState();
 			requestState.Request = webRequest;
 			webRequest.BeginGetResponse(new AsyncCallback(this.AsyncResult_Callback), requestState);
@@ -114,6 +112,11 @@ public class HTTPAsyncRequestLoader
 			// A timeout or connection failure has no response, so null reaches the handler and
 			// counts as retryable.
 			HandleWebResponses(e.Response as HttpWebResponse);
+		}
+		catch (Exception e)
+		{
+			Debug.LogException(e);
+			HandleWebResponses(null);
 		}
 	}
 
@@ -197,12 +200,20 @@ public class HTTPAsyncRequestLoader
 		byte[] buffer = new byte[8192];
 		Stream s = response.GetResponseStream();
 		int count = 0;
-		do
+		try
 		{
-			count = s.Read(buffer, 0, buffer.Length);
-			if (count > 0)
-				m.Write(buffer, 0, count);
-		} while (count > 0);
+			do
+			{
+				count = s.Read(buffer, 0, buffer.Length);
+				if (count > 0)
+					m.Write(buffer, 0, count);
+			} while (count > 0);
+		}
+		finally
+		{
+			s.Close();
+			response.Close();
+		}
 		return m.ToArray();
 	}
 
