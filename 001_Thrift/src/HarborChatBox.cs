@@ -45,6 +45,7 @@ public class HarborChatBox : ChatBox
     public override void Close()
     {
         // Data is cleared before hiding so the next Open fills the list from scratch.
+        owner.NotificationChanged -= Owner_NotificationChangedHandler;
         recyclerViewVertical.ClearData();
         gameObject.SetActive(false);
         if (goDownButton != null)
@@ -87,6 +88,7 @@ public class HarborChatBox : ChatBox
     private void OnDestroy()
     {
         dataloadFlag = false;
+        owner.NotificationChanged -= Owner_NotificationChangedHandler;
     }
 
     public void OnUserGeneralNotificationReceived(MqttApplicationMessage args)
