@@ -13,6 +13,12 @@ public class CoopShipLoadItemRenderer : ShipLoadItemRenderer
         _sceneManager.mapElements.Get<Harbor>(MapElement.Type.harbor).coopShip.Update += CoopItemRenderer_UpdateHandler;
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        _sceneManager.mapElements.Get<Harbor>(MapElement.Type.harbor).coopShip.Update -= CoopItemRenderer_UpdateHandler;
+    }
+
     /// <summary>
     /// Refreshes this slot only when the co-op ship is loading and its order line id matches
     /// productID.

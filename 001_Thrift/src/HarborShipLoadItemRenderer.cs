@@ -13,6 +13,12 @@ public class HarborShipLoadItemRenderer : ShipLoadItemRenderer
         _sceneManager.mapElements.Get<Harbor>(MapElement.Type.harbor).harborShip.Update += HarborItemRenderer_UpdateHandler;
     }
 
+    public override void OnDestroy()
+    {
+        base.OnDestroy();
+        _sceneManager.mapElements.Get<Harbor>(MapElement.Type.harbor).harborShip.Update -= HarborItemRenderer_UpdateHandler;
+    }
+
     /// <summary>
     /// Refreshes this slot when the harbor ship is loading and a line id matches productID; the
     /// ship data is used without a null check here.
