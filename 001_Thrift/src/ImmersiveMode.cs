@@ -26,7 +26,7 @@ public class ImmersiveMode : MonoBehaviour
         if (Application.platform == RuntimePlatform.Android)
         {
             // Check Android operating system version
-            if (SystemInfo.operatingSystem.Contains("4.4") || SystemInfo.operatingSystem.Contains("5.0"))
+            if (new AndroidJavaClass("android.os.Build$VERSION").GetStatic<int>("SDK_INT") >= 19)
             {
                 // Yes - This is an operating system that supports immersive mode.
                 immersiveMode = true;
