@@ -84,6 +84,13 @@ public class InputManager : LoadingStateHandler {
             var touches = Input.touches;
 
             if (touches.Length <= 0) {
+                if (_lastTouchPhase != TouchPhase.Ended) {
+                    _lastTouchPhase = TouchPhase.Ended;
+                    DispatchTouchEvent(InputEvent.TouchEventArgs.Phase.ended, _inputPosition);
+                    stationaryTime = 0;
+                    stationaryAvailable = true;
+                    moveStarted = false;
+                }
                 return;
             }
 
@@ -209,7 +216,7 @@ public class InputManager : LoadingStateHandler {
         }
     }
 
-    private TouchPhase _lastTouchPhase;
+    private TouchPhase _lastTouchPhase = TouchPhase.Ended;
     private int touchId;
     private float stationaryTime;
     private bool moveStarted;
