@@ -317,7 +317,7 @@ public class ListUI : MonoBehaviour {
 			if (_selectedItem == value) {
 				return;
 			}
-			selectedIndex = _data.IndexOf(_selectedItem);
+			selectedIndex = _data.IndexOf(value);
 			if (_selectedIndex == -1) {
 				_selectedItem = null;
 			} else {
