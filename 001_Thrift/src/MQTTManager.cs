@@ -248,10 +248,10 @@ public class MQTTManager : IDisposable
         catch
         {
             Debug.LogWarning("Can not read coop data from mqtt channel.");
-
+            return;
         }
-        // coopNotification was created with new and is never reassigned, so after a failed Read
-        // the partly filled object is still dispatched.
+        // coopNotification was created with new and is never reassigned. Only the catch above
+        // stops dispatch.
         if (coopNotification == null)
         {
             Debug.LogWarning("can not read coop data from mqtt channel.");
