@@ -97,7 +97,10 @@ public class MapElementScreen : BaseScreen
 
 		try
 		{
-			ret = (T)Convert.ChangeType(payload, typeof(T));
+			if (payload is T)
+				ret = (T)(object)payload;
+			else
+				ret = (T)Convert.ChangeType(payload, typeof(T));
 		}
 		catch (Exception e)
 		{
