@@ -97,7 +97,10 @@ public class LinkedMapElementScreen : MapElementScreen
 			return neighbor;
 
 		// Skips unavailable neighbours one at a time; recursion depth grows with the number of
-		// skipped elements.
+		// skipped elements. A start no longer in the collection is never met again, so the first
+		// neighbour marks the end of the round instead.
+		if (!_sceneManager.mapElements.Contains(startingMapElement))
+			startingMapElement = neighbor;
 		return GetNeghbourByRecursive(neighbor, isNext);
 	}
 }

@@ -108,27 +108,30 @@ public class MapElementsCollection:List<MapElement>
 
     /// <summary>
     /// Wraps around both ends and skips elements that share neither type nor tab group with source.
-    /// If source is not in the list the start index is -1, and if nothing else matches the search
-    /// reaches source itself.
+    /// If source is not in the list the start index is -1, and if nothing else matches source
+    /// itself is returned.
     /// </summary>
     private MapElement GetNeighbour(int index, MapElement source, bool isNext)
     {
-        if(isNext)
+        for (var step = 0; step < Count; step++)
         {
-            index++;
-            if (index == Count)
-                index = 0;
-        }
-        else
-        {
-            index--;
-            if (index < 0)
-                index = Count - 1;
-        }
+            if(isNext)
+            {
+                index++;
+                if (index == Count)
+                    index = 0;
+            }
+            else
+            {
+                index--;
+                if (index < 0)
+                    index = Count - 1;
+            }
 
-        if (this[index].type == source.type || this[index].assetRules.tabGroup == source.assetRules.tabGroup)
-            return this[index];
-        return GetNeighbour(index, source, isNext);
+            if (this[index].type == source.type || this[index].assetRules.tabGroup == source.assetRules.tabGroup)
+                return this[index];
+        }
+        return source;
     }
 
     /// <summary>
