@@ -60,7 +60,7 @@ public class MenuSubView : NorletraObject
 		tabsList.InitializeCompeleted -= TabsList_InitializeCompeleteHandler;
 		// Reopening keeps the last tab chosen; this index must stay within buildingsDataByTab,
 		// which is rebuilt on each Open.
-		SelectTab((tabIndex == -1) ? 0 : tabIndex);
+		SelectTab((tabIndex == -1 || tabIndex >= buildingsDataByTab.Count) ? 0 : tabIndex);
 	}
 
 	public void Open(int menuType)
@@ -72,9 +72,8 @@ public class MenuSubView : NorletraObject
 		if (tabsActive)
 		{
 			tabsList.gameObject.SetActive(true);
-			// One tab per distinct subMenuType, sorted ascending. SelectTab uses the tab index as
-			// a list position, so the types must run 0, 1, 2... with no gaps; types 0 and 2 alone
-			// would make tab 2 read past the list.
+			// One tab per distinct subMenuType, sorted ascending. SelectTab takes the tab's
+			// position in this list, so the types need not run 0, 1, 2... without gaps.
 			buildingsDataByTab = (from x in (from item in allSubcategoryBuildingsData
 					group item by item.rules.subMenuType into tabGroup
 					select new TabBuildingsData(tabGroup.Key, tabGroup.ToList())).OrderBy((TabBuildingsData x) => x.tabIndex)
@@ -105,7 +104,7 @@ public class MenuSubView : NorletraObject
 	private void TabsList_ChangedHandler(ListUI sender, ListEvent.ListChangeEventArgs args)
 	{
 		SubBuildingMenuTabData subBuildingMenuTabData = args.selectedItem as SubBuildingMenuTabData;
-		SelectTab(subBuildingMenuTabData.tabIndex);
+		SelectTab(buildingsDataByTab.FindIndex((TabBuildingsData x) => x.tabIndex == subBuildingMenuTabData.tabIndex));
 	}
 
 	private void SelectTab(int tabIndex)
