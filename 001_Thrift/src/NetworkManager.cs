@@ -204,7 +204,7 @@ public partial class NetworkManager : LoadingStateHandler
         // In-flight events are saved ahead of queued ones, so a reload keeps both and preserves
         // their order.
         batch.Events.AddRange(sentList.Events);
-        batch.Events.AddRange(waitingList.Events);
+        batch.Events.AddRange(waitingList.Events.Where(e => !sentList.Events.Contains(e)));
         UserPrefs.SetString(UserPrefs.prefKey.events, batch.GetJson());
     }
 
