@@ -142,6 +142,11 @@ public class OrderBalloon : NorletraObject
 
     void OnDestroy()
     {
+        if (owner != null)
+        {
+            owner.CharStateChange -= Owner_CharStateChangeHandler;
+        }
+
         if (owner != null && owner.order != null)
         {
             owner.order.StateChange -= Order_StateChangeHandler;
