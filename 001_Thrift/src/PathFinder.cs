@@ -21,6 +21,7 @@ public class PathFinder
         reservedNode = new Node[TileManager2.instance.tilesData.width,TileManager2.instance.tilesData.height];
         endNode = new Node(endTile, endTile.x, endTile.z);
         startNode = new Node(startTile, endTile.x, endTile.z);
+        reservedNode[startTile.x, startTile.z] = startNode;
         startNode.state = Node.State.open;
         List<TileData> path = new List<TileData>();
         var success = Search(startNode);
