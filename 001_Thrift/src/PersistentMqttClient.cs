@@ -248,7 +248,9 @@ class PersistentMqttClient : IMqttClient
             do
             {
                 await Task.Delay(100);
-            } while (this.connectionState != ConnectionState.Connected);
+            } while (this.connectionState == ConnectionState.Connecting);
+            if (this.connectionState == ConnectionState.NotConnected)
+                throw new Exception("PersistentMqttClient was disconnected while waiting for reconnect.");
             UnityEngine.Debug.LogWarning($"mqtt connection appears to be reconnected. Will continue whatever I was doing.");
         }
     }
@@ -368,6 +370,7 @@ class PersistentMqttClient : IMqttClient
 
     public void Dispose()
     {
+        this.isSupposedToBeConnected = false;
         client.Dispose();
     }
 }
