@@ -49,7 +49,7 @@ public class PurchaseDailyRewardsView : XameenObject
 		int maxDailyRewardIteration = _player.maxDailyRewardIteration;
 		// Integer division picks the current cycle, e.g. iteration 9 with a 7-day cycle gives
 		// cycle 1 and list days 8 to 14.
-		dailyRewardCycleIteration = dailyRewardIteration / maxDailyRewardIteration;
+		dailyRewardCycleIteration = (dailyRewardIteration - 1) / maxDailyRewardIteration;
 		originOfDailyRewardList = (dailyRewardCycleIteration * maxDailyRewardIteration) + 1;
 		
 		if (canPlayerCollectDailyReward)
@@ -99,7 +99,9 @@ public class PurchaseDailyRewardsView : XameenObject
 		
 		_player.dailyRewardIteration = dailyRewardIteration;
 		rewardsList.data = rewardDataList;
+		rewardsList.Change -= RewardsList_ChangeHandler;
 		rewardsList.Change += RewardsList_ChangeHandler;
+		TimeManager.instance.SecondPulse -= TimeManager_SecondPulse;
 		TimeManager.instance.SecondPulse += TimeManager_SecondPulse;
 	}
 
@@ -115,9 +117,9 @@ public class PurchaseDailyRewardsView : XameenObject
 
 	private void RewardsList_ChangeHandler(ListUI sender, ListEvent.ListChangeEventArgs args)
 	{
-		// selectedIndex is compared with the absolute iteration, so only the first cycle's item
-		// index matches that day directly.
-		if (canPlayerCollectDailyReward && args.selectedIndex == _player.dailyRewardIteration - 1)
+		// selectedIndex counts from the start of the current cycle, so it is compared with the
+		// iteration's offset from the list origin.
+		if (canPlayerCollectDailyReward && args.selectedIndex == _player.dailyRewardIteration - originOfDailyRewardList)
 		{
 			RewardCollect();
 		}
@@ -155,18 +157,22 @@ public class PurchaseDailyRewardsView : XameenObject
 	{
 		if (canPlayerCollectDailyReward)
 		{
-			rewardsList.scrollTo(dailyRewardIteration - 1);
+			rewardsList.scrollTo(dailyRewardIteration - originOfDailyRewardList);
 		}
 		else
 		{
 			// While waiting, the list scrolls to the already collected day, which sits one before
 			// the current iteration.
-			rewardsList.scrollTo(dailyRewardIteration - 2);
+			rewardsList.scrollTo(dailyRewardIteration - originOfDailyRewardList - 1);
 		}
 	}
 	
 
-	public void Closed() => celebrationObject.SetActive(false);
+	public void Closed()
+	{
+		TimeManager.instance.SecondPulse -= TimeManager_SecondPulse;
+		celebrationObject.SetActive(false);
+	}
 
 	private string GetRemainingTimeForDailyReward()
 	{

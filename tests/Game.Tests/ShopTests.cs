@@ -220,6 +220,23 @@ public class ShopTests
         }
     }
 
+    [Theory]
+    [InlineData(7)]
+    [InlineData(9)]
+    public void DailyRewards_TodaysRewardIsListedAndCollectedOnACyclesLastDayAndInALaterCycle(int day)
+    {
+        using (GameServer.Server server = StartServer())
+        {
+            Begin(server);
+            Player.instance.dailyRewardIteration = day;
+            int money = Player.instance.money;
+
+            Click(OpenShopTab<DailyRewardsItemRenderer_new>(2).Single(x => x.collectRewardButton.activeSelf).collectRewardButton);
+            Assert.True(Player.instance.money > money);
+            Assert.Equal(day + 1, Player.instance.dailyRewardIteration);
+        }
+    }
+
     [Fact]
     public void Purchase_GrantsOnlyAPaidReplyToItsOwnRequestAndASingleUseBundleOnce()
     {
