@@ -17,6 +17,9 @@ namespace Renlato.LogHelpers
             }
             
             try {
+                if (!InitFromScriptAndCheckLogEnabled()) {
+                    return;
+                }
                 // Levels at or above the threshold (Error by default) become Sentry events. Lower
                 // levels are only kept as breadcrumbs.
                 if (level >= minLogLevelForEvent) {
