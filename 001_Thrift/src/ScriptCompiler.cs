@@ -92,12 +92,24 @@ public class ScriptCompiler
 
         public void Consume()
         {
-            MoveNext();
+            if (_next != null)
+            {
+                Token = _next;
+                _next = null;
+            }
+            else
+                MoveNext();
+        }
+
+        public void PushBack(Token token)
+        {
+            _next = Token;
+            Token = token;
         }
 
         /// <summary>
-        /// Leaves exactly one token in Token; the parser looks ahead by only this one token and
-        /// never backtracks.
+        /// Leaves exactly one token in Token; the parser looks ahead by only this one token, and
+        /// only Pair steps back, by one token, through PushBack.
         /// </summary>
         private void MoveNext()
         {
@@ -357,6 +369,7 @@ public class ScriptCompiler
         private string _content;
         private int _pos;
         private int _line;
+        private Token _next;
     }
 
     /// <summary>
@@ -1004,10 +1017,10 @@ public class ScriptCompiler
         if (tokenizer.Token.Match(TokenType.Identifier))
         {
             // we are optimistic and assume key is an identifier, but fall back
-            // to expression if it turns out to be something else
-            // this will work because identifiers are not valid expressions
-            // if followed by anything other than a colon or a comma
+            // to expression if it turns out to be something else; the identifier
+            // is then pushed back, so the expression starts with it
             pair.Key = tokenizer.Token.Value.AsString;
+            Token keyToken = tokenizer.Token;
             tokenizer.Consume();
             if (tokenizer.Token.Match(TokenType.Colon))
             {
@@ -1016,6 +1029,7 @@ public class ScriptCompiler
             }
             else
             {
+                tokenizer.PushBack(keyToken);
                 pair.Value = OrExpr(tokenizer);
                 // A null Key marks a positional entry.
                 pair.Key = null;
