@@ -75,8 +75,9 @@ public class ServerMessageManager : LoadingStateHandler
 
     void WaitForScreenClear()
     {
-        // Each call subscribes again, so several busy arrivals before a clear screen leave
-        // duplicate handlers attached.
+        // Existing listeners are detached first, so several busy arrivals before a clear screen
+        // leave only one set of handlers attached.
+        RemoveScreenListeners();
         _navigator.OnPop += _navigator_OnPopHandler;
         _popupManager.Removed += _popupManager_RemovedAllHandler;
 		Building.OnEditModeChange += Building_OnEditModeChangeHandler;

@@ -312,11 +312,18 @@ public class SettingsTests
             Click("SettingsButton");
             NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
             Wait(2);
+            // A second message while the screen is still busy waits the same way, once.
+            Post(other, device.server, "player/load", "salt=other&visit=" + Player.instance.playerName);
+            NetworkManager.instance.AddEvent("OnLeaderboardOpened", null, true);
+            Wait(2);
             Assert.Empty(PopupManager.instance.openPopups);
 
             Navigator.instance.Pop();
             Assert.True(PlayerLoop.RunUntil(() => PopupManager.instance.openPopups.Count > 0, 5));
             Assert.IsType<ServerMessagePopup>(PopupManager.instance.openPopups[0]);
+            PopupManager.instance.RemoveLast();
+            Wait(3);
+            Assert.Empty(PopupManager.instance.openPopups);
         }
     }
 
