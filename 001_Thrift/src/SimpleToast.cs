@@ -7,7 +7,7 @@ public class SimpleToast : DefaultToast
         base.SetData(toastQueueData);
         // The bundle may be null here when the toast was queued without one, since the base
         // returns early.
-        if (this.bundle.ContainsKey("text"))
+        if (this.bundle != null && this.bundle.ContainsKey("text"))
         {
             if(this.bundle.ContainsKey("textParam"))
             {
