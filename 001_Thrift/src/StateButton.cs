@@ -53,12 +53,13 @@ public class StateButton : MonoBehaviour
     /// </summary>
     public void OnGemButtonClicked(bool buttonState)
     {
-        // This never assigns buttonActivation, so the branch below uses the current value, not
-        // buttonState.
+        // buttonState is stored in the flag first, so the branch below and PunchButton use the
+        // new value.
         if (buttonState == buttonActivation)
         {
             return;
         }
+        _buttonActivation = buttonState;
         
         if (buttonActivation)
         {
