@@ -35,11 +35,13 @@ public class TribeButton : LoadingStateHandler
 	{
 		if (_player.level < tribeUnlockLevel)
 		{
+			button.onClick.RemoveListener(ClickListener_ShowLog);
 			button.onClick.AddListener(ClickListener_ShowLog);
 		}
 		else
 		{
 			button.onClick.RemoveListener(ClickListener_ShowLog);
+			button.onClick.RemoveListener(ClickListener_ShowTribe);
 			button.onClick.AddListener(ClickListener_ShowTribe);
 		}
 	}
