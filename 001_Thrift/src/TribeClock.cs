@@ -91,6 +91,7 @@ public class TribeClock : NorletraObject
 
     void StopAnimation()
     {
+        CancelInvoke("PlayAnimation");
         iTween.Stop(gameObject);
     }
 
