@@ -63,9 +63,8 @@ public class TribeProfileScreen : BaseScreen
         this.tribeProfileContents.SetActive(false);
         this.tribeId = String.Empty;
 
-        // The args default to null, but args.payload is read with no check, so callers must always
-        // pass args.
-        if (args.payload != null && args.payload.ContainsKey("tribeId"))
+        // The args default to null; with no args or no payload the tribe id stays empty.
+        if (args != null && args.payload != null && args.payload.ContainsKey("tribeId"))
         {
             this.tribeId = args.payload["tribeId"].ToString();
         }
