@@ -26,7 +26,7 @@ public class UnityWebRequestManager : MonoBehaviour
 		string url = request.url;
 		byte[] content = request.content;
 
-		requestErrorOccurred = false;
+		bool requestErrorOccurred = false;
 		
 		// An empty body is sent as GET with no upload handler.
 		string methodString = content.Length > 0 ? UnityWebRequest.kHttpVerbPOST : UnityWebRequest.kHttpVerbGET;
