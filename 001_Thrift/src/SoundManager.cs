@@ -68,8 +68,7 @@ public class SoundManager : NorletraObject
     }
 
     /// <summary>
-    /// A switch never set is on. A stored 0 is read only when the key exists, as UserPrefs.GetInt
-    /// takes 0 for unset on the LIVE connection.
+    /// A switch never set is on; a stored 0 reads as off.
     /// </summary>
     private static int GetSwitch(UserPrefs.prefKey key)
     {

@@ -56,9 +56,8 @@ public class UserPrefs {
 	
 	
 	public static int GetInt(prefKey key, int defaultValue=0){
-		// On LIVE, zero counts as unset. A stored 0 looks the same as a missing key, so the older
-		// key is read instead.
-		if (AppController.instance.connection == AppConfig.Connection.LIVE && PlayerPrefs.GetInt (key.ToString () + "_" + AppController.instance.connection, defaultValue)==0)
+		// On LIVE, a missing key falls back to the older key suffix. A stored 0 is returned as is.
+		if (AppController.instance.connection == AppConfig.Connection.LIVE && !PlayerPrefs.HasKey (key.ToString () + "_" + AppController.instance.connection))
 			return FindPreviousKeyType (key, defaultValue);
 		return PlayerPrefs.GetInt (key.ToString () + "_" + AppController.instance.connection, defaultValue);
 	}

@@ -132,6 +132,12 @@ public class SettingsTests
 
             OpenSettings(0).NavigateToConfigURLsWithLanguagePart("faq");
             Assert.Equal(AppController.instance.appConfig.siteURL + "faq?l=fa", Application.openedURLs.Last());
+
+            // Music switched off reads off where the loading page looks for it.
+            Navigator.instance.PopAll();
+            Click("SettingsButton");
+            Click("musicButton");
+            Assert.Equal(0, UserPrefs.GetInt(UserPrefs.prefKey.bckg_music_enabled, 1));
         }
     }
 
