@@ -48,19 +48,19 @@ public class ArrowDecorator : BuildingDecorator
 		{
 			// When every cell is free the grid is hidden at alpha 0; any blocked cell colours the
 			// grid and shows it.
-			bool flag = true;
+			bool allFree = true;
 			foreach (bool item in grids)
 			{
 				if (!item)
 				{
-					flag = false;
+					allFree = false;
 				}
 			}
-			if (!flag)
+			if (!allFree)
 			{
 				SetGirdSlotsColors(grids, building.size.z);
 			}
-			SetGridsTransparency(flag ? 0 : 1);
+			SetGridsTransparency(allFree ? 0 : 1);
 			base.Move(position, isBegin, isEnd, grids);
 		}
 	}
@@ -69,9 +69,9 @@ public class ArrowDecorator : BuildingDecorator
 	{
 		// The last four slots are not grid cells. With 20 slots, indices 15 down to 0 are
 		// affected.
-		for (int num = skeletonAnimation.skeleton.slots.Items.Length - 5; num >= 0; num--)
+		for (int slotIndex = skeletonAnimation.skeleton.slots.Items.Length - 5; slotIndex >= 0; slotIndex--)
 		{
-			skeletonAnimation.skeleton.slots.Items[num].A = alpha;
+			skeletonAnimation.skeleton.slots.Items[slotIndex].A = alpha;
 		}
 	}
 
@@ -81,18 +81,18 @@ public class ArrowDecorator : BuildingDecorator
 
 	private void SetGirdSlotsColors(List<bool> grid, int sizeZ)
 	{
-		int num = 0;
+		int gridIndex = 0;
 		int startIndex = 0;
 		// Slots without an attachment consume no grid entry. Blocked cells turn red and free cells
 		// green.
-		for (int num2 = skeletonAnimation.skeleton.slots.Items.Length - 5; num2 >= 0; num2--)
+		for (int slotIndex = skeletonAnimation.skeleton.slots.Items.Length - 5; slotIndex >= 0; slotIndex--)
 		{
-			if (skeletonAnimation.skeleton.slots.Items[num2].attachment != null && num < grid.Count)
+			if (skeletonAnimation.skeleton.slots.Items[slotIndex].attachment != null && gridIndex < grid.Count)
 			{
-				skeletonAnimation.skeleton.slots.Items[num2].R = ((!grid[num]) ? 1 : 0);
-				skeletonAnimation.skeleton.slots.Items[num2].G = ((!grid[num]) ? 0 : 1);
-				IntVector2 intVector = CalculateNextIndex(num, startIndex, sizeZ, grid.Count);
-				num = intVector.x;
+				skeletonAnimation.skeleton.slots.Items[slotIndex].R = ((!grid[gridIndex]) ? 1 : 0);
+				skeletonAnimation.skeleton.slots.Items[slotIndex].G = ((!grid[gridIndex]) ? 0 : 1);
+				IntVector2 intVector = CalculateNextIndex(gridIndex, startIndex, sizeZ, grid.Count);
+				gridIndex = intVector.x;
 				startIndex = intVector.z;
 			}
 		}

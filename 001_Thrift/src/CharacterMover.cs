@@ -124,19 +124,19 @@ public class CharacterMover : LoadingStateHandler
 
 	private List<Vector3> CreatePath(TileData startTile, TileData endTile)
 	{
-		List<Vector3> list = new List<Vector3>();
+		List<Vector3> path = new List<Vector3>();
 		PathFinder pathFinder = new PathFinder();
-		List<TileData> list2 = pathFinder.FindPath(startTile, endTile);
+		List<TileData> tiles = pathFinder.FindPath(startTile, endTile);
 		// A route of zero or one tile means no movement and comes back as an empty list.
-		if (list2.Count < 2)
+		if (tiles.Count < 2)
 		{
-			return list;
+			return path;
 		}
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < tiles.Count; i++)
 		{
-			list.Add(list2[i].globalPosition - _tileManager2.mapOffset + tileSize);
+			path.Add(tiles[i].globalPosition - _tileManager2.mapOffset + tileSize);
 		}
-		return list;
+		return path;
 	}
 
 	protected virtual void OnArrived()
@@ -190,20 +190,20 @@ public class CharacterMover : LoadingStateHandler
 	private Directions GetDirection()
 	{
 		Directions result = direction;
-		float num = _transform.position.x - reservedPosition.x;
-		float num2 = _transform.position.z - reservedPosition.z;
+		float deltaX = _transform.position.x - reservedPosition.x;
+		float deltaZ = _transform.position.z - reservedPosition.z;
 		// Facing follows the larger axis of movement; negative x is right and negative z is front.
 		// Equal magnitudes or no movement keep the previous facing.
-		if (System.Math.Abs(num) > System.Math.Abs(num2))
+		if (System.Math.Abs(deltaX) > System.Math.Abs(deltaZ))
 		{
-			if (num != 0f)
+			if (deltaX != 0f)
 			{
-				result = ((num < 0f) ? Directions.right : Directions.left);
+				result = ((deltaX < 0f) ? Directions.right : Directions.left);
 			}
 		}
-		else if (System.Math.Abs(num) < System.Math.Abs(num2) && num2 != 0f)
+		else if (System.Math.Abs(deltaX) < System.Math.Abs(deltaZ) && deltaZ != 0f)
 		{
-			result = ((!(num2 < 0f)) ? Directions.back : Directions.front);
+			result = ((!(deltaZ < 0f)) ? Directions.back : Directions.front);
 		}
 		return result;
 	}
