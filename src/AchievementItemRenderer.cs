@@ -57,7 +57,7 @@ public class AchievementItemRenderer : BaseItemRenderer
    {
       // True only when the row is refreshed rather than bound for the first time. Star animations
       // play only then.
-      bool first = achievementData == null ? false : true;
+      bool first = achievementData != null;
       achievementData = (AchievementData)data;
       subAchievementKey = achievementData.collectableCurrentKey;
       // An empty key means there is no tier to show, so the row cannot render.

@@ -90,7 +90,7 @@ public class CustomerDecorator : MapElementDecorator {
 				else
 						currentDirection = args.direction.ToString ();
 		
-				skeletonAnimation.skeleton.FlipX = args.direction == CharacterMover.Directions.left || args.direction == CharacterMover.Directions.back ? true : false;
+				skeletonAnimation.skeleton.FlipX = args.direction == CharacterMover.Directions.left || args.direction == CharacterMover.Directions.back;
 		
 		
 		

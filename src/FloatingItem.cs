@@ -116,7 +116,7 @@ public class FloatingItem : NorletraObject {
 		this.delay = delay;
 		icon = sprite;
 		// A single item needs no count, so the label is shown only for quantities of two or more.
-		SetLabelEnabled(quantity <= 1 ? false : true);
+		SetLabelEnabled(quantity > 1);
 	}
 
 

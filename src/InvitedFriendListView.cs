@@ -77,7 +77,7 @@ public class InvitedFriendListView : FriendListView {
 			return;
 
 		// Show the message and make go it's graphic hierarchically downside.
-		guideMessage.gameObject.SetActive(club.invitees.Count <= 1 ? true : false);
+		guideMessage.gameObject.SetActive(club.invitees.Count <= 1);
 
 		if(club.invitees.Count > 0) {
 			

@@ -138,7 +138,7 @@ public class PurchaseItemRenderer : BaseItemRenderer
     {
         base.OnDestroy();
         // A player that was never set means nothing was subscribed to remove.
-        if (_player == null) return;;
+        if (_player == null) return;
 		_player.ResourceChange -= Player_ResourceChangeHandler;
 	}
 }

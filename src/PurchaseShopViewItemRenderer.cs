@@ -148,7 +148,7 @@ using System.Collections;
         {
             base.OnDestroy();
             // A player that was never set means nothing was subscribed to remove.
-            if (_player == null) return;;
+            if (_player == null) return;
             _player.ResourceChange -= Player_ResourceChangeHandler;
         }
 }

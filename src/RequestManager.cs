@@ -105,7 +105,7 @@ public class RequestManager
 	{
 		DonationRequest currentRequest = null;
 		// Any status other than 200 passes null to listeners, meaning no current request.
-		if ((int) result.response == (int) 200)
+		if ((int) result.response == 200)
 		{
 			currentRequest = new DonationRequest();
 			// The body is a Thrift compact-encoded DonationRequest.
