@@ -32,7 +32,6 @@ public class FactoryQueuedScreen : BaseFactoryScreen {
 
 		// Added each time Set runs, and Set also refreshes straight away so the lists are current
 		// before the first update.
-		factory.DataUpdate -= new FactoryEvent.DataUpdateHandler(Factory_DataUpdateHandler);
 		factory.DataUpdate += new FactoryEvent.DataUpdateHandler(Factory_DataUpdateHandler);
 		factory.StorageIsFull += new FactoryEvent.StorageFullHandler(Factory_StorageIsFullHandler);
 
