@@ -85,11 +85,7 @@ public class InputManager : LoadingStateHandler {
 
             if (touches.Length <= 0) {
                 if (_lastTouchPhase != TouchPhase.Ended) {
-                    _lastTouchPhase = TouchPhase.Ended;
-                    DispatchTouchEvent(InputEvent.TouchEventArgs.Phase.ended, _inputPosition);
-                    stationaryTime = 0;
-                    stationaryAvailable = true;
-                    moveStarted = false;
+                    EndTouch();
                 }
                 return;
             }
@@ -134,12 +130,7 @@ public class InputManager : LoadingStateHandler {
                     }
                 }
                 else if (touches[0].phase == TouchPhase.Ended && touches[0].phase != _lastTouchPhase) {
-                    _lastTouchPhase = TouchPhase.Ended;
-                    DispatchTouchEvent(InputEvent.TouchEventArgs.Phase.ended, _inputPosition);
-                    // Resetting here readies hold and move detection for the next touch.
-                    stationaryTime = 0;
-                    stationaryAvailable = true;
-                    moveStarted = false;
+                    EndTouch();
                 }
             }
             else if (touches.Length >= 2) {
@@ -214,6 +205,18 @@ public class InputManager : LoadingStateHandler {
                 DispatchTouchEvent(InputEvent.TouchEventArgs.Phase.zoomEnded, default);
             }
         }
+    }
+
+    /// <summary>
+    /// A lifted touch, or one the system dropped, ends as a tap does; resetting here readies hold
+    /// and move detection for the next touch.
+    /// </summary>
+    private void EndTouch() {
+        _lastTouchPhase = TouchPhase.Ended;
+        DispatchTouchEvent(InputEvent.TouchEventArgs.Phase.ended, _inputPosition);
+        stationaryTime = 0;
+        stationaryAvailable = true;
+        moveStarted = false;
     }
 
     private TouchPhase _lastTouchPhase = TouchPhase.Ended;
