@@ -144,10 +144,10 @@ public class HarborPopup : BaseConfirmPopup
     /// </summary>
     protected override void AcceptButton_clicked()
     {
-        // Buttons are disabled even when the state is not enrollable, so they stay off until the
+        // A ship past its deadline has left, so the next one may enroll. Buttons stay off until the
         // next state change.
         EnableButtons(false);
-        if (harbor.harborShip.state == Ship.State.noShipCanEnroll)
+        if (harbor.harborShip.state == Ship.State.noShipCanEnroll || harbor.harborShip.state == Ship.State.shipDeadlinePassed)
         {
             Harbor.Enroll(harbor.id);
         }

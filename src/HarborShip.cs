@@ -123,6 +123,11 @@ public class HarborShip : Ship
 	private void OnDestroy()
 	{
 		ShipLineLoadController.OnShipLineLoad -= this.ShipLineLoadController_OnShipLineLoad;
+		// A NetworkManager destroyed first has let its listeners go already.
+		if (NetworkManager.instance != null)
+		{
+			NetworkManager.instance.EventsReceived -= this.NetworkManager_EventsReceivedHandler;
+		}
 		Harbor.CargoUpdated -= this.Harbor_CargoUpdated;
 	}
 }

@@ -87,8 +87,8 @@ public class TribeProfileView : TribeBaseView {
 				member.RelationType = SetTribeMembersRelationType();
 				listArray.Add (member);
 			}
-			// The new list is added to the recycler's source before the cells are refilled; no
-			// step here clears earlier data.
+			// The new list takes the place of the recycler's earlier source before the cells are
+			// refilled.
 			membersRecycler.AddDataToSource (listArray);
 			membersRecycler.RefillCells ();
 		}

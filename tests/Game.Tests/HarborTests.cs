@@ -254,6 +254,23 @@ public class HarborTests
     }
 
     [Fact]
+    public void Harbor_AShipPastItsDeadlineHasLeftAndAcceptEnrollsTheNext()
+    {
+        using (Server server = Player(5, (s, player) =>
+        {
+            player.harborShip = s.NewHarborShip(player, State.Now - 60);
+            player.harborShip.Deadline = State.Now + 3;
+        }))
+        {
+            Assert.True(PlayerLoop.RunUntil(() => harbor.harborShip.state == Ship.State.shipDeadlinePassed, 10));
+            Tap("harbor");
+            Click(Popup<HarborPopup>().acceptButton);
+            Assert.True(PlayerLoop.RunUntil(() => Navigator.instance.GetLastScreenType() == Navigator.ScreenType.harbor, 10));
+            Assert.Equal(Ship.State.enrolledShipComing, harbor.harborShip.state);
+        }
+    }
+
+    [Fact]
     public void Harbor_SkipsTheWaitForItsNextShipWithGems()
     {
         using (Server server = Player(5, (s, player) => player.nextHarborEnrollAt = State.Now + 570))
