@@ -424,7 +424,8 @@ public class SocialTests
             Assert.True(PlayerLoop.RunUntil(() => discover.searchButton.interactable, 10));
             discover.input.text = other.data.Name;
             Click(discover.searchButton);
-            Assert.True(PlayerLoop.RunUntil(() => Text(discover, "guideMessage") == Locale("search_result_message", 1), 10));
+            Assert.True(PlayerLoop.RunUntil(() => Text(discover, "guideMessage") == Locale("search_result_message", 1)
+                && discover.GetComponentInChildren<FriendListItemRenderer>() != null, 10));
 
             Click(discover.GetComponentInChildren<FriendListItemRenderer>());
             ListButtonRenderer[] buttons = Object.FindObjectOfType<ButtonListTooltip>().GetComponentsInChildren<ListButtonRenderer>();
